@@ -55,7 +55,7 @@ namespace NORDEREN
 			}
 		}
 
-		public override void InitialCharactorData(GV.CharactorData data)
+		public override void InitialCharactorData(CharactorData data)
 		{
 			base.InitialCharactorData(data);
 

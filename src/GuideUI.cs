@@ -131,7 +131,7 @@ namespace NORDEREN
         /// pauseEndType. A null obj throws at obj[0]; a non-int at obj[3] throws on unboxing. A
         /// fifth entry, if present, must be a GuideData.
         /// </summary>
-        public virtual void levelOpen(object[] obj = null)
+        public virtual void levelOpen(params object[] obj)
         {
             base.open(obj);
             this.sceneType = uiScene.Level;
@@ -220,7 +220,7 @@ namespace NORDEREN
         /// obj[0] must be a MaincityGuideData and obj[1] the callback; a null obj throws. The click
         /// timestamp is set after SetUI.
         /// </summary>
-        public virtual void MaincityOpen(object[] obj = null)
+        public virtual void MaincityOpen(params object[] obj)
         {
             base.open(obj);
             this.sceneType = uiScene.Maincity;

@@ -103,7 +103,7 @@ namespace NORDEREN
 		/// If the key is missing, the key itself is returned. Placeholders are numbered from zero.
 		/// For example, "{0} of {1}" with ["3","5"] gives "3 of 5".
 		/// </summary>
-		public string getLanguage (string key, string[] replaces = null)
+		public string getLanguage (string key, params string[] replaces)
 		{
 			string result = LanguageService.Instance.GetFromFile ("languageData", key, key);
 			if (replaces != null && replaces.Length > 0) {

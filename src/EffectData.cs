@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace NORDEREN{
+	public class EffectData : BasicData {
+	}
+}

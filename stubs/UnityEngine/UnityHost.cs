@@ -1,0 +1,348 @@
+// Stand-in API, not Unity's: the host that runs the engine here. It keeps the scene's objects,
+// runs the frame loop on simulated time (Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/
+// OnDisable/OnDestroy by reflection, coroutines, Invoke, end-of-frame Destroy), and reads the
+// start program's commands from stdin.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class UnityHost
+    {
+        /// <summary>Simulated seconds per frame (FixedUpdate runs once a frame).</summary>
+        public static float FrameStep = 0.02f;
+        internal static bool quit;
+
+        static readonly List<GameObject> roots = new List<GameObject>();
+        static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        static readonly List<Invocation> invokes = new List<Invocation>();
+        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
+        /// <summary>Hooks of the other stand-ins: physics each fixed step, tweens and timers each frame.</summary>
+        public static event Action FixedStep, FrameEnd;
+
+        class Invocation { public MonoBehaviour target; public string method; public float due, repeat; }
+
+        // ---- the scene ----
+
+        internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
+        internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
+        internal static void ReplaceRoot(GameObject go, Transform t) { }
+
+        /// <summary>Every object in the scene, roots first and then depth first, active or not.</summary>
+        public static IEnumerable<GameObject> SceneObjects()
+        {
+            foreach (GameObject r in roots.ToList())
+                if (!r.destroyed)
+                    foreach (GameObject g in r.Hierarchy()) if (!g.destroyed) yield return g;
+        }
+
+        static IEnumerable<MonoBehaviour> Live()
+        {
+            foreach (GameObject go in SceneObjects().ToList())
+                if (go.activeInHierarchy && !go.destroyed)
+                    foreach (Component c in go.components.ToList())
+                        if (c is MonoBehaviour mb && mb.enabled && mb.awoken && !mb.destroyed) yield return mb;
+        }
+
+        /// <summary>Awake and OnEnable for what became active, as Unity does on load, AddComponent and SetActive(true).</summary>
+        internal static void Wake(GameObject go)
+        {
+            foreach (GameObject g in go.Hierarchy().ToList())
+                if (g.activeInHierarchy)
+                    foreach (Component c in g.components.ToList()) Wake(c);
+        }
+
+        internal static void Wake(Component c)
+        {
+            if (!(c is MonoBehaviour mb) || mb.destroyed || !mb.gameObject.activeInHierarchy) return;
+            if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake", null); }
+            if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Enable(mb);
+        }
+
+        static void Enable(MonoBehaviour mb)
+        {
+            Call(mb, "OnEnable", null);
+            if (!mb.started && !pendingStart.Contains(mb)) pendingStart.Add(mb);
+        }
+
+        internal static void Sleep(GameObject go)
+        {
+            foreach (GameObject g in go.Hierarchy().ToList())
+                foreach (Component c in g.components.ToList())
+                    if (c is MonoBehaviour mb && mb.awoken)
+                    {
+                        coroutines.RemoveAll(k => k.owner == mb);
+                        if (mb.enabled) Call(mb, "OnDisable", null);
+                    }
+        }
+
+        internal static void EnabledChanged(Behaviour b, bool on)
+        {
+            if (!(b is MonoBehaviour mb)) return;
+            if (on) Wake(mb);
+            else if (mb.awoken) Call(mb, "OnDisable", null);
+        }
+
+        // ---- messages ----
+
+        /// <summary>Calls a message on a behaviour by name, as Unity does: any visibility, the most derived one.</summary>
+        public static object Call(MonoBehaviour mb, string name, object[] args)
+        {
+            MethodInfo m = Find(mb.GetType(), name, args == null ? 0 : args.Length);
+            if (m == null) return null;
+            try { return m.Invoke(mb, args); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+        }
+
+        static MethodInfo Find(Type type, string name, int argc)
+        {
+            string key = type.FullName + ":" + name + ":" + argc;
+            if (methods.TryGetValue(key, out MethodInfo found)) return found;
+            for (Type t = type; t != null && found == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                found = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argc && !x.IsGenericMethodDefinition);
+            return methods[key] = found;
+        }
+
+        // ---- coroutines and Invoke ----
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var co = new Coroutine(owner, routine);
+            if (!owner.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!"); co.finished = true; return co; }
+            Step(co);
+            if (!co.finished) coroutines.Add(co);
+            return co;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (Coroutine co in coroutines.Where(c => c.owner == owner && which(c)).ToList()) { co.finished = true; coroutines.Remove(co); }
+        }
+
+        /// <summary>Runs the coroutine until its next wait.</summary>
+        static void Step(Coroutine co)
+        {
+            co.waitingFor = null;
+            while (co.stack.Count > 0)
+            {
+                IEnumerator top = co.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); more = false; co.stack.Clear(); break; }
+                if (!more) { co.stack.Pop(); continue; }
+                object y = top.Current;
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is CustomYieldInstruction cy) { if (!cy.keepWaiting) continue; }
+                if (y is Coroutine inner && inner.finished) continue;
+                if (y is AsyncOperation op && op.isDone) continue;
+                co.waitingFor = y;
+                if (y is WaitForSeconds ws) co.waitUntil = Time.time + ws.seconds;
+                return;
+            }
+            co.finished = true;
+        }
+
+        static bool Ready(Coroutine co, bool endOfFrame)
+        {
+            object w = co.waitingFor;
+            if (w is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame) return false;
+            if (w == null || w is WaitForFixedUpdate) return true;
+            if (w is WaitForSeconds) return Time.time >= co.waitUntil;
+            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
+            if (w is Coroutine inner) return inner.finished;
+            if (w is AsyncOperation op) return op.isDone;
+            return true;
+        }
+
+        static void RunCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine co in coroutines.ToList())
+            {
+                if (co.finished || co.owner.destroyed || !Ready(co, endOfFrame)) continue;
+                Step(co);
+                if (co.finished) coroutines.Remove(co);
+            }
+        }
+
+        internal static void Invoke(MonoBehaviour mb, string method, float time, float repeat)
+        {
+            invokes.Add(new Invocation { target = mb, method = method, due = Time.time + time, repeat = repeat });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
+        internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.target == mb && i.method == method); }
+
+        static void RunInvokes()
+        {
+            foreach (Invocation i in invokes.Where(i => i.due <= Time.time).ToList())
+            {
+                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
+                if (i.target.destroyed) { invokes.Remove(i); continue; }
+                if (i.target.isActiveAndEnabled || i.repeat <= 0) Call(i.target, i.method, null);
+            }
+        }
+
+        // ---- destroy ----
+
+        internal static void ScheduleDestroy(Object obj, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj.destroyed) return;
+            if (obj is GameObject go)
+            {
+                var all = go.Hierarchy().ToList();
+                if (go.inScene && go.activeInHierarchy) Sleep(go);
+                foreach (GameObject g in all)
+                    foreach (Component c in g.components.ToList()) Finish(c);
+                foreach (GameObject g in all) g.destroyed = true;
+                if (go.transform.parent != null) go.transform.SetParentRaw(null);
+                roots.Remove(go);
+            }
+            else if (obj is Component c && !(c is Transform))
+            {
+                if (c is MonoBehaviour mb && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable", null);
+                Finish(c);
+                c.gameObject.components.Remove(c);
+            }
+            else if (!(obj is Component)) obj.destroyed = true;
+        }
+
+        static void Finish(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                coroutines.RemoveAll(k => k.owner == mb);
+                invokes.RemoveAll(i => i.target == mb);
+                if (mb.awoken) Call(mb, "OnDestroy", null);
+            }
+            c.destroyed = true;
+        }
+
+        // ---- scenes ----
+
+        /// <summary>Unloads the scene's objects, except those kept by DontDestroyOnLoad, and places the new ones.</summary>
+        internal static void SwapScene(List<GameObject> sceneRoots)
+        {
+            foreach (GameObject r in roots.ToList()) if (!r.keepOnLoad) DestroyNow(r);
+            foreach (GameObject r in sceneRoots) foreach (GameObject g in r.Hierarchy()) g.inScene = true;
+            foreach (GameObject r in sceneRoots) AddRoot(r);
+            foreach (GameObject r in sceneRoots) Wake(r);
+        }
+
+        // ---- the frame loop ----
+
+        public static void Frame()
+        {
+            WWW.WaitAll();
+            Time.unscaledDeltaTime = FrameStep;
+            Time.deltaTime = FrameStep * Time.timeScale;
+            Time.time += Time.deltaTime;
+            Time.unscaledTime += FrameStep;
+            Time.frameCount++;
+
+            foreach (AsyncOperation op in operations.ToList()) { op._progress = Mathf.Min(0.9f, op._progress + 0.3f); if (op._progress >= 0.9f && op.allowSceneActivation) { operations.Remove(op); op.onActivate(); op.isDone = true; } }
+
+            while (pendingStart.Count > 0)
+            {
+                var batch = pendingStart.ToList();
+                pendingStart.Clear();
+                foreach (MonoBehaviour mb in batch)
+                    if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start", null); }
+            }
+
+            if (Time.deltaTime > 0)
+            {
+                foreach (MonoBehaviour mb in Live()) Call(mb, "FixedUpdate", null);
+                FixedStep?.Invoke();
+            }
+            foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "Update", null);
+            RunInvokes();
+            RunCoroutines(false);
+            foreach (MonoBehaviour mb in Live()) if (mb.started) Call(mb, "LateUpdate", null);
+            FrameEnd?.Invoke();
+            RunCoroutines(true);
+
+            foreach (var kv in destroyQueue.Where(kv => kv.Value <= Time.time).ToList())
+            {
+                destroyQueue.Remove(kv);
+                DestroyNow(kv.Key);
+            }
+        }
+
+        public static void RunFrames(int n) { for (int i = 0; i < n && !quit; i++) Frame(); }
+        public static void RunSeconds(float s) { RunFrames(Mathf.CeilToInt(s / FrameStep)); }
+
+        /// <summary>Destroys every object and clears the loop's state and the simulated clock (tests).</summary>
+        public static void Reset()
+        {
+            WWW.WaitAll();
+            foreach (GameObject r in roots.ToList()) DestroyNow(r);
+            roots.Clear(); pendingStart.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); operations.Clear();
+            Time.time = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
+            Random.InitState(12345);
+            lock (Debug.Errors) Debug.Errors.Clear();
+            quit = false;
+        }
+
+        // ---- the screen and the stdin loop ----
+
+        /// <summary>The active objects, indented by depth, with the text that each shows.</summary>
+        public static string Screen()
+        {
+            var sb = new StringBuilder();
+            foreach (GameObject r in roots.ToList()) Describe(r, 0, sb);
+            return sb.ToString();
+        }
+
+        static void Describe(GameObject go, int depth, StringBuilder sb)
+        {
+            if (!go.activeSelf || go.destroyed) return;
+            sb.Append(' ', depth * 2).Append(go.name);
+            foreach (Component c in go.components)
+            {
+                PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance);
+                if (p != null && p.PropertyType == typeof(string) && (!(c is Behaviour b) || b.enabled))
+                    sb.Append(" \"").Append((string)p.GetValue(c)).Append('"');
+            }
+            sb.AppendLine();
+            foreach (Transform t in go.transform.children.ToList()) Describe(t.gameObject, depth + 1, sb);
+        }
+
+        /// <summary>Runs one command of the start program; false once it says quit.</summary>
+        public static bool Command(string line, TextWriter output)
+        {
+            string[] a = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0) return true;
+            string arg = a.Length > 1 ? a[1].Trim() : "";
+            switch (a[0])
+            {
+                case "frames": RunFrames(int.Parse(arg)); break;
+                case "seconds": RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "screen": output.Write(Screen()); break;
+                case "quit": return false;
+                default: output.WriteLine("unknown command: " + line); return true;
+            }
+            output.WriteLine("ok " + a[0] + " (frame " + Time.frameCount + ", time " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + ")");
+            return !quit;
+        }
+
+        public static void RunStdin(TextReader input, TextWriter output)
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+                if (!Command(line, output)) break;
+        }
+    }
+}
