@@ -52,6 +52,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return UnityHost.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)UnityHost.Call(this, methodName, null)); }
+        public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine((IEnumerator)UnityHost.Call(this, methodName, new[] { value })); }
         public void StopCoroutine(IEnumerator routine) { UnityHost.StopCoroutines(this, c => c.Runs(routine)); }
         public void StopCoroutine(Coroutine routine) { UnityHost.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { UnityHost.StopCoroutines(this, c => c.method == methodName); }

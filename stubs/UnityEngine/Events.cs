@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Events: UnityAction and UnityEvent at the arities the files use.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,18 +8,21 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    /// <summary>Serializable so that a clone gets its own event; listeners added at run time are not copied, as in Unity.</summary>
+    [Serializable]
     public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
     }
 
+    [Serializable]
     public class UnityEvent<T0>
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        [NonSerialized] readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }

@@ -1,7 +1,8 @@
 // Stand-in API, not Unity's: the host that runs the engine here. It keeps the scene's objects,
 // runs the frame loop on simulated time (Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/
-// OnDisable/OnDestroy by reflection, coroutines, Invoke, end-of-frame Destroy), and reads the
-// start program's commands from stdin.
+// OnDisable/OnDestroy by reflection, coroutines, Invoke, end-of-frame Destroy), plays the host's
+// input (click a button or pointer handler by its object path, drag it, tap the screen, press and
+// release the virtual buttons), and reads the start program's commands from stdin.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -28,6 +30,8 @@ namespace UnityEngine
         internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
         /// <summary>Hooks of the other stand-ins: physics each fixed step, tweens and timers each frame.</summary>
         public static event Action FixedStep, FrameEnd;
+        /// <summary>A host tap at a screen point, sent between the frame it went down and the frame it comes up (Lean's taps).</summary>
+        public static event Action<Vector2> Tapped;
 
         class Invocation { public MonoBehaviour target; public string method; public float due, repeat; }
 
@@ -246,6 +250,7 @@ namespace UnityEngine
         public static void Frame()
         {
             WWW.WaitAll();
+            Input.BeginFrame();
             Time.unscaledDeltaTime = FrameStep;
             Time.deltaTime = FrameStep * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -293,8 +298,104 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1;
             Random.InitState(12345);
             lock (Debug.Errors) Debug.Errors.Clear();
+            Input.Clear();
             quit = false;
         }
+
+        // ---- host input ----
+
+        /// <summary>The active object at a path of names from a scene root ("Canvas/Panel/Ok").</summary>
+        public static GameObject FindPath(string path)
+        {
+            string[] parts = path.Trim().Trim('/').Split('/');
+            foreach (GameObject r in roots.ToList())
+            {
+                GameObject go = r.destroyed ? null : Walk(r.transform, parts, 0);
+                if (go != null) return go;
+            }
+            return null;
+        }
+
+        static GameObject Walk(Transform t, string[] parts, int i)
+        {
+            if (t.name != parts[i] || !t.gameObject.activeSelf) return null;
+            if (i == parts.Length - 1) return t.gameObject;
+            foreach (Transform c in t.children.ToList())
+            {
+                GameObject go = Walk(c, parts, i + 1);
+                if (go != null) return go;
+            }
+            return null;
+        }
+
+        /// <summary>The handlers of T on the object or, failing that, on its nearest parent that has some, as Unity's event system looks.</summary>
+        static List<T> Handlers<T>(GameObject go) where T : class
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                var found = t.gameObject.components.Where(c => c is T && !c.destroyed && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
+                if (found.Count > 0) return found;
+            }
+            return new List<T>();
+        }
+
+        static void OnUI(Action send)
+        {
+            EventSystem.pointerOnUI = true;
+            try { send(); }
+            catch (Exception e) { Debug.LogException(e); }
+            finally { EventSystem.pointerOnUI = false; }
+        }
+
+        /// <summary>Clicks the object at the path: its Button fires onClick, its pointer-click handlers run. Null, or what stopped it.</summary>
+        public static string Click(string path)
+        {
+            GameObject go = FindPath(path);
+            if (go == null) return "no active object at " + path;
+            var handlers = Handlers<IPointerClickHandler>(go);
+            if (handlers.Count == 0) return "nothing to click at " + path;
+            if (handlers.All(h => h is UI.Selectable s && !s.interactable)) return "not interactable: " + path;
+            var e = new PointerEventData(EventSystem.current) { position = go.transform.position };
+            OnUI(() => { foreach (IPointerClickHandler h in handlers) h.OnPointerClick(e); });
+            return null;
+        }
+
+        /// <summary>Drags the object at the path by (dx, dy) screen pixels: begin, one drag, end. Null, or what stopped it.</summary>
+        public static string Drag(string path, float dx, float dy)
+        {
+            GameObject go = FindPath(path);
+            if (go == null) return "no active object at " + path;
+            GameObject target = null;
+            for (Transform t = go.transform; t != null && target == null; t = t.parent)
+                if (t.gameObject.components.Any(c => c is IBeginDragHandler || c is IDragHandler || c is IEndDragHandler)) target = t.gameObject;
+            if (target == null) return "nothing to drag at " + path;
+            Vector2 start = go.transform.position, delta = new Vector2(dx, dy);
+            var e = new PointerEventData(EventSystem.current) { position = start };
+            OnUI(() =>
+            {
+                foreach (var h in Handlers<IBeginDragHandler>(target)) h.OnBeginDrag(e);
+                e.position = start + delta; e.delta = delta;
+                foreach (var h in Handlers<IDragHandler>(target)) h.OnDrag(e);
+                foreach (var h in Handlers<IEndDragHandler>(target)) h.OnEndDrag(e);
+            });
+            return null;
+        }
+
+        /// <summary>A touch at a screen point on the game world: down for one frame, then the tap (Tapped) and up for the next.</summary>
+        public static void Tap(float x, float y)
+        {
+            var p = new Vector2(x, y);
+            Input.PressPointer(p);
+            Frame();
+            Input.ReleasePointer(p);
+            try { Tapped?.Invoke(p); } catch (Exception e) { Debug.LogException(e); }
+            Frame();
+        }
+
+        /// <summary>Holds a virtual button (Input.GetButton); GetButtonDown is true for the next frame.</summary>
+        public static void Press(string button) { Input.PressButton(button); }
+        /// <summary>Lets a virtual button go; GetButtonUp is true for the next frame.</summary>
+        public static void Release(string button) { Input.ReleaseButton(button); }
 
         // ---- the screen and the stdin loop ----
 
@@ -331,6 +432,29 @@ namespace UnityEngine
                 case "frames": RunFrames(int.Parse(arg)); break;
                 case "seconds": RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "screen": output.Write(Screen()); break;
+                case "click":
+                    {
+                        string error = Click(arg);
+                        if (error != null) { output.WriteLine("click: " + error); return true; }
+                        break;
+                    }
+                case "drag":
+                    {
+                        string[] d = arg.Split(' ');
+                        string error = d.Length < 3 ? "usage: drag PATH DX DY" : Drag(string.Join(" ", d.Take(d.Length - 2)),
+                            float.Parse(d[d.Length - 2], CultureInfo.InvariantCulture), float.Parse(d[d.Length - 1], CultureInfo.InvariantCulture));
+                        if (error != null) { output.WriteLine("drag: " + error); return true; }
+                        break;
+                    }
+                case "tap":
+                    {
+                        string[] xy = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                        Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                        break;
+                    }
+                case "press": Press(arg); break;
+                case "release": Release(arg); break;
+                case "button": Press(arg); Frame(); Release(arg); Frame(); break;
                 case "quit": return false;
                 default: output.WriteLine("unknown command: " + line); return true;
             }

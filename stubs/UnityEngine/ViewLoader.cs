@@ -2,6 +2,7 @@
 // place of Unity's prefabs and scenes (see DESIGN.md). An object is
 //   {"name", "active", "tag", "layer", "rect", "position", "rotation", "scale",
 //    "components": [{"type": "Name", "enabled": bool, <field>: <value>...}], "children": [...]}
+// A key may also name a settable property where no field has the name (Text's "text").
 // A field names an object by its path from the file's root ("Panel/Ok"), or holds an inline object;
 // a JSON value given for a string field is kept as its text; a field named type or enabled is
 // written "$type"/"$enabled". An unset serialized field of a
@@ -114,6 +115,15 @@ namespace UnityEngine
                     f.SetValue(comp, Convert(v, f.FieldType, comp, root, depth));
                 else if (f.GetValue(comp) == null)
                     f.SetValue(comp, Default(f.FieldType, f.Name, comp, root, depth));
+            }
+            if (spec.ValueKind != JsonValueKind.Object) return;
+            foreach (JsonProperty p in spec.EnumerateObject())
+            {
+                // a settable property of a UI or engine part (Text's "text", "anchoredPosition"...), where no field has the name
+                if (p.Name == "type" || p.Name == "enabled" || comp.GetType().GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) continue;
+                PropertyInfo pi = comp.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(x => x.Name == p.Name);
+                if (pi != null && pi.CanWrite && pi.GetIndexParameters().Length == 0 && !new[] { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour) }.Contains(pi.DeclaringType))
+                    pi.SetValue(comp, Convert(p.Value, pi.PropertyType, comp, root, depth));
             }
         }
 

@@ -1,0 +1,29 @@
+// Stand-in for the video-ads SDK (namespace UnityEngine.Advertisements). src/ imports it and calls
+// nothing; the game's AdmobManager shows its ads through it. Ads are not rebuilt: an ad is always
+// ready, and Show plays it and finishes at once (ShowResult.Finished through the options'
+// callback). Advertisement.Shown records each ad shown.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+    }
+
+    public static class Advertisement
+    {
+        /// <summary>Stand-in API: the placement of every ad shown, oldest first.</summary>
+        public static readonly List<string> Shown = new List<string>();
+
+        public static bool IsReady(string placementId = null) { return true; }
+        public static void Show(string placementId = null, ShowOptions options = null)
+        {
+            Shown.Add(placementId ?? "");
+            if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
+        }
+    }
+}
