@@ -71,7 +71,7 @@ namespace NORDEREN
 			
 			if (UIPanel != null)
 			{
-				UIPanel.gameObject.ScaleTo(0.5f);
+				Utils.ScaleTo(UIPanel.gameObject, 0.5f);
 			}
 			moveToComplete();
 		}

@@ -950,7 +950,7 @@ namespace NORDEREN
 
             //弹出动画
             if (UIPanel != null)
-                UIPanel.gameObject.ScaleTo(0.5f);
+                Utils.ScaleTo(UIPanel.gameObject, 0.5f);
 
             // The matching StopListening is in close, so this is registered once per opening.
             MMEventManager.StartListening(Event.GoldExchange, OnGoldExchange);

@@ -48,9 +48,9 @@ namespace NORDEREN
 			} else if (language == SystemLanguage.Japanese) {
 				languageIndex = 9;
 			} else if (language == SystemLanguage.Thai) {
-				languageIndex = 10;
-			} else if (language == SystemLanguage.Italian) {
 				languageIndex = 11;
+			} else if (language == SystemLanguage.Italian) {
+				languageIndex = 12;
 			} else {
 				languageIndex = 0;
 			}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.Events;
+
+namespace NORDEREN
+{
+	/// <summary>
+	/// The game's ads: a banner in the main city, a full-screen ad on returning to it, and a
+	/// rewarded video for a revive. Sound effects are muted by their callers while a video plays
+	/// (isPlayingVedio).
+	/// </summary>
+	public class AdmobManager : PersistentSingleton<AdmobManager>
+	{
+		public string fullPlacement = "video";
+		public string videoPlacement = "rewardedVideo";
+
+		bool _isPlayingVedio;
+		bool _bannerShown;
+
+		public bool isPlayingVedio
+		{
+			get { return _isPlayingVedio; }
+		}
+
+		public bool isBannerShown
+		{
+			get { return _bannerShown; }
+		}
+
+		public void ShowBanner()
+		{
+			_bannerShown = true;
+		}
+
+		public void RemoveBanner()
+		{
+			_bannerShown = false;
+		}
+
+		/// <summary>
+		/// A full-screen ad, when one is ready; its result does not matter.
+		/// </summary>
+		public void ShowFull()
+		{
+			if (!Advertisement.IsReady(fullPlacement))
+			{
+				return;
+			}
+			_isPlayingVedio = true;
+			ShowOptions options = new ShowOptions();
+			options.resultCallback = result => { _isPlayingVedio = false; };
+			Advertisement.Show(fullPlacement, options);
+		}
+
+		/// <summary>
+		/// A rewarded video: onSuccess when it was watched to the end, else onFail (also when no
+		/// video is ready).
+		/// </summary>
+		public void ShowReviveVideo(UnityAction onSuccess, UnityAction onFail)
+		{
+			if (!Advertisement.IsReady(videoPlacement))
+			{
+				if (onFail != null) onFail();
+				return;
+			}
+			_isPlayingVedio = true;
+			ShowOptions options = new ShowOptions();
+			options.resultCallback = result =>
+			{
+				_isPlayingVedio = false;
+				if (result == ShowResult.Finished)
+				{
+					if (onSuccess != null) onSuccess();
+				}
+				else if (onFail != null)
+				{
+					onFail();
+				}
+			};
+			Advertisement.Show(videoPlacement, options);
+		}
+	}
+}
