@@ -71,7 +71,7 @@ namespace NORDEREN{
 		}
 
 
-		virtual public void open(object[] obj = null) {
+		virtual public void open(params object[] obj) {
 			// Opening an already open screen does nothing, so subclass overrides calling base can
 			// return early too.
 			if(_isOpen){ 

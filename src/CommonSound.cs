@@ -70,7 +70,7 @@ namespace NORDEREN
         /// <summary>
         /// These sounds take a world location, unlike the UI ones which always use the origin.
         /// </summary>
-        public void PlayErrorSound(Vector3 location, float offset = 0)
+        public void PlayErrorSound(Vector3 location = default(Vector3), float offset = 0)
         {
             if (errorSound != null)
             {

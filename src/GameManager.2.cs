@@ -50,7 +50,7 @@ namespace NORDEREN
     }
     public enum WounderType
     {
-        ElectricWire,
+        ElectricNet,
         Enemy,
         Missile
     }
@@ -60,7 +60,7 @@ namespace NORDEREN
         Maincity,
         Level,
     }
-    public delegate void UI_Delegate(object[] args);
+    public delegate void UI_Delegate(params object[] args);
 
     public delegate void NoArgDelegate();
 

@@ -201,7 +201,7 @@ namespace NORDEREN
         public void initTask(JSONNode jnode)
         {
             player.LoadTaskFromJSON(jnode["p"]);
-            MMEventManager.TriggerEvent(global::Event.TaskUpdate);
+            MMEventManager.TriggerEvent(Event.TaskUpdate);
             RefreshCurrency();
             if (SingletonClass<ChangeSceneManager>.Instance.InMainCityScene())
             {              
@@ -223,7 +223,7 @@ namespace NORDEREN
             int oldgold = player.gold;
             int oldtreasure = player.treasure;
             player.LoadTaskFromJSON(jnode["p"]);
-            MMEventManager.TriggerEvent(global::Event.TaskUpdate);
+            MMEventManager.TriggerEvent(Event.TaskUpdate);
             RefreshCurrency();
             if (SingletonClass<ChangeSceneManager>.Instance.InMainCityScene())
             {
@@ -277,7 +277,7 @@ namespace NORDEREN
             int oldtreasure = player.treasure;
             int oldgold = player.gold;
             player.LoadAchievementFromJSON(jnode["p"]);
-            MMEventManager.TriggerEvent(global::Event.AchievementComplete);
+            MMEventManager.TriggerEvent(Event.AchievementComplete);
             RefreshCurrency();
 
             int differ_treasure = this.player.treasure - oldtreasure;
@@ -760,7 +760,7 @@ namespace NORDEREN
             if (jnode != null)
             {
                 player.LoadFromJSON(jnode);
-                MMEventManager.TriggerEvent(global::Event.TechnologyLevelUp);
+                MMEventManager.TriggerEvent(Event.TechnologyLevelUp);
                 Singleton<ShipManager>.Instance.OnLevelUp();
                 this.RefreshCurrency();
                 GuideTargetTip();
@@ -1148,7 +1148,7 @@ namespace NORDEREN
 		//获取金钱和钻石数发生改变的时候，一定要发这条消息
         public void RefreshCurrency()
         {
-            MMEventManager.TriggerEvent(global::Event.goldOrTreasureChange);
+            MMEventManager.TriggerEvent(Event.goldOrTreasureChange);
         }
 
 		public bool LevelGuideComplete()
@@ -1313,7 +1313,7 @@ namespace NORDEREN
                 PersistentSingleton<UmManager>.Instance.Buy("OnExchangeGold", 1, differ_treasure);
             }
 
-            MMEventManager.TriggerEvent(global::Event.GoldExchange);
+            MMEventManager.TriggerEvent(Event.GoldExchange);
         }
 
 		public void SendPurchaseTreasure(UnityEngine.Purchasing.Product product)

@@ -40,7 +40,7 @@ namespace NORDEREN
             UnityEngine.Events.UnityAction callback2 = null, string ButtonName2 = null,
             UnityEngine.Events.UnityAction callback3 = null, string ButtonName3 = null)
         {
-            base.open(null);
+            base.open();
 
             _titleSText.SetContent(vTitile);
             // A run of leading spaces is prepended to the content text, which looks like a

@@ -202,7 +202,7 @@ namespace NORDEREN
         /// <param name="type"></param>
         /// <param name="sureCallback"></param>
         /// <param name="cancelCallback"></param>
-        public static void Show(string contentLebel, ShowType type, UnityEngine.Events.UnityAction sureCallback = null, UnityEngine.Events.UnityAction cancelCallback = null, string tag = "")
+        public static void Show(string contentLebel, ShowType type = ShowType.Normal, UnityEngine.Events.UnityAction sureCallback = null, UnityEngine.Events.UnityAction cancelCallback = null, string tag = "")
         {
             GameObject obj = GameObject.FindGameObjectWithTag("MessageBox");
             // Any banner is removed whenever a message is shown, whether it is displayed now or

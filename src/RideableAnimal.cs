@@ -16,7 +16,7 @@ namespace NORDEREN
         public Vector3 RisePosOffSet;
         public Vector3 CountDownUIOffset;
 
-        [SpineBone("", "")] public string RidePos = string.Empty;
+        [Spine.Unity.SpineBone("", "")] public string RidePos = string.Empty;
 
         public GameObject StopWatch;
 
@@ -446,7 +446,7 @@ namespace NORDEREN
         /// vByTime true means the timer ran out and the animal runs off. False means it was hit:
         /// the wound animation plays and _wound blocks PlayAnim and SetMove for that frame.
         /// </summary>
-        public virtual void OffRide(bool vByTime)
+        public virtual void OffRide(bool vByTime = false)
         {
             if (!IsRided)
             {

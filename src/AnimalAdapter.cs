@@ -1,0 +1,62 @@
+using UnityEngine;
+
+namespace NORDEREN
+{
+	/// <summary>
+	/// Switches a pooled animal between its two uses in a level: shown trapped in a cage
+	/// (SetAsAnimal: the cage's size for it, no physics, no collider, not moving, its character
+	/// state reset) and ridden as a character (SetAsCharactor: its riding size, physics and collider
+	/// back on, standing still until something moves it).
+	/// </summary>
+	public class AnimalAdapter : MonoBehaviour
+	{
+		public virtual void SetAsAnimal(Vector3 size)
+		{
+			SetSize(size);
+			// The character's own reset, for animals whose OnEnable does not run it.
+			gameObject.SendMessage("RestVariables");
+			RigidbodyInterface body = GetComponent<RigidbodyInterface>();
+			if (body != null)
+			{
+				body.Velocity = Vector3.zero;
+				body.IsKinematic(true);
+				body.EnableBoxCollider(false);
+			}
+			MovingObject mover = GetComponent<MovingObject>();
+			if (mover != null)
+			{
+				mover.SetSpeed(0f);
+				mover.SetAccelerate(0f);
+				mover.enabled = false;
+			}
+		}
+
+		public virtual void SetAsCharactor(Vector3 size)
+		{
+			SetSize(size);
+			RigidbodyInterface body = GetComponent<RigidbodyInterface>();
+			if (body != null)
+			{
+				body.Velocity = Vector3.zero;
+				body.IsKinematic(false);
+				body.EnableBoxCollider(true);
+			}
+			MovingObject mover = GetComponent<MovingObject>();
+			if (mover != null)
+			{
+				mover.SetSpeed(0f);
+				mover.SetAccelerate(0f);
+				mover.enabled = true;
+			}
+		}
+
+		/// <summary>A zero size keeps the prefab's own.</summary>
+		protected virtual void SetSize(Vector3 size)
+		{
+			if (size != Vector3.zero)
+			{
+				transform.localScale = size;
+			}
+		}
+	}
+}
