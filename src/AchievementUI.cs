@@ -50,6 +50,7 @@ namespace NORDEREN
 				int num = PersistentSingleton<ConfigManager>.Instance.getAchievements().Count;
 				_Items = new AchievementItem[num];
 				_Items[0] = _itemPre.GetComponent<AchievementItem>();
+				_Items[0].OnGetBtnClickHandler = SetGetRewardState;
 				for(int i=1;i<num;i++)
 				{
 					GameObject go = (GameObject)UnityEngine.Object.Instantiate(_itemPre,_itemPre.transform.parent);

@@ -343,7 +343,7 @@ namespace NORDEREN{
 		/// </summary>
 		public void RefreshGoldText (AnimalLevelUpData data = null) {
 			data = data == null ? PersistentSingleton<ConfigManager>.Instance.getAnimalLvUpData (this._speciesData.animalLevelUpID [this._speciesObj.level - 1]) : data;
-			var text = StudyBtn.GetComponentInChildren<Text> ();
+			var text = StudyBtn.GetComponentInChildren<Text> (true);
 			text.text = data.goldCost + "";
 			text.color = Color.red;
 			// Red by default; white only when gold covers the cost exactly or more.

@@ -121,7 +121,7 @@ namespace NORDEREN
             down.successCallback = onSuccessCallBack;
             down.errorCallback = onErrorCallBack;
             down.downingCallback = onDowningCallBack;
-            down.url = uri + filePath;
+            down.url = uri;
 
             HttpRequestManager.Instance.Get(down.url, OnDownSuccess, OnDownError, OnDowning, down);
         }

@@ -85,6 +85,7 @@ namespace NORDEREN
 		{
 			get { return Speed + _extraSpeed; }
 		}
+		/// <summary>Revives paid with gold: the exit message's count, which the server charges.</summary>
 		public int reviveUseCount { get; protected set; }
 		/// <summary>Prize cages opened in this level.</summary>
 		public int PrizeCage { get; protected set; }
@@ -107,6 +108,7 @@ namespace NORDEREN
 		protected float _safeUntil;
 		protected bool _guidePaused;
 		protected bool _gameOverShown;
+		protected int _revives;
 		protected int _dodgedMissiles;
 		protected Camera _camera;
 		protected LevelPreLoader _preLoader;
@@ -667,7 +669,7 @@ namespace NORDEREN
 		{
 			yield return new WaitForSeconds(ReviveDelay);
 			GameManager game = PersistentSingleton<GameManager>.Instance;
-			bool canRevive = reviveUseCount < MaxReviveCount && game.player != null && game.LevelGuideComplete();
+			bool canRevive = _revives < MaxReviveCount && game.player != null && game.LevelGuideComplete();
 			UIManager ui = UIManager.Instance();
 			BaseUI revive = canRevive && ui != null ? ui.getUIByName("ReviveUI") : null;
 			if (revive != null)
@@ -690,10 +692,10 @@ namespace NORDEREN
 				ShowGameOver();
 				return;
 			}
+			// A gold revive is paid when the level is left: the exit message counts it.
 			if (!byAds)
 			{
-				int price = PersistentSingleton<ConfigManager>.Instance.getDiscreteData(Discrete.REVIVE_GOLD)[0];
-				PersistentSingleton<GameManager>.Instance.AddGold(-price);
+				reviveUseCount++;
 			}
 			ReviveHero();
 		}
@@ -706,7 +708,7 @@ namespace NORDEREN
 			{
 				return;
 			}
-			reviveUseCount++;
+			_revives++;
 			_photo = null;
 			hero.Revive();
 			hero.SetPosition(StartPoint());

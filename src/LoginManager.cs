@@ -121,6 +121,7 @@ namespace NORDEREN
             string platform = node["platform"].AsString;
             bindUid = node["bindUid"].AsString;
             accountName = node["accountName"].AsString;
+            MessageBox.RemoveByTag("loading");
             Debug.Log("OnBindAccountName:" + accountName);
             Debug.Log("CurrentAccountName:" + SingletonClass<AccountManager>.Instance.account.accountName);
             // If the server reports the same account as the current one, binding worked on this
@@ -129,6 +130,7 @@ namespace NORDEREN
             if (SingletonClass<AccountManager>.Instance.account.accountName.Equals(accountName))
             {
                 MessageBox.Show(PersistentSingleton<LanguageManager>.Instance.getLanguage("MessageTip6"), MessageBox.ShowType.Normal);
+                bindes[platform] = true;
                 MoreMountains.Tools.MMEventManager.TriggerEvent(Event.BindAccount);
 
             }else
@@ -158,6 +160,7 @@ namespace NORDEREN
             {
                 MessageBox.RemoveByTag("loading");
                 MessageBox.Show(PersistentSingleton<LanguageManager>.Instance.getLanguage("MessageTip8"), MessageBox.ShowType.Normal);
+                bindes.Remove("facebook");
                 MoreMountains.Tools.MMEventManager.TriggerEvent(Event.UnBindAccount);
             }
         }

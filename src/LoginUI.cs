@@ -48,6 +48,7 @@ namespace NORDEREN
                 () =>
                 { 
                     PersistentSingleton<CommonSound>.Instance.PlayUIBackSound();
+                    OnUnbindBtnClick();
                 });
 
             SnapshotBtn.onClick.AddListener(

@@ -21,6 +21,7 @@ namespace ZooWorld.Tests
     {
         static GameServer.Server server;
         static Dictionary<FieldInfo, object> statics;
+        static readonly string saves = Path.Combine(Path.GetTempPath(), "zooworld-tests-" + Environment.ProcessId);
 
         static Dictionary<FieldInfo, object> Snapshot()
         {
@@ -41,14 +42,16 @@ namespace ZooWorld.Tests
         /// <summary>
         /// A fresh process, as far as the game can tell: the engine is reset and every static field
         /// of the game and the stand-ins gets back the value it had before the first start.
+        /// The device's save folder is emptied unless keepSaves: a restart of the program on it.
         /// </summary>
-        public static void Fresh()
+        public static void Fresh(bool keepSaves = false)
         {
             UnityHost.Reset();
+            Application.persistentDataPath = saves;
+            if (!keepSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
             if (statics == null) statics = Snapshot();
             foreach (var kv in statics) kv.Key.SetValue(null, kv.Value);
             Debug.Out = Environment.GetEnvironmentVariable("ZOOWORLD_TEST_LOG") == null ? TextWriter.Null : Console.Out;
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "zooworld-tests", Guid.NewGuid().ToString("N"));
             if (server != null) server.Stop();
             server = new GameServer.Server();
             var probe = new TcpListener(IPAddress.Loopback, 0);
