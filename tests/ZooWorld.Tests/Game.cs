@@ -1,10 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using NORDEREN;
 using UnityEngine;
 using Xunit;
@@ -23,35 +25,17 @@ namespace ZooWorld.Tests
         static Dictionary<FieldInfo, object> statics;
         static readonly string saves = Path.Combine(Path.GetTempPath(), "zooworld-tests-" + Environment.ProcessId);
 
-        static Dictionary<FieldInfo, object> Snapshot()
-        {
-            var types = new HashSet<Type>();
-            foreach (Assembly a in new[] { typeof(Program).Assembly, typeof(UnityHost).Assembly })
-                foreach (Type t in a.GetTypes())
-                    for (Type b = t; b != null && !b.ContainsGenericParameters && b.Assembly == a; b = b.BaseType) types.Add(b);
-            foreach (Type t in types) RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-            var values = new Dictionary<FieldInfo, object>();
-            foreach (Type t in types)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) values[f] = f.GetValue(null);
-            return values;
-        }
-
         public static GameServer.Server Server { get { return server; } }
 
         /// <summary>
-        /// A fresh process, as far as the game can tell: the engine is reset and every static field
-        /// of the game and the stand-ins gets back the value it had before the first start.
-        /// The device's save folder is emptied unless keepSaves: a restart of the program on it.
+        /// A fresh device, as far as the game can tell: the engine is reset, every static field of
+        /// the game and the stand-ins gets back what it held before the first start, the save folder
+        /// is emptied and a new server stand-in starts.
         /// </summary>
-        public static void Fresh(bool keepSaves = false)
+        public static void Fresh()
         {
-            UnityHost.Reset();
-            Application.persistentDataPath = saves;
-            if (!keepSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
-            if (statics == null) statics = Snapshot();
-            foreach (var kv in statics) kv.Key.SetValue(null, kv.Value);
-            Debug.Out = Environment.GetEnvironmentVariable("ZOOWORLD_TEST_LOG") == null ? TextWriter.Null : Console.Out;
+            Restart();
+            if (Directory.Exists(saves)) Directory.Delete(saves, true);
             if (server != null) server.Stop();
             server = new GameServer.Server();
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -62,6 +46,47 @@ namespace ZooWorld.Tests
             string url = "http://127.0.0.1:" + port + "/";
             File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "settings.json"),
                 "{\"UpdateResUrl\":\"http://localhost/\",\"LoginServerUrl\":\"" + url + "\",\"GameServerUrl\":\"" + url + "\",\"PayServerUrl\":\"" + url + "\"}");
+        }
+
+        /// <summary>The program stops and is started anew on the same device; the server runs on.</summary>
+        public static void Restart()
+        {
+            UnityHost.Reset();
+            Application.persistentDataPath = saves;
+            Restore();
+            Debug.Out = Environment.GetEnvironmentVariable("ZOOWORLD_TEST_LOG") == null ? TextWriter.Null : Console.Out;
+        }
+
+        /// <summary>Each static field's first value, and a collection's first contents.</summary>
+        static Dictionary<FieldInfo, object> Snapshot()
+        {
+            var types = new HashSet<Type>();
+            foreach (Assembly a in new[] { typeof(Program).Assembly, typeof(UnityHost).Assembly })
+                foreach (Type t in a.GetTypes())
+                    for (Type b = t; b != null && !b.ContainsGenericParameters && b.Assembly == a; b = b.BaseType) types.Add(b);
+            foreach (Type t in types) RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            var values = new Dictionary<FieldInfo, object>();
+            foreach (Type t in types)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral)
+                    {
+                        object v = f.GetValue(null);
+                        values[f] = v is IDictionary d ? d.Keys.Cast<object>().Select(k => new DictionaryEntry(k, d[k])).ToList()
+                            : v is IList l && !(v is Array) ? l.Cast<object>().ToList() : v;
+                    }
+            return values;
+        }
+
+        static void Restore()
+        {
+            if (statics == null) statics = Snapshot();
+            foreach (var kv in statics)
+            {
+                object now = kv.Key.GetValue(null);
+                if (now is IDictionary d && kv.Value is List<DictionaryEntry> entries) { d.Clear(); foreach (var e in entries) d[e.Key] = e.Value; }
+                else if (now is IList l && !(now is Array) && kv.Value is List<object> items) { l.Clear(); foreach (object e in items) l.Add(e); }
+                else if (!kv.Key.IsInitOnly) kv.Key.SetValue(null, kv.Value);
+            }
         }
 
         /// <summary>The start command: Program.Start, then the given frames.</summary>

@@ -253,10 +253,7 @@ namespace ZooWorld.Tests
             PersistentSingleton<PurchaserManager>.Instance.BuyProductID("treasure_small");
 
             // The program stops before the server's answer arrives, then starts again.
-            Game.Fresh(keepSaves: true);
-            // The server outlives the program: the new stand-in gets the same account again.
-            Assert.Contains("\"accountName\":\"" + name + "\"", Game.Server.Handle("/login", "{}"));
-            Game.Server.CompleteTutorial(name);
+            Game.Restart();
             Game.Start();
             Assert.Equal(name, SingletonClass<AccountManager>.Instance.account.accountName);
             Assert.Equal(1, PersistentSingleton<GameManager>.Instance.setup.playCount);

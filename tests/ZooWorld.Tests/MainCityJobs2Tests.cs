@@ -1,0 +1,552 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using NORDEREN;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace ZooWorld.Tests
+{
+    /// <summary>Issue 7, jobs 6 to 10: dress-up, tasks, achievements, ranks and the shop.</summary>
+    public class MainCityJobs2Tests
+    {
+        /// <summary>A player whose tutorial is done, in the main city, and what the tests read there.</summary>
+        static class City
+        {
+            public const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
+            public const string MainUI = "Canvas/MainUI/Panel/";
+            public const string Box = "Canvas/MessageBox(Clone)/";
+
+            /// <summary>The start, the server's gifts (and what the player did before, sent to the server
+            /// as the account), the login click, and the camera's move to the city.</summary>
+            public static void Enter(int gold = 0, int treasure = 0, System.Action before = null)
+            {
+                Game.Fresh();
+                Game.Start();
+                Game.Server.CompleteTutorial();
+                Game.Server.Give(null, gold, treasure);
+                if (before != null) before();
+                Game.Click(LoginBtn);
+                Game.Frames(150);
+            }
+
+            /// <summary>A level played to its end with that score, as the level reports it: the map's next level opens.</summary>
+            public static void PlayLevel(int level, int score = 0)
+            {
+                Send("enterLevel", "{\"levelID\":\"" + level + "\"}");
+                Send("exitLevel", "{\"score\":\"" + score + "\"}");
+            }
+
+            /// <summary>Technology level 3, reached as the server's rules ask (a task done, the bisons
+            /// studied twice, the level task run), with the gold it costs beyond the task's prize of 100.</summary>
+            public static void ReachTechnology3()
+            {
+                Game.Server.Give(null, 200 + 500 + 400 + 1500 - 100);
+                Send("submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}");
+                Send("levelUpAnimal", "{\"id\":\"11\"}");
+                Send("levelUpTechnology");
+                Send("submitTask", "{\"datas\":\"[0,0,0]\",\"levelData\":\"2000\"}");
+                Send("levelUpAnimal", "{\"id\":\"11\"}");
+                Assert.Equal(0, (int)Send("levelUpTechnology")["code"]);
+            }
+
+            /// <summary>A tap on a city object, at the screen point where the camera shows it.</summary>
+            public static void Tap(string path)
+            {
+                Vector3 p = Camera.main.WorldToScreenPoint(UnityHost.FindPath(path).transform.position);
+                UnityHost.Tap(p.x, p.y);
+                Game.Frames(10);
+            }
+
+            public static bool Shown(string path) { return UnityHost.FindPath(path) != null; }
+
+            public static string Text(string path)
+            {
+                GameObject go = UnityHost.FindPath(path);
+                Assert.True(go != null, "no active object at " + path);
+                return go.GetComponent<Text>().text;
+            }
+
+            /// <summary>The active rows under a list object (rows that share a name can't be told apart by path).</summary>
+            public static List<GameObject> Rows(string list)
+            {
+                Transform t = UnityHost.FindPath(list).transform;
+                return Enumerable.Range(0, t.childCount).Select(k => t.GetChild(k).gameObject).Where(g => g.activeSelf).ToList();
+            }
+
+            public static GameObject Row(string list, int i) { return Rows(list)[i]; }
+
+            /// <summary>Whether the part at the path under the list's i-th row is shown.</summary>
+            public static bool Shown(string list, int i, string part)
+            {
+                Transform t = Row(list, i).transform.Find(part);
+                return t != null && t.gameObject.activeInHierarchy;
+            }
+
+            public static void ClickRow(string list, int i)
+            {
+                Row(list, i).GetComponent<Button>().onClick.Invoke();
+            }
+
+            /// <summary>A message to the server as the logged-in account, by a session of its own.</summary>
+            public static JsonNode Send(string message, string body = "{}")
+            {
+                AccountObj account = SingletonClass<AccountManager>.Instance.account;
+                string login = Game.Server.Handle("/login", "{\"accountName\":\"" + account.accountName + "\",\"accountId\":\"" + account.accountId + "\"}");
+                return Send("sid=" + JsonNode.Parse(login)["sign"], message, body);
+            }
+
+            static JsonNode Send(string cookie, string message, string body)
+            {
+                return JsonNode.Parse(Game.Server.Handle("/" + message, body, cookie));
+            }
+
+            /// <summary>Another player, named, with a high score on map 101 and, when given, on map 102
+            /// (the technology level-up that opens it first). Returns the account's name.</summary>
+            public static string Rival(string name, int score101, int score102 = 0)
+            {
+                JsonNode login = JsonNode.Parse(Game.Server.Handle("/login", "{}"));
+                string cookie = "sid=" + login["sign"], account = (string)login["accountName"];
+                Send(cookie, "changeName", "{\"name\":\"" + name + "\"}");
+                Send(cookie, "enterLevel", "{\"levelID\":\"1011\"}");
+                Send(cookie, "exitLevel", "{\"score\":\"" + score101 + "\"}");
+                if (score102 > 0)
+                {
+                    Game.Server.Give(account, 700);
+                    Send(cookie, "submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}");
+                    Send(cookie, "levelUpAnimal", "{\"id\":\"11\"}");
+                    Send(cookie, "levelUpTechnology", "{}");
+                    Send(cookie, "enterLevel", "{\"levelID\":\"1021\"}");
+                    Send(cookie, "exitLevel", "{\"score\":\"" + score102 + "\"}");
+                }
+                return account;
+            }
+
+            /// <summary>Binds the account to the sign-in stand-in's user.</summary>
+            public static void BindStandInUser(string account)
+            {
+                string id = account.Substring("guest".Length);
+                JsonNode login = JsonNode.Parse(Game.Server.Handle("/login", "{\"accountName\":\"" + account + "\",\"accountId\":\"" + id + "\"}"));
+                Send("sid=" + login["sign"], "bind", "{\"token\":\"" + Heater.Facebook.FBManager.StandInUser.AccessToken + "\"}");
+            }
+
+            /// <summary>The player as the server keeps it.</summary>
+            public static JsonNode Saved { get { return Send("loginGame")["p"]; } }
+        }
+
+        const string Dress = "Canvas/DressUpUI/Panel/";
+        const string DressGrid = Dress + "DressPanel/Grid";
+        const string DressRow = DressGrid + "/ItemTemplate(Clone)";
+
+        static DressUpInterface Preview { get { return Object.FindObjectOfType<ShipManager>().player.GetComponentInChildren<DressUpInterface>(); } }
+        static EffectInterface2 PreviewEffects { get { return Object.FindObjectOfType<ShipManager>().player.GetComponent<EffectInterface2>(); } }
+
+        static void OpenDressTab(string tab)
+        {
+            Game.Click(City.MainUI + "DressUpBtn");
+            Game.Frames(5);
+            Game.Click(Dress + "DressPanel/Tabs/" + tab);
+            Game.Frames(5);
+        }
+
+        // ---- job 6: dress-up ----
+
+        [Fact]
+        public void DressUpPreviewsBuysWearsAndTakesOffAnOutfit()
+        {
+            City.Enter(gold: 1000);
+            OpenDressTab("ClothBtn");
+            Assert.Equal("300", City.Text(DressRow + "/PrizePlate/PrizeText"));
+
+            Game.Click(DressRow);
+            Game.Frames(5);
+            Assert.Equal("Shirt", City.Text(Dress + "DetailPanel/Name"));
+            Assert.Equal(50201, Preview.clothAtlas);
+
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(10);
+            Assert.Equal("700", City.Text(City.MainUI + "Gold/Label"));
+            Assert.True(City.Shown(DressGrid, 0, "Toggle"));
+            Assert.False(City.Shown(DressGrid, 0, "PrizePlate"));
+            Assert.Equal(40201, (int)City.Saved["fashion"]["body"]);
+
+            Game.Click(DressRow);
+            Game.Frames(10);
+            Assert.False(City.Shown(DressGrid, 0, "Toggle"));
+            Assert.Equal(0, (int)City.Saved["fashion"]["body"]);
+            Assert.Equal(50000, Preview.clothAtlas);
+
+            Game.Click(DressRow);
+            Game.Frames(10);
+            Assert.True(City.Shown(DressGrid, 0, "Toggle"));
+            Assert.Equal(40201, (int)City.Saved["fashion"]["body"]);
+            Assert.Equal(50201, Preview.clothAtlas);
+        }
+
+        [Theory]
+        [InlineData("Panel/DetailPanel/ReturnBtn")]
+        [InlineData("Mask")]
+        public void LeavingAnUnboughtItemsDetailsRevertsThePreviewAndTheMaskThenClosesTheScreen(string back)
+        {
+            City.Enter();
+            OpenDressTab("BoardBtn");
+            Game.Click(DressRow);
+            Game.Frames(5);
+            Assert.Equal(50401, Preview.boardAtlas);
+            Assert.Equal(new[] { 90003 }, PreviewEffects.effects);
+
+            Game.Click("Canvas/DressUpUI/" + back);
+            Game.Frames(5);
+            Assert.Equal(50000, Preview.boardAtlas);
+            Assert.Equal(new[] { 90001 }, PreviewEffects.effects);
+            Assert.False(City.Shown(Dress + "DetailPanel"));
+            Assert.True(City.Shown(Dress + "DressPanel"));
+
+            Game.Click("Canvas/DressUpUI/Mask");
+            Game.Frames(5);
+            Assert.False(City.Shown("Canvas/DressUpUI"));
+        }
+
+        [Fact]
+        public void WearingAnotherItemInTheSlotTakesTheFormerOneOffItsRow()
+        {
+            City.Enter(gold: 300, treasure: 30);
+            OpenDressTab("HeadBtn");
+            Game.Click(DressRow);
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(10);
+            Assert.True(City.Shown(DressGrid, 0, "Toggle"));
+
+            City.ClickRow(DressGrid, 1);
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(10);
+
+            Assert.Equal("0", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal(40102, (int)City.Saved["fashion"]["head"]);
+            Assert.True(City.Shown(DressGrid, 1, "Toggle"));
+            Assert.False(City.Shown(DressGrid, 0, "Toggle"));
+            Assert.Equal(50102, Preview.headAtlas);
+        }
+
+        [Fact]
+        public void BuyingWithoutEnoughTreasureOffersTheTreasureShop()
+        {
+            City.Enter(treasure: 10);
+            OpenDressTab("HeadBtn");
+            City.ClickRow(DressGrid, 1);
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(5);
+            Assert.Equal("Not enough treasure. Recharge now?", City.Text(City.Box + "Content"));
+
+            Game.Click(City.Box + "SureBtn");
+            Game.Frames(5);
+
+            Assert.True(City.Shown("Canvas/RechargeUI"));
+            Assert.Equal("60", City.Text("Canvas/RechargeUI/Panel/Grid/ItemTemplate(Clone)/title"));
+            Assert.Empty((JsonArray)City.Saved["fashion"]["owers"]);
+        }
+
+        // ---- job 7: tasks ----
+
+        const string Task0 = "Canvas/TaskUI/Panel/List/Item/";
+
+        [Fact]
+        public void TaskBoardRefreshesATaskForTreasureAndGoSailsToItsMap()
+        {
+            City.Enter(treasure: 10, before: () => City.PlayLevel(1011));
+            City.Tap("City/TaskBoard");
+            Assert.Equal("Save 3 bisons", City.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("0/3", City.Text(Task0 + "infoPanel/state"));
+            Assert.False(City.Shown(Task0 + "infoPanel/freeUpdateBtn"));
+
+            Game.Click(Task0 + "infoPanel/updateBtn");
+            Game.Frames(10);
+            Assert.Equal("Run 1000 m riding a lion", City.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("0", City.Text(City.MainUI + "Treasure/Label"));
+
+            Game.Click(Task0 + "infoPanel/goBtn");
+            Game.Frames(200);
+            Assert.False(City.Shown("Canvas/TaskUI"));
+            Assert.Equal(1012, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
+        }
+
+        [Fact]
+        public void AfterTheFreeTimeATaskRefreshesForFree()
+        {
+            long start = 1800000000000;
+            Game.Fresh();
+            Game.Server.Now = () => start;
+            Game.Start();
+            Game.Server.CompleteTutorial();
+            Game.Server.Now = () => start + 31 * 60000L;
+            Game.Server.Give(null, 0, 10);
+            City.PlayLevel(1011);
+            Game.Click(City.LoginBtn);
+            Game.Frames(150);
+            City.Tap("City/TaskBoard");
+            Assert.False(City.Shown(Task0 + "infoPanel/updateBtn"));
+
+            Game.Click(Task0 + "infoPanel/freeUpdateBtn");
+            Game.Frames(10);
+
+            Assert.Equal("Run 1000 m riding a lion", City.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("10", City.Text(City.MainUI + "Treasure/Label"));
+        }
+
+        [Fact]
+        public void ADoneTasksSlotCoolsDownUntilTheCooldownIsClearedForTreasure()
+        {
+            City.Enter(treasure: 10, before: () => City.Send("submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}"));
+            City.Tap("City/TaskBoard");
+            Assert.False(City.Shown(Task0 + "infoPanel"));
+            Assert.StartsWith("00:29:", City.Text(Task0 + "cdPanel/cd"));
+            Assert.False(City.Shown("City/TaskBoard/Paper1"));
+
+            Game.Click(Task0 + "cdPanel/clearCDBtn");
+            Game.Frames(10);
+
+            Assert.Equal("Save 3 bisons", City.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("0", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.True(City.Shown("City/TaskBoard/Paper1"));
+        }
+
+        [Fact]
+        public void APaidRefreshWithoutTreasureShowsTheServersRefusalAndKeepsTheTask()
+        {
+            City.Enter(before: () => City.PlayLevel(1011));
+            City.Tap("City/TaskBoard");
+
+            Game.Click(Task0 + "infoPanel/updateBtn");
+            Game.Frames(10);
+
+            Assert.Equal(ConfigManager.Instance.getError(1003), City.Text(City.Box + "Content"));
+            Assert.Equal("Save 3 bisons", City.Text(Task0 + "infoPanel/des"));
+        }
+
+        // ---- job 8: achievements ----
+
+        const string Achievements = "Canvas/AchievementUI/Panel/Scroll/Viewport/Content";
+
+        [Fact]
+        public void AReachedAchievementsRewardIsClaimedAndItsRowShowsDone()
+        {
+            City.Enter(before: () => City.Send("submitAchievement", "{\"datas\":\"[10,49,0,0,0,0]\"}"));
+            Game.Click(City.MainUI + "AchievementBtn");
+            Game.Frames(5);
+            Assert.True(City.Shown(Achievements, 0, "getBtn"));
+            Assert.False(City.Shown(Achievements, 0, "state"));
+            Assert.False(City.Shown(Achievements, 1, "getBtn"));
+            Assert.Equal("49/50", City.Row(Achievements, 1).transform.Find("state").GetComponent<Text>().text);
+
+            Game.Click(Achievements + "/Item/getBtn");
+            Game.Frames(10);
+
+            Assert.Equal("5", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("1", City.Text("Canvas/AchievementUI/Panel/State"));
+            Assert.True(City.Shown(Achievements, 0, "completeText"));
+            Assert.False(City.Shown(Achievements, 0, "getBtn"));
+            Assert.True((bool)City.Saved["achievements"][0]["isComplete"]);
+        }
+
+        [Fact]
+        public void TheListOpensOnTheFirstClaimableRowsPageAndAClaimMovesOnToTheNext()
+        {
+            City.Enter(before: () => City.Send("submitAchievement", "{\"datas\":\"[10,0,0,0,3,0]\"}"));
+            Game.Click(City.MainUI + "AchievementBtn");
+            Game.Frames(100);
+            RectTransform content = UnityHost.FindPath(Achievements).GetComponent<RectTransform>();
+            Assert.InRange(content.anchoredPosition.y, -0.5f, 0.5f);
+
+            Game.Click(Achievements + "/Item/getBtn");
+            Game.Frames(100);
+
+            Assert.InRange(content.anchoredPosition.y, 389.5f, 390.5f);
+            Assert.True(City.Shown(Achievements, 4, "getBtn"));
+        }
+
+        // ---- job 9: ranks ----
+
+        const string Ranks = "Canvas/RankUI/Panel/";
+        const string RankRows = Ranks + "Scroll/Viewport/Content";
+
+        static string RankName(int row) { return City.Row(RankRows, row).transform.Find("PlayerName").GetComponent<Text>().text; }
+
+        /// <summary>The number that a row's image digits show.</summary>
+        static string Score(GameObject row)
+        {
+            Transform digits = row.transform.Find("Score");
+            return string.Concat(Enumerable.Range(0, digits.childCount).Select(digits.GetChild).Where(d => d.gameObject.activeSelf).Select(d => d.GetComponent<Image>().sprite.name));
+        }
+
+        [Fact]
+        public void RanksShowEachMapsBoardAndAskAnUnboundPlayerToBind()
+        {
+            City.Enter(before: () =>
+            {
+                City.PlayLevel(1011, 700);
+                City.Rival("Ann", 900);
+                City.Rival("Dee", 100, 300);
+            });
+            Game.Click(City.MainUI + "RankBtn");
+            Game.Frames(10);
+            Assert.Equal(new[] { "Ann", "", "Dee" }, new[] { RankName(0), RankName(1), RankName(2) });
+            Assert.Equal("900", Score(City.Row(RankRows, 0)));
+            Assert.Equal("Bind Facebook to join the ranking", City.Text(Ranks + "MyRank/TipDes"));
+
+            Game.Click(Ranks + "Tags/MiddleTag");
+            Game.Frames(10);
+            Assert.Equal("Dee", RankName(0));
+            Assert.Equal("300", Score(City.Row(RankRows, 0)));
+            Assert.Single(City.Rows(RankRows));
+
+            Game.Click(Ranks + "Tags/RightTag");
+            Game.Frames(10);
+            Assert.Equal("Nobody is ranked in Ice Field yet", City.Text(Ranks + "TipDes"));
+            Assert.False(City.Shown(RankRows + "/RankItem(Clone)"));
+        }
+
+        [Fact]
+        public void APlayerOnTheAccountBoundToFacebookSeesTheirOwnRank()
+        {
+            Game.Fresh();
+            Game.Start();
+            City.Rival("Bob", 900);
+            City.Rival("Cid", 800);
+            City.Rival("Eve", 700);
+            string ann = City.Rival("Ann", 500);
+            City.BindStandInUser(ann);
+            Game.Server.CompleteTutorial(ann);
+            Game.Click("Canvas/LoginUI/Panel/FbBtn");
+            Game.Frames(10);
+            Game.Click(City.Box + "SureBtn");
+            Game.Frames(20);
+            Game.Click(City.LoginBtn);
+            Game.Frames(150);
+
+            Game.Click(City.MainUI + "RankBtn");
+            Game.Frames(10);
+
+            Assert.Equal("Ann", City.Text(Ranks + "MyRank/PlayerName"));
+            Assert.Equal("4.", City.Text(Ranks + "MyRank/Rank"));
+            Assert.Equal("500", Score(UnityHost.FindPath(Ranks + "MyRank")));
+            Assert.False(City.Shown(Ranks + "MyRank/TipDes"));
+        }
+
+        // ---- job 10: the shop ----
+
+        const string Shop = "Canvas/RechargeUI/Panel/";
+        const string ShopRow = Shop + "Grid/ItemTemplate(Clone)";
+
+        /// <summary>The shop as a player short of treasure for the crown reaches it.</summary>
+        static void OpenShopFromTheCrown()
+        {
+            OpenDressTab("HeadBtn");
+            City.ClickRow(DressGrid, 1);
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(5);
+            Game.Click(City.Box + "SureBtn");
+            Game.Frames(5);
+        }
+
+        [Fact]
+        public void TheShopExchangesTreasureForGold()
+        {
+            City.Enter(gold: 5, treasure: 12);
+            OpenShopFromTheCrown();
+            Game.Click(Shop + "Tabs/GoldBtn");
+            Game.Frames(5);
+            Assert.Equal("1000", City.Text(ShopRow + "/title"));
+            Assert.Equal("10", City.Text(ShopRow + "/priceNum"));
+
+            Game.Click(ShopRow);
+            Game.Frames(10);
+
+            Assert.Equal("1005", City.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("2", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal(Color.red, City.Row(Shop + "Grid", 0).transform.Find("priceNum").GetComponent<Text>().color);
+            Assert.Contains("Got 1000 gold", Game.Screen);
+            Assert.False(City.Shown("Canvas/FullScreenMask"));
+        }
+
+        [Fact]
+        public void ExchangingWithoutEnoughTreasureOffersTheTreasureTabInstead()
+        {
+            City.Enter(treasure: 5);
+            OpenShopFromTheCrown();
+            Game.Click(Shop + "Tabs/GoldBtn");
+            Game.Click(ShopRow);
+            Game.Frames(5);
+            Assert.Equal("Not enough treasure. Recharge now?", City.Text(City.Box + "Content"));
+
+            Game.Click(City.Box + "SureBtn");
+            Game.Frames(5);
+
+            Assert.Equal("60", City.Text(ShopRow + "/title"));
+            Assert.Equal("5", City.Text(City.MainUI + "Treasure/Label"));
+        }
+
+        [Theory]
+        [InlineData(false, "treasure_small: declined", 0)]
+        [InlineData(true, "treasure_small: paid", 60)]
+        public void BuyingTreasureReachesTheServerOnlyWhenTheStorePays(bool pays, string record, int treasure)
+        {
+            City.Enter();
+            OpenShopFromTheCrown();
+            UnityEngine.Purchasing.StandInStore.Reset();
+            UnityEngine.Purchasing.StandInStore.PayNext = pays;
+
+            Game.Click(ShopRow);
+            Game.Frames(10);
+
+            Assert.Equal(new[] { record }, UnityEngine.Purchasing.StandInStore.Purchases);
+            Assert.Equal(treasure.ToString(), City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal(treasure, (int)City.Saved["treasure"]);
+            Assert.False(City.Shown("Canvas/FullScreenMask"));
+            Assert.False(PersistentSingleton<GameManager>.Instance.hasPuchaseCache());
+        }
+
+        [Fact]
+        public void ShortOfGoldBeforeTechnology3ThePromptPointsToTheTaskBoard()
+        {
+            City.Enter(gold: 100, treasure: 10);
+            OpenDressTab("HeadBtn");
+            Game.Click(DressRow);
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(5);
+            Assert.Equal("Not enough gold", City.Text(City.Box + "Content"));
+
+            Game.Click(City.Box + "ConfirmBtn");
+            Game.Frames(5);
+
+            Vector3 taskBoard = Object.FindObjectOfType<ShipManager>().taskButton.GetClickTipPos();
+            Assert.Contains(UnityHost.SceneObjects(), g => g.name == "TipArrow(Clone)" && g.activeInHierarchy && g.transform.position == taskBoard);
+            Assert.Equal("100", City.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("10", City.Text(City.MainUI + "Treasure/Label"));
+        }
+
+        [Fact]
+        public void ShortOfGoldAtTechnology3ThePromptExchangesTheMissingGoldAndTheItemCanBeBought()
+        {
+            City.Enter(gold: 100, treasure: 10, before: City.ReachTechnology3);
+            OpenDressTab("HeadBtn");
+            Game.Click(DressRow);
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(5);
+            Assert.Equal("Not enough gold. Exchange 2 treasure for the missing gold?", City.Text(City.Box + "Content"));
+            Assert.Equal(Color.red, UnityHost.FindPath(Dress + "DetailPanel/PurchseBtn/Prize").GetComponent<Text>().color);
+
+            Game.Click(City.Box + "SureBtn");
+            Game.Frames(10);
+            Assert.Equal("300", City.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("8", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal(Color.white, UnityHost.FindPath(Dress + "DetailPanel/PurchseBtn/Prize").GetComponent<Text>().color);
+
+            Game.Click(Dress + "DetailPanel/PurchseBtn");
+            Game.Frames(10);
+            Assert.Equal("0", City.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal(40101, (int)City.Saved["fashion"]["head"]);
+        }
+    }
+}
