@@ -42,14 +42,7 @@ namespace NORDEREN
 		/// </summary>
 		public void ShowFull()
 		{
-			if (!Advertisement.IsReady(fullPlacement))
-			{
-				return;
-			}
-			_isPlayingVedio = true;
-			ShowOptions options = new ShowOptions();
-			options.resultCallback = result => { _isPlayingVedio = false; };
-			Advertisement.Show(fullPlacement, options);
+			Show(fullPlacement, null, null);
 		}
 
 		/// <summary>
@@ -58,7 +51,12 @@ namespace NORDEREN
 		/// </summary>
 		public void ShowReviveVideo(UnityAction onSuccess, UnityAction onFail)
 		{
-			if (!Advertisement.IsReady(videoPlacement))
+			Show(videoPlacement, onSuccess, onFail);
+		}
+
+		void Show(string placement, UnityAction onSuccess, UnityAction onFail)
+		{
+			if (!Advertisement.IsReady(placement))
 			{
 				if (onFail != null) onFail();
 				return;
@@ -77,7 +75,7 @@ namespace NORDEREN
 					onFail();
 				}
 			};
-			Advertisement.Show(videoPlacement, options);
+			Advertisement.Show(placement, options);
 		}
 	}
 }

@@ -15,38 +15,31 @@ namespace NORDEREN
 			SetSize(size);
 			// The character's own reset, for animals whose OnEnable does not run it.
 			gameObject.SendMessage("RestVariables");
-			RigidbodyInterface body = GetComponent<RigidbodyInterface>();
-			if (body != null)
-			{
-				body.Velocity = Vector3.zero;
-				body.IsKinematic(true);
-				body.EnableBoxCollider(false);
-			}
-			MovingObject mover = GetComponent<MovingObject>();
-			if (mover != null)
-			{
-				mover.SetSpeed(0f);
-				mover.SetAccelerate(0f);
-				mover.enabled = false;
-			}
+			SetMoving(false);
 		}
 
 		public virtual void SetAsCharactor(Vector3 size)
 		{
 			SetSize(size);
+			SetMoving(true);
+		}
+
+		/// <summary>Physics, collider and mover on or off; either way standing still.</summary>
+		protected void SetMoving(bool on)
+		{
 			RigidbodyInterface body = GetComponent<RigidbodyInterface>();
 			if (body != null)
 			{
 				body.Velocity = Vector3.zero;
-				body.IsKinematic(false);
-				body.EnableBoxCollider(true);
+				body.IsKinematic(!on);
+				body.EnableBoxCollider(on);
 			}
 			MovingObject mover = GetComponent<MovingObject>();
 			if (mover != null)
 			{
 				mover.SetSpeed(0f);
 				mover.SetAccelerate(0f);
-				mover.enabled = true;
+				mover.enabled = on;
 			}
 		}
 

@@ -7,43 +7,30 @@ namespace NORDEREN
 	/// The costume effects a character shows in a level (Jetpack): InitialEffects sets the config
 	/// effectData ids it carries, and each effect kind is shown or hidden by type (-1 always on, 0
 	/// thrust, 1 glide, 2 landing dust). State only, as the engine stand-in draws nothing: which
-	/// types show, and where (Vector3.zero means on the character).
+	/// types show.
 	/// </summary>
 	public class EffectInterface : MonoBehaviour
 	{
 		public List<int> effects = new List<int>();
 		public List<int> shownTypes = new List<int>();
 
-		protected readonly Dictionary<int, Vector3> _positions = new Dictionary<int, Vector3>();
-
 		public virtual void InitialEffects(int[] ids)
 		{
 			effects = ids != null ? new List<int>(ids) : new List<int>();
 			shownTypes.Clear();
-			_positions.Clear();
 		}
 
-		/// <summary>
-		/// Shows the effects of a type at pos; one already showing keeps its place unless
-		/// vRestart is set or a new point is given.
-		/// </summary>
 		public virtual void ShowEffectsByType(int type, Vector3 pos, bool vRestart)
 		{
 			if (!shownTypes.Contains(type))
 			{
 				shownTypes.Add(type);
-				_positions[type] = pos;
-			}
-			else if (vRestart || pos != Vector3.zero)
-			{
-				_positions[type] = pos;
 			}
 		}
 
 		public virtual void HideEffectsByType(int type)
 		{
 			shownTypes.Remove(type);
-			_positions.Remove(type);
 		}
 	}
 }

@@ -14,19 +14,14 @@ namespace NORDEREN
 		protected MovingObject _movingObj;
 		protected BoxCollider2D _boxCollider2D;
 		protected bool _isDead;
-		protected bool _inited;
 
 		protected virtual void Start()
 		{
-			if (!_inited)
-			{
-				Init();
-			}
+			Init();
 		}
 
 		protected virtual void Init()
 		{
-			_inited = true;
 			_animation = GetComponent<AnimationInterface>();
 			_movingObj = GetComponent<MovingObject>();
 			_boxCollider2D = GetComponent<BoxCollider2D>();

@@ -29,7 +29,6 @@ namespace NORDEREN
 
 			if (!string.IsNullOrEmpty(www.error))
 			{
-				state.error = www.error;
 				if (onError != null)
 				{
 					onError(state);

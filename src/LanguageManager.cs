@@ -87,8 +87,8 @@ namespace NORDEREN
 		{
 			LanguageService.Instance.Language = language;
 			UIManager.Instance ().SetLanguageTexts ();
-			// Only finds active objects, so inactive texts and sprites keep the old language until
-			// they refresh themselves.
+			// Only finds active objects; inactive texts and sprites outside the canvas (which
+			// SetLanguageTexts covers) keep the old language until they refresh themselves.
 			LanguageText[] LanguageTexts = GameObject.FindObjectsOfType<LanguageText> ();
 			for (int i = 0; i < LanguageTexts.Length; i++) {
 				LanguageTexts [i].OnChangeLanguage ();

@@ -109,7 +109,6 @@ namespace NORDEREN
 		protected bool _guidePaused;
 		protected bool _gameOverShown;
 		protected int _revives;
-		protected int _dodgedMissiles;
 		protected Camera _camera;
 		protected LevelPreLoader _preLoader;
 		protected AnimalPreLoadPooler _animalPooler;
@@ -881,10 +880,12 @@ namespace NORDEREN
 			OnDestroyed();
 		}
 
-		/// <summary>A missile passed by a character of that species (0 the hero) without hitting it.</summary>
+		/// <summary>
+		/// A missile passed by a character of that species (0 the hero) without hitting it; no task
+		/// or achievement counts dodges.
+		/// </summary>
 		public void AddDodgeMissile(int speciesID)
 		{
-			_dodgedMissiles++;
 		}
 
 		/// <summary>The ridden animal counts what it destroys, for its gold on dismount.</summary>

@@ -45,8 +45,6 @@ namespace NORDEREN
 
 		public bool isDead;
 
-		protected int _speciesID;
-		protected bool _isDaddy;
 		protected bool _isRided;
 		protected bool _isRiding;
 		protected bool _grounded;
@@ -59,18 +57,10 @@ namespace NORDEREN
 		protected EffectInterface _effectInterface;
 
 		/// <summary>0 for the hero, the species id for an animal.</summary>
-		public int SpeciesID
-		{
-			get { return _speciesID; }
-			set { _speciesID = value; }
-		}
+		public int SpeciesID { get; set; }
 
 		/// <summary>"Daddy": nothing that touches the character hurts it.</summary>
-		public bool IsDaddy
-		{
-			get { return _isDaddy; }
-			set { _isDaddy = value; }
-		}
+		public bool IsDaddy { get; set; }
 
 		public bool IsRided
 		{
@@ -164,7 +154,7 @@ namespace NORDEREN
 		protected virtual void RestVariables()
 		{
 			isDead = false;
-			_isDaddy = false;
+			IsDaddy = false;
 			_isRided = false;
 			_isRiding = false;
 			Rider = null;

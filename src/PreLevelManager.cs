@@ -18,13 +18,11 @@ namespace NORDEREN
 	public class PreLevelManager : PersistentSingleton<PreLevelManager>
 	{
 		protected bool _prepareFinish;
-		protected int _levelID;
 		protected readonly List<int> _animalIDs = new List<int>();
 
 		public void LoadPreAnimal(int levelID)
 		{
 			_prepareFinish = false;
-			_levelID = levelID;
 			_animalIDs.Clear();
 			_animalIDs.AddRange(FindLevelAnimals(levelID));
 			if (_animalIDs.Count == 0)

@@ -10,6 +10,5 @@ namespace NORDEREN
 		public string url = string.Empty;
 		public List<byte> bytes = new List<byte>();
 		public object userData;
-		public string error;
 	}
 }

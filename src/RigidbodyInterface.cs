@@ -53,17 +53,6 @@ namespace NORDEREN
 			}
 		}
 
-		/// <summary>
-		/// The collider's bounds, or a point at the object's position when there is none.
-		/// </summary>
-		public Bounds ColliderBounds
-		{
-			get
-			{
-				return InternalBoxCollider2D != null ? InternalBoxCollider2D.bounds : new Bounds(transform.position, Vector3.zero);
-			}
-		}
-
 		public virtual void AddForce(Vector3 force)
 		{
 			if (InternalRigidBody2D != null)

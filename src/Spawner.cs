@@ -31,8 +31,8 @@ namespace NORDEREN
 		/// <summary>
 		/// Places a pooled object at spawnPosition and activates it, or returns null: no free object,
 		/// the game not in progress, before InitialDelay seconds since the spawner woke or before
-		/// the score reaches MinSpawnDistance. With triggerObjectActivation, its PoolableObject hears
-		/// OnSpawnComplete and its ReactivateOnSpawn children come back on.
+		/// the score reaches MinSpawnDistance. With triggerObjectActivation, its ReactivateOnSpawn
+		/// children come back on.
 		/// </summary>
 		protected virtual GameObject Spawn(Vector3 spawnPosition, bool triggerObjectActivation = true)
 		{
@@ -62,11 +62,6 @@ namespace NORDEREN
 
 			if (triggerObjectActivation)
 			{
-				PoolableObject poolable = nextGameObject.GetComponent<PoolableObject>();
-				if (poolable != null)
-				{
-					poolable.TriggerOnSpawnComplete();
-				}
 				foreach (Transform child in nextGameObject.transform)
 				{
 					ReactivateOnSpawn reactivate = child.GetComponent<ReactivateOnSpawn>();

@@ -5,9 +5,10 @@ namespace NORDEREN
 {
 	/// <summary>
 	/// Reads typed values from a stream in BitConverter byte order. Each Read returns the number
-	/// of bytes read, 0 or less when the stream ran short.
+	/// of bytes read, 0 or less when the stream ran short. How a string is sent is the
+	/// subclass's (HttpStreamHandle).
 	/// </summary>
-	public class StreamHandle
+	public abstract class StreamHandle
 	{
 		protected Stream m_stream;
 
@@ -49,21 +50,6 @@ namespace NORDEREN
 			return ret;
 		}
 
-		/// <summary>
-		/// A 4-byte length followed by that many UTF-8 bytes.
-		/// </summary>
-		public virtual int Read(ref string value)
-		{
-			int len = 0;
-			int ret = Read(ref len);
-			if (ret <= 0 || len < 0)
-			{
-				return 0;
-			}
-			byte[] b = new byte[len];
-			ret += Read(b);
-			value = System.Text.Encoding.UTF8.GetString(b);
-			return ret;
-		}
+		public abstract int Read(ref string value);
 	}
 }

@@ -58,7 +58,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IStoreListener
@@ -92,7 +91,6 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             products.Add(new ProductDefinition(id, storeIDs == null ? id : storeIDs.For(StandInStore.StoreName, id), type));
@@ -132,7 +130,6 @@ namespace UnityEngine.Purchasing
         internal StandInStore(IStoreListener listener) { this.listener = listener; }
 
         public ProductCollection products { get { return _products; } }
-        public void InitiatePurchase(string productId) { InitiatePurchase(_products.WithID(productId)); }
 
         public void InitiatePurchase(Product product)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio: AudioClip (a blank clip for missing sound: no samples, length 0),
-// AudioSource and AudioListener. State only: what is set and what plays; no sound is made. A source
+// and AudioSource. State only: what is set and what plays; no sound is made. A source
 // plays from Play until Stop, or until its clip's length has passed unless it loops.
 namespace UnityEngine
 {
@@ -19,11 +19,5 @@ namespace UnityEngine
         public bool isPlaying { get { return playing && (loop || Time.time - startedAt < (clip != null ? clip.length : 0f)); } }
         public void Play() { playing = true; startedAt = Time.time; }
         public void Stop() { playing = false; }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-        public static bool pause;
     }
 }

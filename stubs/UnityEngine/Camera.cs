@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public RenderTexture targetTexture;

@@ -10,19 +10,14 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public bool CompareTag(string t) { return gameObject.tag == t; }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -51,18 +46,12 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return UnityHost.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)UnityHost.Call(this, methodName, null)); }
         public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine((IEnumerator)UnityHost.Call(this, methodName, new[] { value })); }
         public void StopCoroutine(IEnumerator routine) { UnityHost.StopCoroutines(this, c => c.Runs(routine)); }
-        public void StopCoroutine(Coroutine routine) { UnityHost.StopCoroutines(this, c => c == routine); }
-        public void StopCoroutine(string methodName) { UnityHost.StopCoroutines(this, c => c.method == methodName); }
         public void StopAllCoroutines() { UnityHost.StopCoroutines(this, c => true); }
 
-        public void Invoke(string methodName, float time) { UnityHost.Invoke(this, methodName, time, -1); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { UnityHost.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { UnityHost.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { UnityHost.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return UnityHost.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { UnityHost.Invoke(this, methodName, time); }
+        public void CancelInvoke() { UnityHost.CancelInvoke(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }

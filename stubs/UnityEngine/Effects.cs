@@ -15,7 +15,6 @@ namespace UnityEngine
             isPlaying = true;
             if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.isPlaying = true;
         }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Animator : Behaviour

@@ -19,10 +19,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform), true) { }
-        public GameObject(string name, params Type[] components) : this(name, typeof(Transform), true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, Type transformType, bool place)
         {
@@ -110,13 +106,11 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type) { return (Component)GetComponentsInChildren(type, false).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
@@ -144,8 +138,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in components.ToList())
@@ -154,25 +146,10 @@ namespace UnityEngine
 
         // ---- find ----
 
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.TrimStart('/').Split('/');
-            foreach (GameObject go in UnityHost.SceneObjects())
-            {
-                if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
-                Transform t = go.transform;
-                bool match = true;
-                for (int i = parts.Length - 2; i >= 0 && match; i--) { t = t.parent; match = t != null && t.name == parts[i]; }
-                if (match) return go;
-            }
-            return null;
-        }
-
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return UnityHost.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     }
 }

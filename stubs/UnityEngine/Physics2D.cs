@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public Rigidbody2D() { Physics2D.Track(this); }
 
-        public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
         public void AddForce(Vector2 f, ForceMode2D mode) { if (mode == ForceMode2D.Impulse) velocity += f / mass; else force += f; }
 
         internal bool dynamic { get { return !isKinematic; } }
@@ -110,8 +109,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider, otherCollider;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit2D
@@ -119,7 +116,6 @@ namespace UnityEngine
         public Collider2D collider;
         public float distance;
         public Vector2 point;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -247,12 +243,6 @@ namespace UnityEngine
             }
             t = tmin;
             return true;
-        }
-
-        /// <summary>The first live collider whose bounds hold the point (what a Lean-style tap selects).</summary>
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            return colliders.FirstOrDefault(c => c.live && (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.Contains(new Vector3(point.x, point.y, c.bounds.center.z)));
         }
     }
 }

@@ -15,12 +15,10 @@ namespace UnityEngine
         public Color color { get { return (Color)values["_Color"]; } set { values["_Color"] = value; } }
         public bool HasProperty(string name) { return values.ContainsKey(name); }
         public void SetFloat(string name, float value) { values[name] = value; }
-        public float GetFloat(string name) { return values.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
         Material _material;

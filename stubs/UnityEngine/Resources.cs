@@ -56,19 +56,7 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Every prefab in the folder (sorted by name), or the one named so.</summary>
-        public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) { T one = Load<T>(path); return one == null ? new T[0] : new[] { one }; }
-            return Directory.GetFiles(dir, "*.prefab.json").OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load<T>(path.TrimEnd('/') + "/" + Path.GetFileName(f).Replace(".prefab.json", ""))).Where(o => o != null).ToArray();
-        }
-
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-        public static void UnloadAsset(Object asset) { }
     }
 
     /// <summary>A bundle here is a view file's bytes: its main asset is the prefab they describe.</summary>
@@ -76,31 +64,15 @@ namespace UnityEngine
     {
         public Object mainAsset { get; private set; }
         public static AssetBundle LoadFromMemory(byte[] data) { return new AssetBundle { mainAsset = ViewLoader.LoadPrefab(Encoding.UTF8.GetString(data)) }; }
-        public Object LoadAsset(string name) { return mainAsset; }
-        public T LoadAsset<T>(string name) where T : Object { return mainAsset as T; }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
-        static Scene active;
-
-        public static Scene GetActiveScene() { return active; }
-
         /// <summary>As in Unity, the load happens at the start of the next frame.</summary>
         public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName)._progress = 0.9f; }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex.ToString()); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -115,7 +87,6 @@ namespace UnityEngine.SceneManagement
         {
             string file = Path.Combine(Resources.Root, "Scenes", sceneName + ".scene.json");
             if (!File.Exists(file)) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: no " + file); return; }
-            active = new Scene { name = sceneName };
             UnityHost.SwapScene(ViewLoader.LoadScene(File.ReadAllText(file)));
         }
     }

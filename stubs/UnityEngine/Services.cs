@@ -1,9 +1,8 @@
 // Stand-in for Unity's Time (simulated: each frame advances by UnityHost.FrameStep), Debug (to
-// stdout), Application, PlayerPrefs (kept in a file under persistentDataPath) and Screen.
+// stdout), Application and Screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime { get { return deltaTime; } }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; internal set; }
     }
@@ -27,25 +25,19 @@ namespace UnityEngine
         public static readonly List<string> Errors = new List<string>();
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { lock (Errors) Errors.Add(Convert.ToString(message)); Write("Error: ", message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { LogError(e.ToString()); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
 
         static void Write(string prefix, object message) { Out?.WriteLine("[log] " + prefix + message); }
     }
 
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { BelowNormal = 1, High = 4 }
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        Arabic, Chinese, English, French, German, Italian, Japanese, Portuguese, Russian, Spanish, Thai, ChineseSimplified, ChineseTraditional
     }
 
     public static class Application
@@ -54,7 +46,7 @@ namespace UnityEngine
 
         public static int targetFrameRate = -1;
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.BelowNormal;
-        /// <summary>Stand-in: set by the host (ZOOWORLD_LANGUAGE) or a test.</summary>
+        /// <summary>Stand-in: the device's language is English.</summary>
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         /// <summary>Stand-in API: the URLs the game asked to open.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -71,7 +63,7 @@ namespace UnityEngine
                 Directory.CreateDirectory(_persistent);
                 return _persistent;
             }
-            set { _persistent = value; PlayerPrefs.Reload(); }
+            set { _persistent = value; }
         }
 
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
@@ -82,49 +74,11 @@ namespace UnityEngine
             string path = Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename);
             File.WriteAllBytes(path, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
         }
-
-        public static void Quit() { UnityHost.quit = true; }
-    }
-
-    public static class PlayerPrefs
-    {
-        static Dictionary<string, JsonElement> values;
-
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
-
-        internal static void Reload() { values = null; }
-
-        static Dictionary<string, JsonElement> Values
-        {
-            get
-            {
-                if (values == null)
-                    values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
-                return values;
-            }
-        }
-
-        static void Set(string key, object v) { Values[key] = JsonSerializer.SerializeToElement(v); Save(); }
-
-        public static void SetInt(string key, int v) { Set(key, v); }
-        public static void SetFloat(string key, float v) { Set(key, v); }
-        public static void SetString(string key, string v) { Set(key, v); }
-        public static int GetInt(string key, int d = 0) { return Values.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : d; }
-        public static float GetFloat(string key, float d = 0) { return Values.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : d; }
-        public static string GetString(string key, string d = "") { return Values.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.String ? e.GetString() : d; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
-        public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
     }
 
     public static class Screen
     {
         public static int width = 1280;
         public static int height = 720;
-        public static float dpi = 160;
-        public static int sleepTimeout;
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture2D : Texture
     {
@@ -26,8 +26,6 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
         public void Apply() { }
 
         /// <summary>Reads from the screen, which is blank here: the area becomes opaque black.</summary>

@@ -23,7 +23,6 @@ namespace UnityEngine
             children.AddRange(old.children);
             old.children.Clear();
             if (old._parent != null) { int i = old._parent.children.IndexOf(old); old._parent.children[i] = this; _parent = old._parent; }
-            else UnityHost.ReplaceRoot(old.gameObject, this);
         }
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
@@ -73,11 +72,7 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
@@ -91,15 +86,10 @@ namespace UnityEngine
 
         public void Translate(Vector3 t) { position += rotation * t; }
         public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : rotation * t; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 euler, Space relativeTo) { if (relativeTo == Space.World) rotation = Quaternion.Euler(euler) * rotation; else Rotate(euler); }
 
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
         public void SetSiblingIndex(int i) { if (_parent == null) return; _parent.children.Remove(this); _parent.children.Insert(Mathf.Clamp(i, 0, _parent.children.Count), this); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         /// <summary>Finds a descendant by a path of names ("a/b/c"), active or not.</summary>
         public Transform Find(string path)
@@ -114,8 +104,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string path) { return Find(path); }
-
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
     }
 
     public enum Space { World, Self }

@@ -25,10 +25,7 @@ namespace UnityEngine
         public int left, right, top, bottom;
     }
 
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-    }
+    public class CanvasGroup : Behaviour { }
 
     /// <summary>A rectangle in its parent's rectangle: anchors, pivot and size; anchoredPosition
     /// and the offsets are read and written through localPosition, as Unity does.</summary>

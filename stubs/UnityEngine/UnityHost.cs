@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         /// <summary>Simulated seconds per frame (FixedUpdate runs once a frame).</summary>
         public static float FrameStep = 0.02f;
-        internal static bool quit;
 
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
@@ -33,13 +32,12 @@ namespace UnityEngine
         /// <summary>A host tap at a screen point, sent between the frame it went down and the frame it comes up (Lean's taps).</summary>
         public static event Action<Vector2> Tapped;
 
-        class Invocation { public MonoBehaviour target; public string method; public float due, repeat; }
+        class Invocation { public MonoBehaviour target; public string method; public float due; }
 
         // ---- the scene ----
 
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) { roots.Remove(go); }
-        internal static void ReplaceRoot(GameObject go, Transform t) { }
 
         /// <summary>Every object in the scene, roots first and then depth first, active or not.</summary>
         public static IEnumerable<GameObject> SceneObjects()
@@ -179,21 +177,19 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(MonoBehaviour mb, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour mb, string method, float time)
         {
-            invokes.Add(new Invocation { target = mb, method = method, due = Time.time + time, repeat = repeat });
+            invokes.Add(new Invocation { target = mb, method = method, due = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.target == mb && i.method == method); }
+        internal static void CancelInvoke(MonoBehaviour mb) { invokes.RemoveAll(i => i.target == mb); }
 
         static void RunInvokes()
         {
             foreach (Invocation i in invokes.Where(i => i.due <= Time.time).ToList())
             {
-                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
-                if (i.target.destroyed) { invokes.Remove(i); continue; }
-                if (i.target.isActiveAndEnabled || i.repeat <= 0) Call(i.target, i.method, null);
+                invokes.Remove(i);
+                if (!i.target.destroyed) Call(i.target, i.method, null);
             }
         }
 
@@ -286,7 +282,7 @@ namespace UnityEngine
             }
         }
 
-        public static void RunFrames(int n) { for (int i = 0; i < n && !quit; i++) Frame(); }
+        public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
         public static void RunSeconds(float s) { RunFrames(Mathf.CeilToInt(s / FrameStep)); }
 
         /// <summary>Destroys every object and clears the loop's state and the simulated clock (tests).</summary>
@@ -299,7 +295,6 @@ namespace UnityEngine
             Random.InitState(12345);
             lock (Debug.Errors) Debug.Errors.Clear();
             Input.Clear();
-            quit = false;
         }
 
         // ---- host input ----
@@ -381,13 +376,11 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>A touch at a screen point on the game world: down for one frame, then the tap (Tapped) and up for the next.</summary>
+        /// <summary>A touch at a screen point on the game world: a frame, then the tap (Tapped) and one more frame.</summary>
         public static void Tap(float x, float y)
         {
             var p = new Vector2(x, y);
-            Input.PressPointer(p);
             Frame();
-            Input.ReleasePointer(p);
             try { Tapped?.Invoke(p); } catch (Exception e) { Debug.LogException(e); }
             Frame();
         }
@@ -459,7 +452,7 @@ namespace UnityEngine
                 default: output.WriteLine("unknown command: " + line); return true;
             }
             output.WriteLine("ok " + a[0] + " (frame " + Time.frameCount + ", time " + Time.time.ToString("F2", CultureInfo.InvariantCulture) + ")");
-            return !quit;
+            return true;
         }
 
         public static void RunStdin(TextReader input, TextWriter output)

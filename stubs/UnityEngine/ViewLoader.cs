@@ -87,23 +87,13 @@ namespace UnityEngine
             if (spec.TryGetProperty("scale", out JsonElement sc)) t.localScale = (Vector3)Convert(sc, typeof(Vector3), null, null, 0);
             for (int i = 0; i < comps.Count; i++)
             {
-                Component c = Attach(go, compTypes[i]);
+                Component c = go.AddComponent(compTypes[i]);
                 if (c is Behaviour b && comps[i].TryGetProperty("enabled", out JsonElement en)) b.SetEnabledRaw(en.GetBoolean());
                 pending.Add(new Pending { comp = c, spec = comps[i] });
             }
             if (spec.TryGetProperty("children", out JsonElement children))
                 foreach (JsonElement child in children.EnumerateArray()) Build(child, go.transform, pending);
             return go;
-        }
-
-        static Component Attach(GameObject go, Type type)
-        {
-            if (typeof(Transform).IsAssignableFrom(type)) return type.IsInstanceOfType(go.transform) ? go.transform : go.AddComponent(type);
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (go.GetComponent(r.type) == null) Attach(go, r.type);
-            var c = (Component)Activator.CreateInstance(type, true);
-            go.Attach(c);
-            return c;
         }
 
         static void Fill(Component comp, JsonElement spec, GameObject root, int depth)
@@ -153,7 +143,7 @@ namespace UnityEngine
             var go = new GameObject(name, rect ? RectType : typeof(Transform), false);
             go.transform.SetParentRaw(owner.transform);
             if (t == typeof(GameObject)) return go;
-            Component c = Attach(go, t);
+            Component c = go.AddComponent(t);
             if (!(c is Transform)) Fill(c, default(JsonElement), root, depth + 1);
             return c;
         }

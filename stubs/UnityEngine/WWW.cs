@@ -23,8 +23,6 @@ namespace UnityEngine
         public Dictionary<string, string> responseHeaders { get; private set; }
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -81,7 +79,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { task.Wait(); return _error; } }
         public byte[] bytes { get { task.Wait(); return _bytes; } }
@@ -93,14 +90,7 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-        public Dictionary<string, string> headers = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-        public byte[] data
-        {
-            get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
-        }
     }
 }

@@ -24,26 +24,11 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float seconds) { until = Time.unscaledTime + seconds; }
-        public override bool keepWaiting { get { return Time.unscaledTime < until; } }
-    }
-
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal float _progress;
         internal Action onActivate;
         public bool allowSceneActivation = true;
-        public int priority;
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : _progress; } }
     }
@@ -52,7 +37,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingFor;
         internal float waitUntil;
@@ -62,9 +46,6 @@ namespace UnityEngine
         {
             this.owner = owner;
             stack.Push(routine);
-            string n = routine.GetType().Name;
-            int lt = n.IndexOf('<'), gt = n.IndexOf('>');
-            method = lt >= 0 && gt > lt ? n.Substring(lt + 1, gt - lt - 1) : n;
         }
 
         internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }

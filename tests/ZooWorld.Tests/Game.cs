@@ -89,6 +89,40 @@ namespace ZooWorld.Tests
             }
         }
 
+        public const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
+
+        /// <summary>
+        /// A fresh start (after what `beforeStart` sets on the fresh device) of a player whose tutorial
+        /// is done on the server, with the gold and treasure given there (and whatever `before` sends
+        /// there), then the login click and the frames.
+        /// </summary>
+        public static void EnterCity(int gold = 0, int treasure = 0, Action before = null, int frames = 20, Action beforeStart = null)
+        {
+            Fresh();
+            if (beforeStart != null) beforeStart();
+            Start();
+            server.CompleteTutorial();
+            server.Give(null, gold, treasure);
+            if (before != null) before();
+            Login(frames);
+        }
+
+        /// <summary>The login click on LoginUI, then the frames, to MainUI.</summary>
+        public static void Login(int frames = 20)
+        {
+            Click(LoginBtn);
+            Frames(frames);
+            Assert.Contains("MainUI", Screen);
+        }
+
+        /// <summary>A message to the server as the logged-in player, in the game's own session; it must succeed.</summary>
+        public static string Send(string message, string body = "{}")
+        {
+            string reply = server.Handle(message, body, "sid=" + SingletonClass<AccountManager>.Instance.account.sign);
+            Assert.True(reply.Contains("\"code\":0"), message + " " + body + " -> " + reply);
+            return reply;
+        }
+
         /// <summary>The start command: Program.Start, then the given frames.</summary>
         public static void Start(int frames = 300)
         {
@@ -104,6 +138,23 @@ namespace ZooWorld.Tests
         {
             string why = UnityHost.Click(path);
             Assert.True(why == null, why);
+        }
+
+        /// <summary>A tap at the screen point where the camera shows the object at the path (the typed `tap X Y`).</summary>
+        public static void TapOn(string path)
+        {
+            GameObject obj = UnityHost.FindPath(path);
+            Assert.True(obj != null, "no active object at " + path);
+            Vector3 p = Camera.main.WorldToScreenPoint(obj.transform.position);
+            UnityHost.Tap(p.x, p.y);
+        }
+
+        /// <summary>The text that the Text at the path shows.</summary>
+        public static string Text(string path)
+        {
+            GameObject obj = UnityHost.FindPath(path);
+            Assert.True(obj != null, "no active object at " + path);
+            return obj.GetComponent<UnityEngine.UI.Text>().text;
         }
     }
 }

@@ -15,21 +15,13 @@ namespace ZooWorld.Tests
     /// </summary>
     static class LevelRun
     {
-        public const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
-
         public static LevelManager Level { get { return LevelManager.Instance; } }
         public static PlayableCharactor Hero { get { return Level.CurrentPlayableCharacter; } }
 
         /// <summary>The start, a login, then the first level entered from the main city by a tap on the ship.</summary>
         public static void EnterFromCity(int gold = 0, int pet = 0)
         {
-            Game.Fresh();
-            UnityEngine.Random.InitState(1);
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            if (gold > 0) Game.Server.Give(null, gold);
-            Game.Click(LoginBtn);
-            Game.Frames(200);
+            Game.EnterCity(gold, beforeStart: () => UnityEngine.Random.InitState(1), frames: 200);
             if (pet != 0)
             {
                 PersistentSingleton<NetManager>.Instance.sendBuyPetMessage(pet);
@@ -37,7 +29,7 @@ namespace ZooWorld.Tests
                 PersistentSingleton<NetManager>.Instance.sendUsePetMessage(pet);
                 Game.Frames(20);
             }
-            TapWorld(UnityHost.FindPath("City/Ship").transform.position);
+            Game.TapOn("City/Ship");
             WaitForLevel();
         }
 
@@ -47,19 +39,13 @@ namespace ZooWorld.Tests
             Game.Fresh();
             UnityEngine.Random.InitState(7);
             Game.Start();
-            Game.Click(LoginBtn);
+            Game.Click(Game.LoginBtn);
             WaitForLevel();
         }
 
         public static void WaitForLevel()
         {
             Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<LevelManager>() != null && Level.status == LevelManager.GameStatus.GameInProgress && Hero != null, 30), "the level did not start");
-        }
-
-        public static void TapWorld(Vector3 world)
-        {
-            Vector3 s = Camera.main.WorldToScreenPoint(world);
-            UnityHost.Tap(s.x, s.y);
         }
 
         /// <summary>A virtual button held for the frames, then let go (the "press", "frames", "release" commands).</summary>
@@ -118,12 +104,29 @@ namespace ZooWorld.Tests
             return obj;
         }
 
-        /// <summary>Runs until the hero has died and the revive offer (or the results) is up.</summary>
-        public static void DieOnANet()
+        /// <summary>Runs until the hero has died on a net and the screen (the revive offer or the results) is up.</summary>
+        public static void DieOnANet(string screen)
         {
             PutInPlay("Nets", Hero.transform.position.x + 3, -1.8f);
             Assert.True(Until(() => Hero.isDead, 3), "the net did not kill the hero");
             Assert.Equal(LevelManager.GameStatus.GameOver, Level.status);
+            Assert.True(Until(() => OnScreen(screen), 10), "no " + screen);
+        }
+
+        /// <summary>The button that leaves the level, then frames until the city's MainUI is up.</summary>
+        public static void Home(string button)
+        {
+            Click(button);
+            Assert.True(Until(() => OnScreen("Canvas/MainUI"), 20), "not back in the city");
+        }
+
+        /// <summary>The button that plays the level again, then frames until it has been left and started anew.</summary>
+        public static void Replay(string button)
+        {
+            LevelManager first = Level;
+            Click(button);
+            Assert.True(Until(() => first == null, 20), "the level was not left");
+            WaitForLevel();
         }
     }
 
@@ -187,8 +190,7 @@ namespace ZooWorld.Tests
         {
             LevelRun.EnterFromCity();
             Assert.True(LevelRun.Until(() => Level.gold >= 2, 20));
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(ReviveUI), 10), "no revive offered");
+            LevelRun.DieOnANet(ReviveUI);
             Assert.Contains("\"200\"", Game.Screen);
 
             LevelRun.Click(ReviveUI + "/CloseBtn");
@@ -199,8 +201,7 @@ namespace ZooWorld.Tests
             Assert.Equal((int)Level.gold, LevelRun.Digits(GameOverUI + "/Panel/Gold"));
             int gold = (int)Level.gold;
 
-            LevelRun.Click(GameOverUI + "/Panel/HomeBtn");
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen("Canvas/MainUI"), 20), "not back in the city");
+            LevelRun.Home(GameOverUI + "/Panel/HomeBtn");
             Assert.Equal(gold, PersistentSingleton<GameManager>.Instance.player.gold);
             Assert.Contains("\"" + gold + "\"", Game.Screen);
         }
@@ -210,8 +211,7 @@ namespace ZooWorld.Tests
         {
             LevelRun.EnterFromCity(gold: 500);
             Game.Frames(100);
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(ReviveUI), 10));
+            LevelRun.DieOnANet(ReviveUI);
             LevelRun.Click(ReviveUI + "/ReviveBtn_Gold");
             Game.Frames(5);
             Assert.Equal(LevelManager.GameStatus.GameInProgress, Level.status);
@@ -220,12 +220,10 @@ namespace ZooWorld.Tests
             Assert.True(LevelRun.Until(() => Hero.DistanceToTheGround == 0, 5));
 
             Game.Frames(100);
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(GameOverUI), 10), "no results after the second death");
+            LevelRun.DieOnANet(GameOverUI);
             Assert.False(LevelRun.OnScreen(ReviveUI));
             int gold = (int)Level.gold;
-            LevelRun.Click(GameOverUI + "/Panel/HomeBtn");
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen("Canvas/MainUI"), 20));
+            LevelRun.Home(GameOverUI + "/Panel/HomeBtn");
             Assert.Equal(500 - 200 + gold, PersistentSingleton<GameManager>.Instance.player.gold);
         }
 
@@ -234,18 +232,15 @@ namespace ZooWorld.Tests
         {
             LevelRun.EnterFromCity(gold: 500);
             Game.Frames(100);
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(ReviveUI), 10));
+            LevelRun.DieOnANet(ReviveUI);
             LevelRun.Click(ReviveUI + "/ReviveBtn_Free");
             Assert.True(LevelRun.Until(() => Level.status == LevelManager.GameStatus.GameInProgress, 5), "not revived");
             Assert.False(Hero.isDead);
 
             Game.Frames(100);
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(GameOverUI), 10));
+            LevelRun.DieOnANet(GameOverUI);
             int gold = (int)Level.gold;
-            LevelRun.Click(GameOverUI + "/Panel/HomeBtn");
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen("Canvas/MainUI"), 20));
+            LevelRun.Home(GameOverUI + "/Panel/HomeBtn");
             Assert.Equal(500 + gold, PersistentSingleton<GameManager>.Instance.player.gold);
         }
 
@@ -254,8 +249,7 @@ namespace ZooWorld.Tests
         {
             LevelRun.EnterFromCity();
             Game.Frames(100);
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(ReviveUI), 10));
+            LevelRun.DieOnANet(ReviveUI);
             LevelRun.Click(ReviveUI + "/ReviveBtn_Gold");
             Assert.Contains("MessageBox", Game.Screen);
             Game.Frames(400);
@@ -270,13 +264,9 @@ namespace ZooWorld.Tests
         {
             LevelRun.EnterFromCity();
             Game.Frames(100);
-            LevelRun.DieOnANet();
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(ReviveUI), 10));
+            LevelRun.DieOnANet(ReviveUI);
             LevelRun.Click(ReviveUI + "/CloseBtn");
-            LevelManager first = Level;
-            LevelRun.Click(GameOverUI + "/Panel/RestartBtn");
-            Assert.True(LevelRun.Until(() => first == null, 20), "the level was not left");
-            LevelRun.WaitForLevel();
+            LevelRun.Replay(GameOverUI + "/Panel/RestartBtn");
             Assert.Equal(1011, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
             Assert.False(Hero.isDead);
             Assert.True(Level.score < 50);
@@ -314,17 +304,13 @@ namespace ZooWorld.Tests
         {
             LevelRun.EnterFromCity();
             Game.Frames(100);
-            LevelManager first = Level;
             LevelRun.Click("Canvas/LevelUI/Panel/PauseBtn");
-            LevelRun.Click("Canvas/PauseUI/RestartBtn");
-            Assert.True(LevelRun.Until(() => first == null, 20), "the level was not left");
-            LevelRun.WaitForLevel();
+            LevelRun.Replay("Canvas/PauseUI/RestartBtn");
             Assert.Equal(1f, Time.timeScale);
 
             Game.Frames(100);
             LevelRun.Click("Canvas/LevelUI/Panel/PauseBtn");
-            LevelRun.Click("Canvas/PauseUI/HomeBtn");
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen("Canvas/MainUI"), 20), "not back in the city");
+            LevelRun.Home("Canvas/PauseUI/HomeBtn");
         }
 
         static string Text(string key) { return PersistentSingleton<LanguageManager>.Instance.getLanguage(key); }
@@ -372,10 +358,7 @@ namespace ZooWorld.Tests
             Assert.True(LevelRun.Until(() => LevelRun.OnScreen(GameOverUI), 10), "no results");
             Assert.False(LevelRun.OnScreen(ReviveUI));
             Assert.False(LevelRun.OnScreen(GameOverUI + "/Panel/HomeBtn"));
-            LevelManager first = Level;
-            LevelRun.Click(GameOverUI + "/Panel/RestartBtn_Guide");
-            Assert.True(LevelRun.Until(() => first == null, 20), "the level was not left");
-            LevelRun.WaitForLevel();
+            LevelRun.Replay(GameOverUI + "/Panel/RestartBtn_Guide");
             Assert.Equal(2011, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
             GuideStep("GuideLevel1");
         }
@@ -412,8 +395,7 @@ namespace ZooWorld.Tests
 
             int cages = Level.PrizeCage;
             LevelRun.Click("Canvas/LevelUI/Panel/PauseBtn");
-            LevelRun.Click("Canvas/PauseUI/HomeBtn");
-            Assert.True(LevelRun.Until(() => LevelRun.OnScreen("Canvas/MainUI"), 20));
+            LevelRun.Home("Canvas/PauseUI/HomeBtn");
             Assert.Equal(cages, PersistentSingleton<GameManager>.Instance.player.treasure);
         }
 

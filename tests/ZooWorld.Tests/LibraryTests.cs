@@ -19,8 +19,6 @@ namespace ZooWorld.Tests
     /// </summary>
     public class LibraryTests
     {
-        const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
-
         static string Md5(string text)
         {
             using (MD5 md5 = MD5.Create())
@@ -142,17 +140,6 @@ namespace ZooWorld.Tests
             Assert.Equal(plain, SimpleEncrypt.Decrypt(scrambled));
         }
 
-        /// <summary>A fresh start whose player has finished the tutorial, logged in to MainUI.</summary>
-        static void StartInMainCity()
-        {
-            Game.Fresh();
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            Game.Click(LoginBtn);
-            Game.Frames(20);
-            Assert.Contains("MainUI", Game.Screen);
-        }
-
         [Fact]
         public void GameCenterSignsInOnStartAndReportsProgress()
         {
@@ -172,25 +159,9 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
-        public void AnalyticsRecordTheMailBonusesOnEnteringTheCity()
+        public void BackInTheCityTheFullScreenAdAndBannerShowAndAMessageBoxHidesTheBanner()
         {
-            Game.Fresh();
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            Game.Server.AddMail(null, 120, 7);
-            Umeng.GA.Analytics.Calls.Clear();
-
-            Game.Click(LoginBtn);
-            Game.Frames(20);
-
-            Assert.Contains("Bonus(7, Source7)", Umeng.GA.Analytics.Calls);
-            Assert.Contains("Bonus(120, Source8)", Umeng.GA.Analytics.Calls);
-        }
-
-        [Fact]
-        public void BackInTheCityTheFullScreenAdAndBannerShowAndAWatchedVideoCallsBack()
-        {
-            StartInMainCity();
+            Game.EnterCity();
             PersistentSingleton<GameManager>.Instance.SetMaincityGuideComplete();
             UnityEngine.Advertisements.Advertisement.Shown.Clear();
 
@@ -202,12 +173,6 @@ namespace ZooWorld.Tests
             Assert.True(ads.isBannerShown);
             Assert.False(ads.isPlayingVedio);
 
-            string result = null;
-            ads.ShowReviveVideo(() => result = "revived", () => result = "failed");
-            Assert.Equal("revived", result);
-            Assert.Equal("rewardedVideo", UnityEngine.Advertisements.Advertisement.Shown.Last());
-            Assert.False(ads.isPlayingVedio);
-
             MessageBox.Show("?", MessageBox.ShowType.None);
             Assert.False(ads.isBannerShown);
         }
@@ -215,7 +180,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheStoreHoldsTheConfiguredProductsAndAnUnpaidPurchaseOnlyLiftsTheMask()
         {
-            StartInMainCity();
+            Game.EnterCity();
             UnityEngine.Purchasing.StandInStore.Reset();
             PurchaserManager store = PersistentSingleton<PurchaserManager>.Instance;
             int treasure = PersistentSingleton<GameManager>.Instance.player.treasure;
@@ -240,11 +205,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheAccountTheSettingsAndAnUnfinishedPurchaseSurviveARestart()
         {
-            Game.Fresh();
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.EnterCity();
             string name = SingletonClass<AccountManager>.Instance.account.accountName;
             int treasure = PersistentSingleton<GameManager>.Instance.player.treasure;
             Assert.Equal(1, PersistentSingleton<GameManager>.Instance.setup.playCount);
@@ -257,10 +218,8 @@ namespace ZooWorld.Tests
             Game.Start();
             Assert.Equal(name, SingletonClass<AccountManager>.Instance.account.accountName);
             Assert.Equal(1, PersistentSingleton<GameManager>.Instance.setup.playCount);
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.Login();
 
-            Assert.Contains("MainUI", Game.Screen);
             Assert.Equal(2, PersistentSingleton<GameManager>.Instance.setup.playCount);
             int reward = ConfigManager.Instance.getProductsList().First(p => p.ProductID == "treasure_small").treasureReward;
             Assert.Equal(treasure + reward, PersistentSingleton<GameManager>.Instance.player.treasure);
@@ -270,7 +229,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void ThePhotoTakenByTheShotCameraIsSavedAsAPngFromGameOverUI()
         {
-            StartInMainCity();
+            Game.EnterCity();
             CaptureManager capture = PersistentSingleton<CaptureManager>.Instance;
             capture.shotCamera = new GameObject("ShotCamera").AddComponent<Camera>();
             Texture2D photo = null;

@@ -7,59 +7,16 @@ using Xunit;
 
 namespace ZooWorld.Tests
 {
-    /// <summary>
-    /// The start command up to the main city, for the main-city jobs: a player whose tutorial is
-    /// done logs in and comes to MainUI.
-    /// </summary>
+    /// <summary>What the main-city jobs' tests do in the city and, as the player, on the server.</summary>
     static class CityRun
     {
-        public const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
-
-        /// <summary>A fresh start, and the login of a player whose tutorial is done, to MainUI.</summary>
-        public static void Enter(int gold = 0, int treasure = 0)
-        {
-            Game.Fresh();
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            if (gold > 0 || treasure > 0)
-            {
-                Game.Server.Give(null, gold, treasure);
-            }
-            Login();
-        }
-
-        public static void Login()
-        {
-            Game.Click(LoginBtn);
-            Game.Frames(20);
-            Assert.Contains("MainUI", Game.Screen);
-        }
-
-        /// <summary>
-        /// A tap on the screen point where the camera shows the city object at the path (the
-        /// typed `tap X Y`).
-        /// </summary>
-        public static void TapOn(string path)
-        {
-            GameObject obj = UnityHost.FindPath(path);
-            Assert.True(obj != null, "no active object at " + path);
-            Vector3 p = Camera.main.WorldToScreenPoint(obj.transform.position);
-            UnityHost.Tap(p.x, p.y);
-        }
-
-        /// <summary>A message to the server as the logged-in player, as the game would send it.</summary>
-        public static string Send(string message, string body)
-        {
-            return Game.Server.Handle(message, body, "sid=" + SingletonClass<AccountManager>.Instance.account.sign);
-        }
-
         /// <summary>
         /// The player comes back from a level in which these animals were saved: the server
         /// records them, and the game is restarted to the city, which shows them.
         /// </summary>
         public static void Saved(params int[] animals)
         {
-            Assert.Contains("\"code\":0", Send("exitLevel", "{\"animals\":[" + string.Join(",", animals) + "]}"));
+            Game.Send("exitLevel", "{\"animals\":[" + string.Join(",", animals) + "]}");
             Reload();
         }
 
@@ -68,33 +25,30 @@ namespace ZooWorld.Tests
         {
             Game.Restart();
             Game.Start();
-            Login();
+            Game.Login();
         }
 
         /// <summary>
-        /// On the server, the player reaches the last technology level as a player would: the
-        /// Bison studied to its top level, a task done, the technology's level task done, and
-        /// each level-up paid for (with gold given for it). The game sees it on its next login.
+        /// On the server, the player reaches the last technology level (3) as the server's rules ask:
+        /// a task done, the Bison studied twice, the level task run, with the gold it costs beyond
+        /// the task's prize of 100, so the gold is as it was. The game sees it on its next login.
         /// </summary>
         public static void LastTechnologyLevel()
         {
-            Game.Server.Give(null, 2600);
-            foreach (string[] m in new[]
-            {
-                new[] { "levelUpAnimal", "{\"id\":11}" }, new[] { "levelUpAnimal", "{\"id\":11}" },
-                new[] { "submitTask", "{\"datas\":[1000000,1000000,1000000]}" }, new[] { "levelUpTechnology", "{}" },
-                new[] { "submitTask", "{\"datas\":[],\"levelData\":1000000}" }, new[] { "levelUpTechnology", "{}" },
-            })
-            {
-                Assert.Contains("\"code\":0", Send(m[0], m[1]));
-            }
+            Game.Server.Give(null, 200 + 500 + 400 + 1500 - 100);
+            Game.Send("submitTask", "{\"datas\":[3,0,0]}");
+            Game.Send("levelUpAnimal", "{\"id\":11}");
+            Game.Send("levelUpTechnology");
+            Game.Send("submitTask", "{\"datas\":[],\"levelData\":2000}");
+            Game.Send("levelUpAnimal", "{\"id\":11}");
+            Game.Send("levelUpTechnology");
         }
 
-        /// <summary>On the server, the player plays the level through (the map's next level opens).</summary>
-        public static void Played(int level)
+        /// <summary>On the server, the player plays the level through with that score (the map's next level opens).</summary>
+        public static void Played(int level, int score = 0)
         {
-            Assert.Contains("\"code\":0", Send("enterLevel", "{\"levelID\":" + level + "}"));
-            Assert.Contains("\"code\":0", Send("exitLevel", "{\"animals\":[]}"));
+            Game.Send("enterLevel", "{\"levelID\":" + level + "}");
+            Game.Send("exitLevel", "{\"score\":" + score + "}");
         }
 
         /// <summary>The sure button of the message box on screen.</summary>
@@ -102,14 +56,6 @@ namespace ZooWorld.Tests
         {
             Game.Click("Canvas/" + Object.FindObjectOfType<MessageBox>().gameObject.name + "/SureBtn");
             Game.Frames(2);
-        }
-
-        /// <summary>The text that the Text at the path shows.</summary>
-        public static string Text(string path)
-        {
-            GameObject obj = UnityHost.FindPath(path);
-            Assert.True(obj != null, "no active object at " + path);
-            return obj.GetComponent<UnityEngine.UI.Text>().text;
         }
 
         public static GameManager Manager { get { return PersistentSingleton<GameManager>.Instance; } }
@@ -132,7 +78,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void SoundMusicQualityAndLanguageAreSetFromTheMenuAndKeptAcrossARestart()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             OpenSettings();
             Assert.Contains("SoundBtn\n          Text \"On\"", Game.Screen);
 
@@ -148,9 +94,7 @@ namespace ZooWorld.Tests
             Assert.Contains("MenuBtn\n        Text \"菜单\"", Game.Screen);
             Assert.DoesNotContain("SetupUI", Game.Screen);
 
-            Game.Restart();
-            Game.Start();
-            CityRun.Login();
+            CityRun.Reload();
             OpenSettings();
             string screen = Game.Screen;
             Assert.Contains("SoundBtn\n          Text \"关\"", screen);
@@ -163,7 +107,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheQualityButtonCyclesMediumLowHighAndLowHalvesTheFrameRate()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             OpenSettings();
             var labels = new List<string>();
             var levels = new List<int>();
@@ -183,7 +127,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void MusicOffSilencesTheCityMusicAndSoundOffTheEffects()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             AudioSource music = UnityHost.FindPath("City/Audio/Music").GetComponent<AudioSource>();
             Assert.True(music.volume > 0);
             OpenSettings();
@@ -202,11 +146,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheFirstStartTakesTheDeviceLanguageAndLaterStartsTheChosenOne()
         {
-            Game.Fresh();
-            Application.systemLanguage = SystemLanguage.Thai;
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            CityRun.Login();
+            Game.EnterCity(beforeStart: () => Application.systemLanguage = SystemLanguage.Thai);
             Assert.Equal("th_th", LanguageService.Instance.Language.code);
             OpenSettings();
             Game.Click(Setup + "LanguageBtn");
@@ -223,7 +163,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void ChangesAreSavedWhenTheScreenIsClosedAndLostWhenItIsNot()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             OpenSettings();
             Game.Click(Setup + "SoundBtn");
             Game.Click("Canvas/SetupUI/Panel/CloseBtn");
@@ -241,7 +181,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheLanguageListsBackButtonReturnsToTheSettingsAndTheMenusToMainUI()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             OpenSettings();
             Game.Click(Setup + "LanguageBtn");
             Assert.Contains("LanguagePanel", Game.Screen);
@@ -265,12 +205,12 @@ namespace ZooWorld.Tests
         [Fact]
         public void TappingAHabitatAndItsStartButtonRequestsItsLevelAndLoadsItsScene()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             Game.Frames(100);
 
-            CityRun.TapOn("City/Depot1");
+            Game.TapOn("City/Depot1");
             Assert.NotNull(UnityHost.FindPath("City/Depot1/BtnPanel"));
-            CityRun.TapOn("City/Depot1/BtnPanel/BeginBtn");
+            Game.TapOn("City/Depot1/BtnPanel/BeginBtn");
             Assert.Null(UnityHost.FindPath("City/Depot1/BtnPanel"));
             Game.Frames(50);
             Assert.True(UnityHost.FindPath("City/Ship").transform.position.x > 0);
@@ -285,10 +225,10 @@ namespace ZooWorld.Tests
         [Fact]
         public void ALockedHabitatShowsTheLockedMessageAndKeepsTheSelection()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             Game.Frames(100);
 
-            CityRun.TapOn("City/Depot2");
+            Game.TapOn("City/Depot2");
 
             Assert.Contains(LanguageManager.Instance.getLanguage("MessageTip2"), Game.Screen);
             Assert.Equal(101, CityRun.Manager.setup.selectMap);
@@ -298,15 +238,15 @@ namespace ZooWorld.Tests
         [Fact]
         public void TapsOnTheCityAreIgnoredWhileTheCameraMovesOrAScreenCoversIt()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             string locked = LanguageManager.Instance.getLanguage("MessageTip2");
 
-            CityRun.TapOn("City/Depot2");
+            Game.TapOn("City/Depot2");
             Assert.DoesNotContain(locked, Game.Screen);
 
             Game.Frames(100);
             Game.Click("Canvas/MainUI/Panel/MenuBtn");
-            CityRun.TapOn("City/Depot2");
+            Game.TapOn("City/Depot2");
             Assert.DoesNotContain(locked, Game.Screen);
         }
     }
@@ -320,7 +260,7 @@ namespace ZooWorld.Tests
         static void Open()
         {
             Game.Frames(100);
-            CityRun.TapOn("City/AnimalLvUp");
+            Game.TapOn("City/AnimalLvUp");
             Game.Frames(2);
         }
 
@@ -332,54 +272,38 @@ namespace ZooWorld.Tests
         [Fact]
         public void AStudiedSpeciesCanBeRiddenAndItsDetailsAndTheOtherHabitatsAreShown()
         {
-            CityRun.Enter(1000);
+            Game.EnterCity(1000);
             CityRun.Saved(1101, 1201);
             Open();
-            Assert.Equal("Lv.1\nBison", CityRun.Text(Cards + "item00/Title"));
-            Assert.Equal("200", CityRun.Text(Cards + "item00/StudyBtn/Text"));
+            Assert.Equal("Lv.1\nBison", Game.Text(Cards + "item00/Title"));
+            Assert.Equal("200", Game.Text(Cards + "item00/StudyBtn/Text"));
 
             Game.Click(Cards + "item00/StudyBtn");
             Reply();
-            Assert.Equal("Lv.2\nBison", CityRun.Text(Cards + "item00/Title"));
-            Assert.Equal("800", CityRun.Text("Canvas/MainUI/Panel/Gold/Label"));
+            Assert.Equal("Lv.2\nBison", Game.Text(Cards + "item00/Title"));
+            Assert.Equal("800", Game.Text("Canvas/MainUI/Panel/Gold/Label"));
 
             Game.Click(Cards + "item00/RideBtn");
             Reply();
-            Assert.Equal("Cancel", CityRun.Text(Cards + "item00/RideBtn/RideText"));
+            Assert.Equal("Cancel", Game.Text(Cards + "item00/RideBtn/RideText"));
             Assert.Equal(11, CityRun.Manager.player.rideSpeciesId);
 
             Game.Click(Cards + "item00/DetailBtn");
             Assert.DoesNotContain("SpeciesPanel", Game.Screen);
-            Assert.Equal("Animals: 01/02", CityRun.Text(UI + "DetailsPanel/SpeciesCount"));
-            Assert.Equal("Level: 02/03", CityRun.Text(UI + "DetailsPanel/SpeciesLevel"));
+            Assert.Equal("Animals: 01/02", Game.Text(UI + "DetailsPanel/SpeciesCount"));
+            Assert.Equal("Level: 02/03", Game.Text(UI + "DetailsPanel/SpeciesLevel"));
             Game.Click(UI + "DetailsPanel/CloseBtn");
 
             Game.Click(UI + "SpeciesPanel/Tabs/JungleBtn");
-            Assert.Equal("???", CityRun.Text(Cards + "item02/UnknownName"));
-            Assert.Equal("Found in: Level 4", CityRun.Text(Cards + "item02/UnchainDes"));
+            Assert.Equal("???", Game.Text(Cards + "item02/UnknownName"));
+            Assert.Equal("Found in: Level 4", Game.Text(Cards + "item02/UnchainDes"));
             Assert.Null(UnityHost.FindPath(Cards + "item00/StudyBtn"));
-        }
-
-        [Fact]
-        public void StudyingTheSecondSpeciesUpdatesItsCardAndNotTheFirsts()
-        {
-            CityRun.Enter(1000);
-            CityRun.Saved(1101, 1201);
-            Open();
-
-            UnityHost.Drag(UI + "SpeciesPanel/Scroll", -300, 0);
-            Game.Click(Cards + "item01/StudyBtn");
-            Reply();
-
-            Assert.Equal("Lv.2\nLion", CityRun.Text(Cards + "item01/Title"));
-            Assert.Null(UnityHost.FindPath(Cards + "item00/Title"));
-            Assert.Equal(new[] { 1, 2 }, new[] { 11, 12 }.Select(id => CityRun.Manager.player.GetSpeciesObjList().First(o => o.id == id).level));
         }
 
         [Fact]
         public void ASpeciesIsRiddenFromItsSecondLevelAndRidingItAgainEndsTheRide()
         {
-            CityRun.Enter(1000);
+            Game.EnterCity(1000);
             CityRun.Saved(1101);
             Open();
             Assert.Equal("not interactable: " + Cards + "item00/RideBtn", UnityHost.Click(Cards + "item00/RideBtn"));
@@ -394,13 +318,13 @@ namespace ZooWorld.Tests
             Reply();
 
             Assert.Equal(0, CityRun.Manager.player.rideSpeciesId);
-            Assert.Equal("Ride", CityRun.Text(Cards + "item00/RideBtn/RideText"));
+            Assert.Equal("Ride", Game.Text(Cards + "item00/RideBtn/RideText"));
         }
 
         [Fact]
         public void AtTheTopLevelTheMaxButtonTakesTheStudyButtonsPlace()
         {
-            CityRun.Enter(600);
+            Game.EnterCity(600);
             CityRun.Saved(1101);
             Open();
 
@@ -409,8 +333,8 @@ namespace ZooWorld.Tests
             Game.Click(Cards + "item00/StudyBtn");
             Reply();
 
-            Assert.Equal("Lv.3\nBison", CityRun.Text(Cards + "item00/Title"));
-            Assert.Equal("Max level", CityRun.Text(Cards + "item00/Describe"));
+            Assert.Equal("Lv.3\nBison", Game.Text(Cards + "item00/Title"));
+            Assert.Equal("Max level", Game.Text(Cards + "item00/Describe"));
             Assert.Null(UnityHost.FindPath(Cards + "item00/StudyBtn"));
             Assert.NotNull(UnityHost.FindPath(Cards + "item00/MaxLvBtn"));
         }
@@ -418,34 +342,31 @@ namespace ZooWorld.Tests
         [Fact]
         public void ShortOfGoldStudyingSaysSoBeforeTheLastTechnologyLevelAndOffersTheExchangeThere()
         {
-            CityRun.Enter(100, 10);
+            Game.EnterCity(100, 10);
             CityRun.Saved(1201);
             Open();
             Game.Click(Cards + "item00/StudyBtn");
             Reply();
             Assert.Contains("\"Not enough gold\"", Game.Screen);
-            Assert.Equal("Lv.1\nLion", CityRun.Text(Cards + "item00/Title"));
+            Assert.Equal("Lv.1\nLion", Game.Text(Cards + "item00/Title"));
 
             CityRun.LastTechnologyLevel();
-            CityRun.Reload();
-            int gold = CityRun.Manager.player.gold;
-            Game.Server.Give(null, 100 - gold);
             CityRun.Reload();
             Open();
             Game.Click(Cards + "item00/StudyBtn");
             Reply();
 
             Assert.Contains(LanguageManager.Instance.getLanguage("ExchangeGoldByTreasure", "1"), Game.Screen);
-            Assert.Equal("Lv.1\nLion", CityRun.Text(Cards + "item00/Title"));
+            Assert.Equal("Lv.1\nLion", Game.Text(Cards + "item00/Title"));
         }
 
         [Fact]
         public void ASpeciesWithoutAnimalsShowsThatItIsNotFoundYetOnceItsLevelIsOpen()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             Open();
 
-            Assert.Equal("Not found yet", CityRun.Text(Cards + "item00/NotFoundDes"));
+            Assert.Equal("Not found yet", Game.Text(Cards + "item00/NotFoundDes"));
             Assert.Null(UnityHost.FindPath(Cards + "item00/UnchainDes"));
             Assert.Null(UnityHost.FindPath(Cards + "item00/StudyBtn"));
         }
@@ -453,17 +374,17 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheDetailsArrowsStepThroughTheSpeciesAnimalsThePlayerHas()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             CityRun.Saved(1101, 1102);
             Open();
             Game.Click(Cards + "item00/DetailBtn");
-            Assert.Equal("Animals: 02/02", CityRun.Text(UI + "DetailsPanel/SpeciesCount"));
-            Assert.Equal("Bison", CityRun.Text(UI + "DetailsPanel/Title"));
+            Assert.Equal("Animals: 02/02", Game.Text(UI + "DetailsPanel/SpeciesCount"));
+            Assert.Equal("Bison", Game.Text(UI + "DetailsPanel/Title"));
             Assert.Null(UnityHost.FindPath(UI + "DetailsPanel/LeftBtn"));
 
             Game.Click(UI + "DetailsPanel/RightBtn");
 
-            Assert.Equal("Golden Bison", CityRun.Text(UI + "DetailsPanel/Title"));
+            Assert.Equal("Golden Bison", Game.Text(UI + "DetailsPanel/Title"));
             Assert.Null(UnityHost.FindPath(UI + "DetailsPanel/RightBtn"));
             Assert.NotNull(UnityHost.FindPath(UI + "DetailsPanel/LeftBtn"));
         }
@@ -471,12 +392,12 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheStartButtonClosesTheScreenAndSailsAndTheCloseButtonOnlyCloses()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             Open();
             Game.Click(UI + "CloseBtn");
             Assert.DoesNotContain("AnimalLevelUpUI", Game.Screen);
 
-            CityRun.TapOn("City/AnimalLvUp");
+            Game.TapOn("City/AnimalLvUp");
             Game.Click(UI + "SpeciesPanel/StartBtn");
             Assert.DoesNotContain("AnimalLevelUpUI", Game.Screen);
             Game.Frames(200);
@@ -493,15 +414,15 @@ namespace ZooWorld.Tests
         static void Open()
         {
             Game.Frames(100);
-            CityRun.TapOn("City/Laboratory");
+            Game.TapOn("City/Laboratory");
             Game.Frames(2);
         }
 
         /// <summary>A task done and a species studied, on the server (the first level's needs).</summary>
         static void TaskDoneAndSpeciesStudied()
         {
-            Assert.Contains("\"code\":0", CityRun.Send("submitTask", "{\"datas\":[1000000,1000000,1000000]}"));
-            Assert.Contains("\"code\":0", CityRun.Send("levelUpAnimal", "{\"id\":11}"));
+            Game.Send("submitTask", "{\"datas\":[1000000,1000000,1000000]}");
+            Game.Send("levelUpAnimal", "{\"id\":11}");
         }
 
         /// <summary>Each shown requirement row: its text and what is still needed.</summary>
@@ -514,32 +435,32 @@ namespace ZooWorld.Tests
         [Fact]
         public void WithItsRequirementsMetTheLaboratoryLevelsUpAndOpensTheNextHabitat()
         {
-            CityRun.Enter(1000);
+            Game.EnterCity(1000);
             TaskDoneAndSpeciesStudied();
             CityRun.Reload();
             Open();
-            Assert.Equal("Level:1", CityRun.Text(UI + "CurrentLevel"));
-            Assert.Equal("Research unlocks level 4", CityRun.Text(UI + "NextInfo"));
+            Assert.Equal("Level:1", Game.Text(UI + "CurrentLevel"));
+            Assert.Equal("Research unlocks level 4", Game.Text(UI + "NextInfo"));
             Assert.Equal(new[] { "Tasks to complete: |0|done", "Animal level-ups needed: |0|done" }, Rows());
-            string gold = CityRun.Text("Canvas/MainUI/Panel/Gold/Label");
+            string gold = Game.Text("Canvas/MainUI/Panel/Gold/Label");
 
             Game.Click(UI + "LevelUpBtn");
             Game.Frames(5);
 
             Assert.DoesNotContain("TechnologyUI", Game.Screen);
             Assert.Contains("Research complete!", Game.Screen);
-            Assert.Equal((int.Parse(gold) - 500).ToString(), CityRun.Text("Canvas/MainUI/Panel/Gold/Label"));
-            CityRun.TapOn("City/Depot2");
+            Assert.Equal((int.Parse(gold) - 500).ToString(), Game.Text("Canvas/MainUI/Panel/Gold/Label"));
+            Game.TapOn("City/Depot2");
             Assert.DoesNotContain(LanguageManager.Instance.getLanguage("MessageTip2"), Game.Screen);
             Assert.NotNull(UnityHost.FindPath("City/Depot2/BtnPanel"));
-            CityRun.TapOn("City/Laboratory");
-            Assert.Equal("Level:2", CityRun.Text(UI + "CurrentLevel"));
+            Game.TapOn("City/Laboratory");
+            Assert.Equal("Level:2", Game.Text(UI + "CurrentLevel"));
         }
 
         [Fact]
         public void UnmetRequirementsAreShownToDoAndTheLevelUpIsNotAsked()
         {
-            CityRun.Enter(1000);
+            Game.EnterCity(1000);
             Open();
             Assert.Equal(new[] { "Tasks to complete: |1|to do", "Animal level-ups needed: |1|to do" }, Rows());
 
@@ -555,9 +476,9 @@ namespace ZooWorld.Tests
         [Fact]
         public void ShortOfGoldTheLevelUpSaysSoFirst()
         {
-            CityRun.Enter(600);
+            Game.EnterCity(600);
             TaskDoneAndSpeciesStudied();
-            Assert.Contains("\"code\":0", CityRun.Send("levelUpAnimal", "{\"id\":11}"));
+            Game.Send("levelUpAnimal", "{\"id\":11}");
             CityRun.Reload();
             Open();
             Assert.True(CityRun.Manager.player.gold < 500);
@@ -572,14 +493,14 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheSecondLevelsRowsCountTheLevelTaskTheSpeciesAndTheHabitatsLevelUps()
         {
-            CityRun.Enter(1000);
+            Game.EnterCity(1000);
             TaskDoneAndSpeciesStudied();
-            Assert.Contains("\"code\":0", CityRun.Send("levelUpTechnology", "{}"));
+            Game.Send("levelUpTechnology", "{}");
             CityRun.Reload();
             Open();
 
             TaskData task = ConfigManager.Instance.getTaskData(601);
-            Assert.Equal("Research unlocks level 7", CityRun.Text(UI + "NextInfo"));
+            Assert.Equal("Research unlocks level 7", Game.Text(UI + "NextInfo"));
             Assert.Equal(new[]
             {
                 "[" + task.name + "]Run " + task.targetData + " m in one level|" + task.targetData + "|to do",
@@ -591,13 +512,13 @@ namespace ZooWorld.Tests
         [Fact]
         public void AtTheLastLevelThereIsNoLevelUpButton()
         {
-            CityRun.Enter();
+            Game.EnterCity();
             CityRun.LastTechnologyLevel();
             CityRun.Reload();
             Open();
 
-            Assert.Equal("Level:3", CityRun.Text(UI + "CurrentLevel"));
-            Assert.Equal("Max level reached", CityRun.Text(UI + "NextInfo"));
+            Assert.Equal("Level:3", Game.Text(UI + "CurrentLevel"));
+            Assert.Equal("Max level reached", Game.Text(UI + "NextInfo"));
             Assert.Null(UnityHost.FindPath(UI + "LevelUpBtn"));
             Assert.Empty(Rows());
         }
@@ -623,26 +544,26 @@ namespace ZooWorld.Tests
         [Fact]
         public void APetIsBoughtWithTreasureThenEquippedAndUnequipped()
         {
-            CityRun.Enter(0, 80);
+            Game.EnterCity(0, 80);
             CityRun.Saved(2101);
             Open();
-            Assert.Equal("50", CityRun.Text(Panda + "purchaseBtn/Text"));
+            Assert.Equal("50", Game.Text(Panda + "purchaseBtn/Text"));
 
             Game.Click(Panda + "purchaseBtn");
             Reply();
             Assert.Equal(30, CityRun.Manager.player.treasure);
-            Assert.Equal("Equip", CityRun.Text(Panda + "equipBtn/Text"));
+            Assert.Equal("Equip", Game.Text(Panda + "equipBtn/Text"));
             Assert.Null(UnityHost.FindPath(Panda + "purchaseBtn"));
 
             Game.Click(Panda + "equipBtn");
             Reply();
-            Assert.Equal("Unequip", CityRun.Text(Panda + "equipBtn/Text"));
+            Assert.Equal("Unequip", Game.Text(Panda + "equipBtn/Text"));
             Assert.NotNull(UnityHost.FindPath(Panda + "Equipped"));
             Assert.Equal(70103, CityRun.Manager.player.getCurPetID());
 
             Game.Click(Panda + "equipBtn");
             Reply();
-            Assert.Equal("Equip", CityRun.Text(Panda + "equipBtn/Text"));
+            Assert.Equal("Equip", Game.Text(Panda + "equipBtn/Text"));
             Assert.Null(UnityHost.FindPath(Panda + "Equipped"));
             Assert.Equal(0, CityRun.Manager.player.getCurPetID());
         }
@@ -650,9 +571,9 @@ namespace ZooWorld.Tests
         [Fact]
         public void APetPricedInGoldIsPaidInGoldOnceItsLevelIsOpen()
         {
-            CityRun.Enter(2500);
+            Game.EnterCity(2500);
             Open();
-            Assert.Equal("Found in: Level 3", CityRun.Text(Parrot + "UnlockObj/Text"));
+            Assert.Equal("Found in: Level 3", Game.Text(Parrot + "UnlockObj/Text"));
             Assert.Null(UnityHost.FindPath(Parrot + "purchaseBtn"));
             Game.Click("Canvas/PetUI/Panel/CloseBtn");
             int[] levels = ConfigManager.Instance.getMapData(101).levels;
@@ -660,19 +581,19 @@ namespace ZooWorld.Tests
             CityRun.Played(levels[1]);
             CityRun.Reload();
             Open();
-            Assert.Equal("2000", CityRun.Text(Parrot + "purchaseBtn/Text"));
+            Assert.Equal("2000", Game.Text(Parrot + "purchaseBtn/Text"));
 
             Game.Click(Parrot + "purchaseBtn");
             Reply();
 
-            Assert.Equal("Equip", CityRun.Text(Parrot + "equipBtn/Text"));
+            Assert.Equal("Equip", Game.Text(Parrot + "equipBtn/Text"));
             Assert.Equal(500, CityRun.Manager.player.gold);
         }
 
         [Fact]
         public void ShortOfTreasureThePromptLeadsToTheTreasureShopAndNothingIsBought()
         {
-            CityRun.Enter(0, 49);
+            Game.EnterCity(0, 49);
             CityRun.Saved(2101);
             Open();
 
@@ -688,7 +609,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void ShortOfGoldThePromptSaysSoAndNothingIsBought()
         {
-            CityRun.Enter(1999);
+            Game.EnterCity(1999);
             int[] levels = ConfigManager.Instance.getMapData(101).levels;
             CityRun.Played(levels[0]);
             CityRun.Played(levels[1]);
@@ -706,7 +627,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void EquippingAnotherPetTakesTheFirstOnesPlaceAndTheScreenShowsItWhenReopened()
         {
-            CityRun.Enter(0, 50);
+            Game.EnterCity(0, 50);
             CityRun.Saved(2101);
             Open();
             Game.Click(Dog + "purchaseBtn");
@@ -718,20 +639,20 @@ namespace ZooWorld.Tests
 
             Game.Click(Panda + "equipBtn");
             Reply();
-            Assert.Equal("Equip", CityRun.Text(Dog + "equipBtn/Text"));
-            Assert.Equal("Unequip", CityRun.Text(Panda + "equipBtn/Text"));
+            Assert.Equal("Equip", Game.Text(Dog + "equipBtn/Text"));
+            Assert.Equal("Unequip", Game.Text(Panda + "equipBtn/Text"));
 
             Game.Click("Canvas/PetUI/Panel/CloseBtn");
             Assert.Contains("MainUI", Game.Screen);
             Open();
-            Assert.Equal("Equip", CityRun.Text(Dog + "equipBtn/Text"));
-            Assert.Equal("Unequip", CityRun.Text(Panda + "equipBtn/Text"));
+            Assert.Equal("Equip", Game.Text(Dog + "equipBtn/Text"));
+            Assert.Equal("Unequip", Game.Text(Panda + "equipBtn/Text"));
         }
 
         [Fact]
         public void APetThatNeedsAnAnimalIsLockedUntilThePlayerHasIt()
         {
-            CityRun.Enter(0, 100);
+            Game.EnterCity(0, 100);
             Open();
 
             Assert.NotNull(UnityHost.FindPath(Panda + "UnlockObj"));

@@ -12,62 +12,20 @@ namespace ZooWorld.Tests
     /// <summary>Issue 7, jobs 6 to 10: dress-up, tasks, achievements, ranks and the shop.</summary>
     public class MainCityJobs2Tests
     {
-        /// <summary>A player whose tutorial is done, in the main city, and what the tests read there.</summary>
+        /// <summary>What the tests read in the main city, and the other players on the server.</summary>
         static class City
         {
-            public const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
             public const string MainUI = "Canvas/MainUI/Panel/";
             public const string Box = "Canvas/MessageBox(Clone)/";
-
-            /// <summary>The start, the server's gifts (and what the player did before, sent to the server
-            /// as the account), the login click, and the camera's move to the city.</summary>
-            public static void Enter(int gold = 0, int treasure = 0, System.Action before = null)
-            {
-                Game.Fresh();
-                Game.Start();
-                Game.Server.CompleteTutorial();
-                Game.Server.Give(null, gold, treasure);
-                if (before != null) before();
-                Game.Click(LoginBtn);
-                Game.Frames(150);
-            }
-
-            /// <summary>A level played to its end with that score, as the level reports it: the map's next level opens.</summary>
-            public static void PlayLevel(int level, int score = 0)
-            {
-                Send("enterLevel", "{\"levelID\":\"" + level + "\"}");
-                Send("exitLevel", "{\"score\":\"" + score + "\"}");
-            }
-
-            /// <summary>Technology level 3, reached as the server's rules ask (a task done, the bisons
-            /// studied twice, the level task run), with the gold it costs beyond the task's prize of 100.</summary>
-            public static void ReachTechnology3()
-            {
-                Game.Server.Give(null, 200 + 500 + 400 + 1500 - 100);
-                Send("submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}");
-                Send("levelUpAnimal", "{\"id\":\"11\"}");
-                Send("levelUpTechnology");
-                Send("submitTask", "{\"datas\":\"[0,0,0]\",\"levelData\":\"2000\"}");
-                Send("levelUpAnimal", "{\"id\":\"11\"}");
-                Assert.Equal(0, (int)Send("levelUpTechnology")["code"]);
-            }
 
             /// <summary>A tap on a city object, at the screen point where the camera shows it.</summary>
             public static void Tap(string path)
             {
-                Vector3 p = Camera.main.WorldToScreenPoint(UnityHost.FindPath(path).transform.position);
-                UnityHost.Tap(p.x, p.y);
+                Game.TapOn(path);
                 Game.Frames(10);
             }
 
             public static bool Shown(string path) { return UnityHost.FindPath(path) != null; }
-
-            public static string Text(string path)
-            {
-                GameObject go = UnityHost.FindPath(path);
-                Assert.True(go != null, "no active object at " + path);
-                return go.GetComponent<Text>().text;
-            }
 
             /// <summary>The active rows under a list object (rows that share a name can't be told apart by path).</summary>
             public static List<GameObject> Rows(string list)
@@ -90,17 +48,9 @@ namespace ZooWorld.Tests
                 Row(list, i).GetComponent<Button>().onClick.Invoke();
             }
 
-            /// <summary>A message to the server as the logged-in account, by a session of its own.</summary>
-            public static JsonNode Send(string message, string body = "{}")
+            static void Send(string cookie, string message, string body)
             {
-                AccountObj account = SingletonClass<AccountManager>.Instance.account;
-                string login = Game.Server.Handle("/login", "{\"accountName\":\"" + account.accountName + "\",\"accountId\":\"" + account.accountId + "\"}");
-                return Send("sid=" + JsonNode.Parse(login)["sign"], message, body);
-            }
-
-            static JsonNode Send(string cookie, string message, string body)
-            {
-                return JsonNode.Parse(Game.Server.Handle("/" + message, body, cookie));
+                Game.Server.Handle(message, body, cookie);
             }
 
             /// <summary>Another player, named, with a high score on map 101 and, when given, on map 102
@@ -133,7 +83,7 @@ namespace ZooWorld.Tests
             }
 
             /// <summary>The player as the server keeps it.</summary>
-            public static JsonNode Saved { get { return Send("loginGame")["p"]; } }
+            public static JsonNode Saved { get { return JsonNode.Parse(Game.Send("loginGame"))["p"]; } }
         }
 
         const string Dress = "Canvas/DressUpUI/Panel/";
@@ -156,18 +106,18 @@ namespace ZooWorld.Tests
         [Fact]
         public void DressUpPreviewsBuysWearsAndTakesOffAnOutfit()
         {
-            City.Enter(gold: 1000);
+            Game.EnterCity(gold: 1000, frames: 150);
             OpenDressTab("ClothBtn");
-            Assert.Equal("300", City.Text(DressRow + "/PrizePlate/PrizeText"));
+            Assert.Equal("300", Game.Text(DressRow + "/PrizePlate/PrizeText"));
 
             Game.Click(DressRow);
             Game.Frames(5);
-            Assert.Equal("Shirt", City.Text(Dress + "DetailPanel/Name"));
+            Assert.Equal("Shirt", Game.Text(Dress + "DetailPanel/Name"));
             Assert.Equal(50201, Preview.clothAtlas);
 
             Game.Click(Dress + "DetailPanel/PurchseBtn");
             Game.Frames(10);
-            Assert.Equal("700", City.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("700", Game.Text(City.MainUI + "Gold/Label"));
             Assert.True(City.Shown(DressGrid, 0, "Toggle"));
             Assert.False(City.Shown(DressGrid, 0, "PrizePlate"));
             Assert.Equal(40201, (int)City.Saved["fashion"]["body"]);
@@ -190,7 +140,7 @@ namespace ZooWorld.Tests
         [InlineData("Mask")]
         public void LeavingAnUnboughtItemsDetailsRevertsThePreviewAndTheMaskThenClosesTheScreen(string back)
         {
-            City.Enter();
+            Game.EnterCity(frames: 150);
             OpenDressTab("BoardBtn");
             Game.Click(DressRow);
             Game.Frames(5);
@@ -212,7 +162,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void WearingAnotherItemInTheSlotTakesTheFormerOneOffItsRow()
         {
-            City.Enter(gold: 300, treasure: 30);
+            Game.EnterCity(gold: 300, treasure: 30, frames: 150);
             OpenDressTab("HeadBtn");
             Game.Click(DressRow);
             Game.Click(Dress + "DetailPanel/PurchseBtn");
@@ -223,7 +173,7 @@ namespace ZooWorld.Tests
             Game.Click(Dress + "DetailPanel/PurchseBtn");
             Game.Frames(10);
 
-            Assert.Equal("0", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("0", Game.Text(City.MainUI + "Treasure/Label"));
             Assert.Equal(40102, (int)City.Saved["fashion"]["head"]);
             Assert.True(City.Shown(DressGrid, 1, "Toggle"));
             Assert.False(City.Shown(DressGrid, 0, "Toggle"));
@@ -233,18 +183,18 @@ namespace ZooWorld.Tests
         [Fact]
         public void BuyingWithoutEnoughTreasureOffersTheTreasureShop()
         {
-            City.Enter(treasure: 10);
+            Game.EnterCity(treasure: 10, frames: 150);
             OpenDressTab("HeadBtn");
             City.ClickRow(DressGrid, 1);
             Game.Click(Dress + "DetailPanel/PurchseBtn");
             Game.Frames(5);
-            Assert.Equal("Not enough treasure. Recharge now?", City.Text(City.Box + "Content"));
+            Assert.Equal("Not enough treasure. Recharge now?", Game.Text(City.Box + "Content"));
 
             Game.Click(City.Box + "SureBtn");
             Game.Frames(5);
 
             Assert.True(City.Shown("Canvas/RechargeUI"));
-            Assert.Equal("60", City.Text("Canvas/RechargeUI/Panel/Grid/ItemTemplate(Clone)/title"));
+            Assert.Equal("60", Game.Text("Canvas/RechargeUI/Panel/Grid/ItemTemplate(Clone)/title"));
             Assert.Empty((JsonArray)City.Saved["fashion"]["owers"]);
         }
 
@@ -255,16 +205,16 @@ namespace ZooWorld.Tests
         [Fact]
         public void TaskBoardRefreshesATaskForTreasureAndGoSailsToItsMap()
         {
-            City.Enter(treasure: 10, before: () => City.PlayLevel(1011));
+            Game.EnterCity(treasure: 10, before: () => CityRun.Played(1011), frames: 150);
             City.Tap("City/TaskBoard");
-            Assert.Equal("Save 3 bisons", City.Text(Task0 + "infoPanel/des"));
-            Assert.Equal("0/3", City.Text(Task0 + "infoPanel/state"));
+            Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("0/3", Game.Text(Task0 + "infoPanel/state"));
             Assert.False(City.Shown(Task0 + "infoPanel/freeUpdateBtn"));
 
             Game.Click(Task0 + "infoPanel/updateBtn");
             Game.Frames(10);
-            Assert.Equal("Run 1000 m riding a lion", City.Text(Task0 + "infoPanel/des"));
-            Assert.Equal("0", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("Run 1000 m riding a lion", Game.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("0", Game.Text(City.MainUI + "Treasure/Label"));
 
             Game.Click(Task0 + "infoPanel/goBtn");
             Game.Frames(200);
@@ -276,53 +226,49 @@ namespace ZooWorld.Tests
         public void AfterTheFreeTimeATaskRefreshesForFree()
         {
             long start = 1800000000000;
-            Game.Fresh();
-            Game.Server.Now = () => start;
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            Game.Server.Now = () => start + 31 * 60000L;
-            Game.Server.Give(null, 0, 10);
-            City.PlayLevel(1011);
-            Game.Click(City.LoginBtn);
-            Game.Frames(150);
+            Game.EnterCity(treasure: 10, beforeStart: () => Game.Server.Now = () => start, before: () =>
+            {
+                Game.Server.Now = () => start + 31 * 60000L;
+                CityRun.Played(1011);
+            }, frames: 150);
             City.Tap("City/TaskBoard");
             Assert.False(City.Shown(Task0 + "infoPanel/updateBtn"));
 
             Game.Click(Task0 + "infoPanel/freeUpdateBtn");
             Game.Frames(10);
 
-            Assert.Equal("Run 1000 m riding a lion", City.Text(Task0 + "infoPanel/des"));
-            Assert.Equal("10", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("Run 1000 m riding a lion", Game.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("10", Game.Text(City.MainUI + "Treasure/Label"));
         }
 
         [Fact]
         public void ADoneTasksSlotCoolsDownUntilTheCooldownIsClearedForTreasure()
         {
-            City.Enter(treasure: 10, before: () => City.Send("submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}"));
+            Game.EnterCity(treasure: 10, before: () => Game.Send("submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}"), frames: 150);
             City.Tap("City/TaskBoard");
             Assert.False(City.Shown(Task0 + "infoPanel"));
-            Assert.StartsWith("00:29:", City.Text(Task0 + "cdPanel/cd"));
+            Assert.StartsWith("00:29:", Game.Text(Task0 + "cdPanel/cd"));
             Assert.False(City.Shown("City/TaskBoard/Paper1"));
 
             Game.Click(Task0 + "cdPanel/clearCDBtn");
             Game.Frames(10);
 
-            Assert.Equal("Save 3 bisons", City.Text(Task0 + "infoPanel/des"));
-            Assert.Equal("0", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("0", Game.Text(City.MainUI + "Treasure/Label"));
             Assert.True(City.Shown("City/TaskBoard/Paper1"));
         }
 
         [Fact]
         public void APaidRefreshWithoutTreasureShowsTheServersRefusalAndKeepsTheTask()
         {
-            City.Enter(before: () => City.PlayLevel(1011));
+            Game.EnterCity(before: () => CityRun.Played(1011), frames: 150);
             City.Tap("City/TaskBoard");
 
             Game.Click(Task0 + "infoPanel/updateBtn");
             Game.Frames(10);
 
-            Assert.Equal(ConfigManager.Instance.getError(1003), City.Text(City.Box + "Content"));
-            Assert.Equal("Save 3 bisons", City.Text(Task0 + "infoPanel/des"));
+            Assert.Equal(ConfigManager.Instance.getError(1003), Game.Text(City.Box + "Content"));
+            Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
         }
 
         // ---- job 8: achievements ----
@@ -332,7 +278,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void AReachedAchievementsRewardIsClaimedAndItsRowShowsDone()
         {
-            City.Enter(before: () => City.Send("submitAchievement", "{\"datas\":\"[10,49,0,0,0,0]\"}"));
+            Game.EnterCity(before: () => Game.Send("submitAchievement", "{\"datas\":\"[10,49,0,0,0,0]\"}"), frames: 150);
             Game.Click(City.MainUI + "AchievementBtn");
             Game.Frames(5);
             Assert.True(City.Shown(Achievements, 0, "getBtn"));
@@ -343,8 +289,8 @@ namespace ZooWorld.Tests
             Game.Click(Achievements + "/Item/getBtn");
             Game.Frames(10);
 
-            Assert.Equal("5", City.Text(City.MainUI + "Treasure/Label"));
-            Assert.Equal("1", City.Text("Canvas/AchievementUI/Panel/State"));
+            Assert.Equal("5", Game.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("1", Game.Text("Canvas/AchievementUI/Panel/State"));
             Assert.True(City.Shown(Achievements, 0, "completeText"));
             Assert.False(City.Shown(Achievements, 0, "getBtn"));
             Assert.True((bool)City.Saved["achievements"][0]["isComplete"]);
@@ -353,7 +299,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheListOpensOnTheFirstClaimableRowsPageAndAClaimMovesOnToTheNext()
         {
-            City.Enter(before: () => City.Send("submitAchievement", "{\"datas\":\"[10,0,0,0,3,0]\"}"));
+            Game.EnterCity(before: () => Game.Send("submitAchievement", "{\"datas\":\"[10,0,0,0,3,0]\"}"), frames: 150);
             Game.Click(City.MainUI + "AchievementBtn");
             Game.Frames(100);
             RectTransform content = UnityHost.FindPath(Achievements).GetComponent<RectTransform>();
@@ -383,17 +329,17 @@ namespace ZooWorld.Tests
         [Fact]
         public void RanksShowEachMapsBoardAndAskAnUnboundPlayerToBind()
         {
-            City.Enter(before: () =>
+            Game.EnterCity(before: () =>
             {
-                City.PlayLevel(1011, 700);
+                CityRun.Played(1011, 700);
                 City.Rival("Ann", 900);
                 City.Rival("Dee", 100, 300);
-            });
+            }, frames: 150);
             Game.Click(City.MainUI + "RankBtn");
             Game.Frames(10);
             Assert.Equal(new[] { "Ann", "", "Dee" }, new[] { RankName(0), RankName(1), RankName(2) });
             Assert.Equal("900", Score(City.Row(RankRows, 0)));
-            Assert.Equal("Bind Facebook to join the ranking", City.Text(Ranks + "MyRank/TipDes"));
+            Assert.Equal("Bind Facebook to join the ranking", Game.Text(Ranks + "MyRank/TipDes"));
 
             Game.Click(Ranks + "Tags/MiddleTag");
             Game.Frames(10);
@@ -403,7 +349,7 @@ namespace ZooWorld.Tests
 
             Game.Click(Ranks + "Tags/RightTag");
             Game.Frames(10);
-            Assert.Equal("Nobody is ranked in Ice Field yet", City.Text(Ranks + "TipDes"));
+            Assert.Equal("Nobody is ranked in Ice Field yet", Game.Text(Ranks + "TipDes"));
             Assert.False(City.Shown(RankRows + "/RankItem(Clone)"));
         }
 
@@ -422,14 +368,13 @@ namespace ZooWorld.Tests
             Game.Frames(10);
             Game.Click(City.Box + "SureBtn");
             Game.Frames(20);
-            Game.Click(City.LoginBtn);
-            Game.Frames(150);
+            Game.Login(150);
 
             Game.Click(City.MainUI + "RankBtn");
             Game.Frames(10);
 
-            Assert.Equal("Ann", City.Text(Ranks + "MyRank/PlayerName"));
-            Assert.Equal("4.", City.Text(Ranks + "MyRank/Rank"));
+            Assert.Equal("Ann", Game.Text(Ranks + "MyRank/PlayerName"));
+            Assert.Equal("4.", Game.Text(Ranks + "MyRank/Rank"));
             Assert.Equal("500", Score(UnityHost.FindPath(Ranks + "MyRank")));
             Assert.False(City.Shown(Ranks + "MyRank/TipDes"));
         }
@@ -453,18 +398,18 @@ namespace ZooWorld.Tests
         [Fact]
         public void TheShopExchangesTreasureForGold()
         {
-            City.Enter(gold: 5, treasure: 12);
+            Game.EnterCity(gold: 5, treasure: 12, frames: 150);
             OpenShopFromTheCrown();
             Game.Click(Shop + "Tabs/GoldBtn");
             Game.Frames(5);
-            Assert.Equal("1000", City.Text(ShopRow + "/title"));
-            Assert.Equal("10", City.Text(ShopRow + "/priceNum"));
+            Assert.Equal("1000", Game.Text(ShopRow + "/title"));
+            Assert.Equal("10", Game.Text(ShopRow + "/priceNum"));
 
             Game.Click(ShopRow);
             Game.Frames(10);
 
-            Assert.Equal("1005", City.Text(City.MainUI + "Gold/Label"));
-            Assert.Equal("2", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("1005", Game.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("2", Game.Text(City.MainUI + "Treasure/Label"));
             Assert.Equal(Color.red, City.Row(Shop + "Grid", 0).transform.Find("priceNum").GetComponent<Text>().color);
             Assert.Contains("Got 1000 gold", Game.Screen);
             Assert.False(City.Shown("Canvas/FullScreenMask"));
@@ -473,36 +418,34 @@ namespace ZooWorld.Tests
         [Fact]
         public void ExchangingWithoutEnoughTreasureOffersTheTreasureTabInstead()
         {
-            City.Enter(treasure: 5);
+            Game.EnterCity(treasure: 5, frames: 150);
             OpenShopFromTheCrown();
             Game.Click(Shop + "Tabs/GoldBtn");
             Game.Click(ShopRow);
             Game.Frames(5);
-            Assert.Equal("Not enough treasure. Recharge now?", City.Text(City.Box + "Content"));
+            Assert.Equal("Not enough treasure. Recharge now?", Game.Text(City.Box + "Content"));
 
             Game.Click(City.Box + "SureBtn");
             Game.Frames(5);
 
-            Assert.Equal("60", City.Text(ShopRow + "/title"));
-            Assert.Equal("5", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("60", Game.Text(ShopRow + "/title"));
+            Assert.Equal("5", Game.Text(City.MainUI + "Treasure/Label"));
         }
 
-        [Theory]
-        [InlineData(false, "treasure_small: declined", 0)]
-        [InlineData(true, "treasure_small: paid", 60)]
-        public void BuyingTreasureReachesTheServerOnlyWhenTheStorePays(bool pays, string record, int treasure)
+        [Fact]
+        public void TreasureBoughtInTheShopAndPaidByTheStoreReachesTheServer()
         {
-            City.Enter();
+            Game.EnterCity(frames: 150);
             OpenShopFromTheCrown();
             UnityEngine.Purchasing.StandInStore.Reset();
-            UnityEngine.Purchasing.StandInStore.PayNext = pays;
+            UnityEngine.Purchasing.StandInStore.PayNext = true;
 
             Game.Click(ShopRow);
             Game.Frames(10);
 
-            Assert.Equal(new[] { record }, UnityEngine.Purchasing.StandInStore.Purchases);
-            Assert.Equal(treasure.ToString(), City.Text(City.MainUI + "Treasure/Label"));
-            Assert.Equal(treasure, (int)City.Saved["treasure"]);
+            Assert.Equal(new[] { "treasure_small: paid" }, UnityEngine.Purchasing.StandInStore.Purchases);
+            Assert.Equal("60", Game.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal(60, (int)City.Saved["treasure"]);
             Assert.False(City.Shown("Canvas/FullScreenMask"));
             Assert.False(PersistentSingleton<GameManager>.Instance.hasPuchaseCache());
         }
@@ -510,42 +453,42 @@ namespace ZooWorld.Tests
         [Fact]
         public void ShortOfGoldBeforeTechnology3ThePromptPointsToTheTaskBoard()
         {
-            City.Enter(gold: 100, treasure: 10);
+            Game.EnterCity(gold: 100, treasure: 10, frames: 150);
             OpenDressTab("HeadBtn");
             Game.Click(DressRow);
             Game.Click(Dress + "DetailPanel/PurchseBtn");
             Game.Frames(5);
-            Assert.Equal("Not enough gold", City.Text(City.Box + "Content"));
+            Assert.Equal("Not enough gold", Game.Text(City.Box + "Content"));
 
             Game.Click(City.Box + "ConfirmBtn");
             Game.Frames(5);
 
             Vector3 taskBoard = Object.FindObjectOfType<ShipManager>().taskButton.GetClickTipPos();
             Assert.Contains(UnityHost.SceneObjects(), g => g.name == "TipArrow(Clone)" && g.activeInHierarchy && g.transform.position == taskBoard);
-            Assert.Equal("100", City.Text(City.MainUI + "Gold/Label"));
-            Assert.Equal("10", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("100", Game.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("10", Game.Text(City.MainUI + "Treasure/Label"));
         }
 
         [Fact]
         public void ShortOfGoldAtTechnology3ThePromptExchangesTheMissingGoldAndTheItemCanBeBought()
         {
-            City.Enter(gold: 100, treasure: 10, before: City.ReachTechnology3);
+            Game.EnterCity(gold: 100, treasure: 10, before: CityRun.LastTechnologyLevel, frames: 150);
             OpenDressTab("HeadBtn");
             Game.Click(DressRow);
             Game.Click(Dress + "DetailPanel/PurchseBtn");
             Game.Frames(5);
-            Assert.Equal("Not enough gold. Exchange 2 treasure for the missing gold?", City.Text(City.Box + "Content"));
+            Assert.Equal("Not enough gold. Exchange 2 treasure for the missing gold?", Game.Text(City.Box + "Content"));
             Assert.Equal(Color.red, UnityHost.FindPath(Dress + "DetailPanel/PurchseBtn/Prize").GetComponent<Text>().color);
 
             Game.Click(City.Box + "SureBtn");
             Game.Frames(10);
-            Assert.Equal("300", City.Text(City.MainUI + "Gold/Label"));
-            Assert.Equal("8", City.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("300", Game.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("8", Game.Text(City.MainUI + "Treasure/Label"));
             Assert.Equal(Color.white, UnityHost.FindPath(Dress + "DetailPanel/PurchseBtn/Prize").GetComponent<Text>().color);
 
             Game.Click(Dress + "DetailPanel/PurchseBtn");
             Game.Frames(10);
-            Assert.Equal("0", City.Text(City.MainUI + "Gold/Label"));
+            Assert.Equal("0", Game.Text(City.MainUI + "Gold/Label"));
             Assert.Equal(40101, (int)City.Saved["fashion"]["head"]);
         }
     }

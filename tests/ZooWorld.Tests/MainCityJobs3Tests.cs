@@ -14,7 +14,6 @@ namespace ZooWorld.Tests
     /// binding and save deletion.</summary>
     public class MainCityJobs3Tests
     {
-        const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
         const string Sure = "Canvas/MessageBox(Clone)/SureBtn";
         const string Cancel = "Canvas/MessageBox(Clone)/CancelBtn";
 
@@ -120,9 +119,9 @@ namespace ZooWorld.Tests
         {
             City.Enter();
 
-            City.Restart();
-            Game.Click(LoginBtn);
-            Game.Frames(300);
+            Game.Restart();
+            Game.Start();
+            Game.Login(300);
 
             Assert.DoesNotContain("GuideUI", Game.Screen);
             Assert.Contains("Animal level-ups needed: ", Game.Screen);
@@ -158,6 +157,8 @@ namespace ZooWorld.Tests
             Assert.Contains("Label \"20\"", Game.Screen);
             City.TipShows("Got 20 treasure");
             City.TipShows("Got 500 gold");
+            Assert.Contains("Bonus(20, Source7)", Umeng.GA.Analytics.Calls);
+            Assert.Contains("Bonus(500, Source8)", Umeng.GA.Analytics.Calls);
             Game.Frames(300);
             Assert.Contains("TVOn", Game.Screen);
             int ads = Advertisement.Shown.Count;
@@ -226,10 +227,8 @@ namespace ZooWorld.Tests
             Assert.DoesNotContain("FbBtn", Game.Screen);
             Game.Click(Ok);
             Game.Frames(1);
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.Login();
 
-            Assert.Contains("MainUI", Game.Screen);
             Assert.Equal("Stand-in User", GameManager.Instance.player.name);
         }
 
@@ -247,8 +246,7 @@ namespace ZooWorld.Tests
             Game.Click(Sure);
             Game.Frames(10);
             Assert.Contains("UfbBtn", Game.Screen);
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.Login();
 
             Assert.Equal(other, AccountManager.Instance.account.accountName);
             Assert.Contains("Label \"777\"", Game.Screen);
@@ -289,10 +287,8 @@ namespace ZooWorld.Tests
             Assert.Contains("FbBtn", Game.Screen);
             Game.Click(Ok);
             Game.Frames(1);
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.Login();
 
-            Assert.Contains("MainUI", Game.Screen);
             Assert.Equal("", GameManager.Instance.player.name);
         }
 
@@ -315,15 +311,16 @@ namespace ZooWorld.Tests
         {
             City.Enter(gold: 4321);
             string old = AccountManager.Instance.account.accountName;
-            City.Restart();
+            Game.Restart();
+            Game.Start();
 
             Game.Click("Canvas/LoginUI/Panel/DeleteBtn");
             Game.Frames(5);
             Assert.Contains("All saves deleted. Please restart the game.", Game.Screen);
-            City.Restart();
+            Game.Restart();
+            Game.Start();
             Game.Server.CompleteTutorial();
-            Game.Click(LoginBtn);
-            Game.Frames(300);
+            Game.Login(300);
 
             Assert.NotEqual(old, AccountManager.Instance.account.accountName);
             Assert.Contains("Label \"0\"", Game.Screen);
@@ -333,17 +330,11 @@ namespace ZooWorld.Tests
         /// <summary>A player whose tutorial is done, in the main city.</summary>
         static class City
         {
-            /// <summary>Start, the guest's tutorial done on the server, login to MainUI and the
-            /// opening camera move (in 300 frames); the main-city guide is clicked through unless kept.</summary>
+            /// <summary>Game.EnterCity, with the opening camera move (in 300 frames); the main-city
+            /// guide is clicked through unless kept.</summary>
             public static void Enter(int gold = 0, int treasure = 0, Action before = null, bool keepGuide = false, int frames = 300)
             {
-                Game.Fresh();
-                Game.Start();
-                Game.Server.CompleteTutorial();
-                Game.Server.Give(null, gold, treasure);
-                if (before != null) before();
-                Game.Click("Canvas/LoginUI/Panel/LoginBtn");
-                Game.Frames(frames);
+                Game.EnterCity(gold, treasure, before, frames);
                 if (!keepGuide)
                     while (UnityHost.FindPath("Canvas/GuideUI/NextBtn") != null)
                     {
@@ -383,14 +374,10 @@ namespace ZooWorld.Tests
             /// game would have in earlier sessions; each must succeed.</summary>
             public static void OnServer(params string[] messages)
             {
-                AccountObj a = AccountManager.Instance.account;
-                string login = "{\"accountName\":\"" + a.accountName + "\",\"accountId\":\"" + a.accountId + "\"}";
-                string sign = SimpleJSON.JSON.Parse(Game.Server.Handle("/login", login))["sign"].AsString;
                 foreach (string m in messages)
                 {
                     string[] parts = m.Split(new[] { ' ' }, 2);
-                    string reply = Game.Server.Handle("/" + parts[0], parts.Length > 1 ? parts[1] : "{}", "sid=" + sign);
-                    Assert.True(reply.Contains("\"code\":0"), m + " -> " + reply);
+                    Game.Send(parts[0], parts.Length > 1 ? parts[1] : "{}");
                 }
             }
 
@@ -408,15 +395,8 @@ namespace ZooWorld.Tests
             public static void OpenBoxOnServer(long ago)
             {
                 Game.Server.Now = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - ago;
-                OnServer("openPrizeBox {\"type\":\"0\"}");
+                Game.Send("openPrizeBox", "{\"type\":\"0\"}");
                 Game.Server.Now = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-            }
-
-            /// <summary>A new start of the game on the same device and server.</summary>
-            public static void Restart()
-            {
-                Game.Restart();
-                Game.Start();
             }
         }
     }

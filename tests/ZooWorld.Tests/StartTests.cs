@@ -7,8 +7,6 @@ namespace ZooWorld.Tests
     /// <summary>The start chain, from App.Init2 to LoginUI and on to MainUI or the tutorial level.</summary>
     public class StartTests
     {
-        const string LoginBtn = "Canvas/LoginUI/Panel/LoginBtn";
-
         [Fact]
         public void FirstStartLogsInAsGuestAndLoginRequestsTheTutorialLevel()
         {
@@ -16,7 +14,7 @@ namespace ZooWorld.Tests
             Game.Start();
             Assert.Contains("LoginBtn", Game.Screen);
 
-            Game.Click(LoginBtn);
+            Game.Click(Game.LoginBtn);
             Game.Frames(300);
 
             Assert.Equal(ConfigManager.Instance.getDiscreteData(Discrete.GUIDE_LEVEL)[0], SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
@@ -26,16 +24,9 @@ namespace ZooWorld.Tests
         [Fact]
         public void PlayerWhoseTutorialIsDoneComesToMainUIWithTheServersGoldAndTreasure()
         {
-            Game.Fresh();
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            Game.Server.Give(null, 4321, 87);
-
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.EnterCity(4321, 87);
 
             string screen = Game.Screen;
-            Assert.Contains("MainUI", screen);
             Assert.Contains("\"4321\"", screen);
             Assert.Contains("\"87\"", screen);
         }
@@ -43,11 +34,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void AnErrorReplyShowsTheErrorInAMessageBox()
         {
-            Game.Fresh();
-            Game.Start();
-            Game.Server.CompleteTutorial();
-            Game.Click(LoginBtn);
-            Game.Frames(20);
+            Game.EnterCity();
 
             PersistentSingleton<NetManager>.Instance.sendLevelUpAnimalMessage(ConfigManager.Instance.species[0].id);
             Game.Frames(5);

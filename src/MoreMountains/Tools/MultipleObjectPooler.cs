@@ -37,12 +37,9 @@ namespace MoreMountains.Tools
 	{
 		public List<MultipleObjectPoolerObject> Pool;
 		public PoolingMethods PoolingMethod = PoolingMethods.RandomPoolSizeBased;
-		/// <summary>When false, a random method never gives the same kind twice in a row.</summary>
-		public bool CanPoolSameObjectTwice = true;
 
 		protected List<List<GameObject>> _objects;
 		protected int _currentIndex;
-		protected int _lastKind = -1;
 
 		protected override string DetermineObjectPoolName()
 		{
@@ -143,19 +140,13 @@ namespace MoreMountains.Tools
 			return k >= 0 && k < Pool.Count && Pool[k] != null && Pool[k].Enabled && Pool[k].GameObjectToPool != null;
 		}
 
-		/// <summary>A random usable kind with a positive weight, avoiding a repeat if asked to.</summary>
+		/// <summary>A random usable kind with a positive weight.</summary>
 		protected int PickKind(Func<int, int> weight)
 		{
 			int total = 0;
-			int candidates = 0;
-			for (int k = 0; k < Pool.Count; k++)
-			{
-				if (Usable(k) && weight(k) > 0) candidates++;
-			}
 			for (int k = 0; k < Pool.Count; k++)
 			{
 				if (!Usable(k) || weight(k) <= 0) continue;
-				if (!CanPoolSameObjectTwice && candidates > 1 && k == _lastKind) continue;
 				total += weight(k);
 			}
 			if (total <= 0)
@@ -166,7 +157,6 @@ namespace MoreMountains.Tools
 			for (int k = 0; k < Pool.Count; k++)
 			{
 				if (!Usable(k) || weight(k) <= 0) continue;
-				if (!CanPoolSameObjectTwice && candidates > 1 && k == _lastKind) continue;
 				roll -= weight(k);
 				if (roll < 0) return k;
 			}
@@ -175,38 +165,26 @@ namespace MoreMountains.Tools
 
 		protected GameObject Take(int kind)
 		{
-			if (kind < 0)
-			{
-				return null;
-			}
-			GameObject obj = FreeObjectOfKind(kind, true);
-			if (obj != null)
-			{
-				_lastKind = kind;
-			}
-			return obj;
+			return kind < 0 ? null : FreeObjectOfKind(kind, true);
 		}
 
 		protected GameObject RandomFreeObject()
 		{
-			var free = new List<KeyValuePair<int, GameObject>>();
+			var free = new List<GameObject>();
 			for (int k = 0; k < _objects.Count && k < Pool.Count; k++)
 			{
 				if (!Usable(k)) continue;
-				if (!CanPoolSameObjectTwice && k == _lastKind) continue;
 				foreach (GameObject obj in _objects[k])
 				{
-					if (obj != null && !obj.activeInHierarchy) free.Add(new KeyValuePair<int, GameObject>(k, obj));
+					if (obj != null && !obj.activeInHierarchy) free.Add(obj);
 				}
 			}
 			if (free.Count == 0)
 			{
-				// Nothing free (or only the last kind): any kind that may grow does.
+				// Nothing free: any kind that may grow does.
 				return Take(PickKind(k => Pool[k].PoolCanExpand ? 1 : 0));
 			}
-			var pick = free[UnityEngine.Random.Range(0, free.Count)];
-			_lastKind = pick.Key;
-			return pick.Value;
+			return free[UnityEngine.Random.Range(0, free.Count)];
 		}
 
 		/// <summary>A free copy of the kind; a new one if all are in use and the kind may grow.</summary>

@@ -3,44 +3,16 @@ using UnityEngine;
 namespace MoreMountains.Tools
 {
 	/// <summary>
-	/// An object handed out by a pooler. Destroy returns it to its pool by deactivating it; with a
-	/// LifeTime above 0 that happens on its own that many seconds after each activation.
+	/// An object handed out by a pooler. Destroy returns it to its pool by deactivating it.
 	/// </summary>
 	public class PoolableObject : MonoBehaviour
 	{
-		public delegate void Events();
-		/// <summary>Raised by the spawner once the object is placed and activated.</summary>
-		public event Events OnSpawnComplete;
-
-		public float LifeTime = 0f;
-
-		protected virtual void OnEnable()
-		{
-			if (LifeTime > 0)
-			{
-				Invoke("Destroy", LifeTime);
-			}
-		}
-
-		protected virtual void OnDisable()
-		{
-			CancelInvoke();
-		}
-
 		/// <summary>
 		/// Back to the pool: the object stays where it is in the hierarchy, inactive.
 		/// </summary>
 		public virtual void Destroy()
 		{
 			gameObject.SetActive(false);
-		}
-
-		public virtual void TriggerOnSpawnComplete()
-		{
-			if (OnSpawnComplete != null)
-			{
-				OnSpawnComplete();
-			}
 		}
 
 		/// <summary>
