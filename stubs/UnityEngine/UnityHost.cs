@@ -52,7 +52,15 @@ namespace UnityEngine
             foreach (GameObject go in SceneObjects().ToList())
                 if (go.activeInHierarchy && !go.destroyed)
                     foreach (Component c in go.components.ToList())
-                        if (c is MonoBehaviour mb && mb.enabled && mb.awoken && !mb.destroyed) yield return mb;
+                        if (c is MonoBehaviour mb && mb.enabled && mb.awoken && !mb.destroyed && !Doomed(mb)) yield return mb;
+        }
+
+        /// <summary>Queued for destruction by now: as in Unity, such a behaviour gets no Start and no Update.</summary>
+        static bool Doomed(MonoBehaviour mb)
+        {
+            foreach (var kv in destroyQueue)
+                if (kv.Value <= Time.time && (kv.Key == mb || kv.Key is GameObject g && g.Hierarchy().Contains(mb.gameObject))) return true;
+            return false;
         }
 
         /// <summary>Awake and OnEnable for what became active, as Unity does on load, AddComponent and SetActive(true).</summary>
@@ -260,7 +268,7 @@ namespace UnityEngine
                 var batch = pendingStart.ToList();
                 pendingStart.Clear();
                 foreach (MonoBehaviour mb in batch)
-                    if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start", null); }
+                    if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled && !Doomed(mb)) { mb.started = true; Call(mb, "Start", null); }
             }
 
             if (Time.deltaTime > 0)
@@ -299,25 +307,23 @@ namespace UnityEngine
 
         // ---- host input ----
 
-        /// <summary>The active object at a path of names from a scene root ("Canvas/Panel/Ok").</summary>
+        /// <summary>The active object at a path of names from a scene root ("Canvas/Panel/Ok"); a step
+        /// NAME#N takes the N-th active object of that name among its siblings (1 the first).</summary>
         public static GameObject FindPath(string path)
         {
-            string[] parts = path.Trim().Trim('/').Split('/');
-            foreach (GameObject r in roots.ToList())
-            {
-                GameObject go = r.destroyed ? null : Walk(r.transform, parts, 0);
-                if (go != null) return go;
-            }
-            return null;
+            return Walk(roots.Where(r => !r.destroyed).Select(r => r.transform).ToList(), path.Trim().Trim('/').Split('/'), 0);
         }
 
-        static GameObject Walk(Transform t, string[] parts, int i)
+        static GameObject Walk(List<Transform> siblings, string[] parts, int i)
         {
-            if (t.name != parts[i] || !t.gameObject.activeSelf) return null;
-            if (i == parts.Length - 1) return t.gameObject;
-            foreach (Transform c in t.children.ToList())
+            string name = parts[i];
+            int hash = name.LastIndexOf('#'), n = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+            var matches = siblings.Where(t => t.name == name && t.gameObject.activeSelf).ToList();
+            if (n > 0) matches = matches.Skip(n - 1).Take(1).ToList();
+            foreach (Transform t in matches)
             {
-                GameObject go = Walk(c, parts, i + 1);
+                GameObject go = i == parts.Length - 1 ? t.gameObject : Walk(t.children.ToList(), parts, i + 1);
                 if (go != null) return go;
             }
             return null;
@@ -409,6 +415,7 @@ namespace UnityEngine
                 PropertyInfo p = c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance);
                 if (p != null && p.PropertyType == typeof(string) && (!(c is Behaviour b) || b.enabled))
                     sb.Append(" \"").Append((string)p.GetValue(c)).Append('"');
+                if (c is UI.Image img && img.sprite != null) sb.Append(" [").Append(img.sprite.name).Append(']');
             }
             sb.AppendLine();
             foreach (Transform t in go.transform.children.ToList()) Describe(t.gameObject, depth + 1, sb);

@@ -80,7 +80,7 @@ namespace ZooWorld.Tests
         {
             Game.EnterCity();
             OpenSettings();
-            Assert.Contains("SoundBtn\n          Text \"On\"", Game.Screen);
+            Assert.Equal("On", Game.Text(Setup + "SoundBtn/Text"));
 
             Game.Click(Setup + "SoundBtn");
             Game.Click(Setup + "MusicBtn");
@@ -91,16 +91,15 @@ namespace ZooWorld.Tests
             Game.Frames(2);
 
             Assert.Equal("https://example.com/contact", Assert.Single(Application.OpenedUrls));
-            Assert.Contains("MenuBtn\n        Text \"菜单\"", Game.Screen);
+            Assert.Equal("菜单", Game.Text("Canvas/MainUI/Panel/MenuBtn/Text"));
             Assert.DoesNotContain("SetupUI", Game.Screen);
 
             CityRun.Reload();
             OpenSettings();
-            string screen = Game.Screen;
-            Assert.Contains("SoundBtn\n          Text \"关\"", screen);
-            Assert.Contains("MusicBtn\n          Text \"关\"", screen);
-            Assert.Contains("BatteryBtn\n          Text \"低\"", screen);
-            Assert.Contains("LanguageBtn\n          Text \"简体中文\"", screen);
+            Assert.Equal("关", Game.Text(Setup + "SoundBtn/Text"));
+            Assert.Equal("关", Game.Text(Setup + "MusicBtn/Text"));
+            Assert.Equal("低", Game.Text(Setup + "BatteryBtn/Text"));
+            Assert.Equal("简体中文", Game.Text(Setup + "LanguageBtn/Text"));
             Assert.False(PersistentSingleton<SoundManager>.Instance.SfxOn);
         }
 

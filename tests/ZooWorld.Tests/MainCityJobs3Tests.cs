@@ -144,7 +144,7 @@ namespace ZooWorld.Tests
             City.Enter(gold: 5000, before: () => City.OnServer(progress.Split('|')));
 
             if (hint == null) Assert.DoesNotContain("TargetItem", Game.Screen);
-            else Assert.Contains("TargetItem\n      Img\n      Text \"" + hint + "\"", Game.Screen);
+            else Assert.Equal(hint, Game.Text("Canvas/TargetSysUI/TargetItem/Text"));
         }
 
         // ---- 13. on entering: mail, videos, an unfinished purchase ----

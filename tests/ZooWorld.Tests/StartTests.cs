@@ -32,6 +32,18 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
+        public void BackInTheCityFromALevelAchievementUIListsEachAchievementOnce()
+        {
+            LevelRun.EnterFromCity();
+            LevelRun.Click("Canvas/LevelUI/Panel/PauseBtn");
+            LevelRun.Home("Canvas/PauseUI/HomeBtn");
+            LevelRun.Click("Canvas/MainUI/Panel/AchievementBtn");
+            Game.Frames(2);
+
+            Assert.Equal(6, UnityHost.FindPath("Canvas/AchievementUI/Panel/Scroll/Viewport/Content").transform.childCount);
+        }
+
+        [Fact]
         public void AnErrorReplyShowsTheErrorInAMessageBox()
         {
             Game.EnterCity();
