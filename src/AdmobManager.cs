@@ -15,26 +15,19 @@ namespace NORDEREN
 		public string videoPlacement = "rewardedVideo";
 
 		bool _isPlayingVedio;
-		bool _bannerShown;
 
 		public bool isPlayingVedio
 		{
 			get { return _isPlayingVedio; }
 		}
 
-		public bool isBannerShown
-		{
-			get { return _bannerShown; }
-		}
-
+		// The ads service here has no banner placement: nothing is shown or removed.
 		public void ShowBanner()
 		{
-			_bannerShown = true;
 		}
 
 		public void RemoveBanner()
 		{
-			_bannerShown = false;
 		}
 
 		/// <summary>

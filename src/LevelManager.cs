@@ -7,24 +7,8 @@ using MoreMountains.Tools;
 namespace NORDEREN
 {
 	/// <summary>
-	/// Runs a level. The camera and the player's column stay put while the world goes by to the
-	/// left at groundSpeed; Speed grows from InitialSpeed towards the current character's top
-	/// speed (its config levelMaxSpeed and levelAccelerate, else MaximumSpeed and
-	/// SpeedAcceleration), and every unit of ground passed adds ScorePerUnit to the score.
-	///
-	/// Start waits for the scene's LevelPreLoader to build the hero, then puts the hero at
-	/// StartingPosition, mounts the starting animal if its config allows (canRideAtStart), lets the
-	/// pet out, opens LevelUI and starts the game. The level's state is read and changed through the
-	/// members below: score and gold (AddScore, AddGold, with the task and achievement progress they
-	/// make), the characters the input drives (CurrentPlayableCharacters, CurrentAnimalCharacter,
-	/// SwapPlayer), the screen's edges (CheckDeathCondition, CheckCondition, CheckOutScreen,
-	/// GetExistInScreen), the spawner groups (ClearSpawnerObjects, the unique spawner's turn) and
-	/// the pauses (Pause, the guide's pause, the short pause of a dismount).
-	///
-	/// KillCharacter ends the hero's run: the game is over, the hero dies, and after ReviveDelay
-	/// seconds ReviveUI offers a revive (MaxReviveCount a level, once the level guide is done);
-	/// a refused revive opens GameOverUI with the distance, the gold, the animals saved, the
-	/// prize cages and whether the normal buttons show.
+	/// Runs a level: the world goes by while the hero's column stays put; score, gold, deaths, the
+	/// revive offer and the results.
 	/// </summary>
 	public class LevelManager : Singleton<LevelManager>
 	{
@@ -55,7 +39,6 @@ namespace NORDEREN
 		/// the scores at which each run level starts (GetCurLevelLv counts those reached)
 		public float[] LevelLvScores = new float[] { 0f, 500f, 1000f, 2000f, 3000f };
 		public float ScorePerUnit = 1f;
-		public bool PrizeCageEnabled = true;
 
 		[Header("Death and revive")]
 		/// how far past the screen's left or bottom edge a character dies
@@ -932,10 +915,10 @@ namespace NORDEREN
 			PrizeCage++;
 		}
 
-		/// <summary>Prize cages opened so far for a cage's odds; -1 when the level has none.</summary>
+		/// <summary>Prize cages opened so far, for a cage's odds.</summary>
 		public int GetPrizeCage()
 		{
-			return PrizeCageEnabled ? PrizeCage : -1;
+			return PrizeCage;
 		}
 
 		public List<TaskCompleteRecord> GetTaskCompleteRecords()

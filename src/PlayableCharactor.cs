@@ -5,16 +5,7 @@ using MoreMountains.Tools;
 namespace NORDEREN
 {
 	/// <summary>
-	/// Base of every character the player drives: the hero (Jumper, Hero, Rocket, Jetpack) and the
-	/// rideable animals. The level's camera and the character's column stay put while the world goes
-	/// by: the character springs back to the x where it started (ResetPosition), measures its
-	/// height over the Ground layer (ComputeDistanceToTheGround) and dies once it leaves the
-	/// screen on the left or falls below it (CheckDeathConditions, via LevelManager).
-	/// Riding links two characters: the animal is ridden (IsRided, Rider) and the hero rides
-	/// (IsRiding, Mount); SetRided on the animal sets both sides and calls the OnSetRided and
-	/// OnSetRiding hooks. The input hooks (MainActionStart...) do nothing here; the subclasses
-	/// give them their moves. Awake runs Initialize, which finds the parts on the object;
-	/// OnEnable runs RestVariables, so a pooled character starts clean.
+	/// Base of every character the player drives, the hero and the rideable animals, and of riding.
 	/// </summary>
 	public abstract class PlayableCharactor : MonoBehaviour
 	{

@@ -6,13 +6,7 @@ using UnityEngine;
 namespace NORDEREN
 {
 	/// <summary>
-	/// The main city: the player's ship and the things around it. It fills the animal depots (one
-	/// per map, in the order of the map table, the guide map left out) with the player's
-	/// animals, marks the selected map, shows the task papers, the prize box, the pet and the TV,
-	/// and answers taps on the city's buttons. Sailing asks the server to enter the selected
-	/// map's level; when it answers, MoveShip sails the ship off and loads the level.
-	/// Taps count only once the player has logged in (isLogin), after the opening camera move
-	/// (canSelectAnimalDepot), and not while the ship moves (isShipMove).
+	/// The main city: the ship, the animal depots, the task papers, the prize box, the pet and the TV.
 	/// </summary>
 	public class ShipManager : Singleton<ShipManager>
 	{

@@ -4,7 +4,6 @@
 // the call. src/ takes nothing from Facebook.Unity or Facebook.MiniJSON, so those hold only an
 // internal placeholder (a referenced namespace exists only if it holds a type).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Heater.Facebook
@@ -18,8 +17,6 @@ namespace Heater.Facebook
     {
         /// <summary>Stand-in API: who Login signs in as; set it to null to make Login raise ErrorEvent.</summary>
         public static FBUser StandInUser = new FBUser { Id = "standin-user-1", Name = "Stand-in User", AccessToken = "standin-token-1" };
-        /// <summary>Stand-in API: the message and picture name of each Snapshot call.</summary>
-        public static readonly List<string> Snapshots = new List<string>();
 
         public event Action<FBUser> LoginCompleteEvent;
         public event Action<string> ErrorEvent;
@@ -33,7 +30,6 @@ namespace Heater.Facebook
 
         public void Snapshot(Texture2D texture, string message, string picName)
         {
-            Snapshots.Add(message + " | " + picName);
             Debug.Log("[stand-in] snapshot not shared: " + picName);
         }
     }

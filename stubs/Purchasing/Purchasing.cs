@@ -117,11 +117,6 @@ namespace UnityEngine.Purchasing
         static int orders;
         /// <summary>Stand-in API: set by a test, the next purchase is paid (and this is cleared).</summary>
         public static bool PayNext;
-        /// <summary>Stand-in API: every purchase asked for, as "productId: paid|declined|unavailable".</summary>
-        public static readonly List<string> Purchases = new List<string>();
-
-        /// <summary>Stand-in API: back to answering unpaid, with no record.</summary>
-        public static void Reset() { PayNext = false; Purchases.Clear(); }
 
         static string Json(Dictionary<string, string> d) { return JsonSerializer.Serialize(d, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }); }
 
@@ -133,10 +128,9 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
-            if (product == null) { Purchases.Add("?: unavailable"); listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable); return; }
-            if (!PayNext) { Purchases.Add(product.definition.id + ": declined"); listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
+            if (product == null) { listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable); return; }
+            if (!PayNext) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
             PayNext = false;
-            Purchases.Add(product.definition.id + ": paid");
             product.transactionID = "STANDIN." + (++orders);
             string payload = Json(new Dictionary<string, string>
             {

@@ -1,11 +1,10 @@
 // Stand-in for the Spine runtime (namespace Spine): skeleton data, skeleton, bones, slots, the
 // animation state with its track entries and events. Written from the game's callers only.
 // Skeleton data is a blank placeholder: every named animation exists and lasts
-// SkeletonData.DefaultDuration seconds unless SkeletonDataAsset.SetDuration says otherwise; it has
-// no events unless SkeletonDataAsset.AddEvent adds some; every named bone and slot exists and sits
-// at the skeleton's origin. An animation set on a track completes after its duration (every
-// cycle when it loops; a finished one stays current, holding its last pose) and fires its events
-// on the way; replacing an entry on its track interrupts it.
+// SkeletonData.DefaultDuration seconds and has no events; every named bone and slot exists and
+// sits at the skeleton's origin. An animation set on a track completes after its duration (every
+// cycle when it loops; a finished one stays current, holding its last pose); replacing an entry
+// on its track interrupts it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,8 +14,7 @@ namespace Spine
     public class Animation
     {
         internal readonly string name;
-        internal float duration;
-        internal readonly List<Event> events = new List<Event>();
+        internal readonly float duration;
         internal Animation(string name, float duration) { this.name = name; this.duration = duration; }
     }
 
@@ -24,7 +22,6 @@ namespace Spine
     {
         public readonly string name;
         public string Name { get { return name; } }
-        internal EventData(string name) { this.name = name; }
     }
 
     public class Event
@@ -32,8 +29,6 @@ namespace Spine
         public readonly EventData Data;
         public EventData data { get { return Data; } }
         public readonly string stringValue;
-        internal readonly float time;
-        internal Event(float time, EventData data, string stringValue) { this.time = time; Data = data; this.stringValue = stringValue ?? ""; }
     }
 
     public class SkeletonData
@@ -117,7 +112,7 @@ namespace Spine
 
         bool Current { get { return state.GetCurrent(trackIndex) == this; } }
 
-        /// <summary>Moves the entry on: fires the events passed and Complete at each cycle's end.</summary>
+        /// <summary>Moves the entry on: Complete at each cycle's end.</summary>
         internal void Advance(float delta)
         {
             if (finished) return;
@@ -127,15 +122,6 @@ namespace Spine
             if (length <= 0f) { finished = !loop; Complete?.Invoke(this); return; }
             for (int c = (int)Math.Floor(prev / length); c <= (int)Math.Floor(trackTime / length); c++)
             {
-                foreach (Event e in animation.events.ToArray())
-                {
-                    float at = c * length + e.time - AnimationStart;
-                    if (e.time >= AnimationStart && (at > prev || at == 0f && prev == 0f) && at <= trackTime)
-                    {
-                        state.Fire(this, e);
-                        if (!Current) return;
-                    }
-                }
                 float end = (c + 1) * length;
                 if (end > prev && end <= trackTime)
                 {
@@ -167,8 +153,6 @@ namespace Spine
             if (old != null) old.Interrupted();
             return entry;
         }
-
-        internal void Fire(TrackEntry entry, Event e) { Event?.Invoke(entry, e); }
 
         internal void Update(float delta)
         {

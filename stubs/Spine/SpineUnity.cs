@@ -14,17 +14,6 @@ namespace Spine.Unity
         AnimationStateData stateData;
 
         public AnimationStateData GetAnimationStateData() { return stateData ?? (stateData = new AnimationStateData(skeletonData)); }
-
-        /// <summary>Stand-in API: how long the named animation lasts.</summary>
-        public void SetDuration(string animationName, float seconds) { skeletonData.FindAnimation(animationName).duration = seconds; }
-
-        /// <summary>Stand-in API: an event the named animation fires at the given time.</summary>
-        public void AddEvent(string animationName, float time, string eventName, string stringValue = "")
-        {
-            Animation a = skeletonData.FindAnimation(animationName);
-            a.events.Add(new Event(time, new EventData(eventName), stringValue));
-            a.events.Sort((x, y) => x.time.CompareTo(y.time));
-        }
     }
 
     [RequireComponent(typeof(MeshRenderer))]

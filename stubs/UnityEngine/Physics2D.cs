@@ -1,9 +1,8 @@
 // Stand-in for Unity's 2D physics, as plain as the level needs. Each fixed step (UnityHost.FixedStep)
 // a Rigidbody2D moves by its velocity, which gravity (-9.81 * gravityScale) and AddForce change
 // unless it is kinematic; colliders are their axis-aligned bounds. Overlapping pairs with a
-// rigidbody on one side get OnTriggerEnter2D/Stay2D/Exit2D (either is a trigger) or
-// OnCollisionEnter2D/Stay2D/Exit2D, sent to every MonoBehaviour on both objects as in Unity; a
-// dynamic body is pushed out of a solid collider that has no dynamic body. Physics2D.Raycast hits
+// rigidbody on one side, either of them a trigger, get OnTriggerEnter2D/Stay2D/Exit2D, sent to
+// every MonoBehaviour on both objects as in Unity; a dynamic body is pushed out of a solid collider that has no dynamic body. Physics2D.Raycast hits
 // the nearest bounds on the layers of its mask. Collider (3D) is only the type that OnTriggerEnter
 // takes: no 3D physics runs.
 using System;
@@ -79,23 +78,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-
-        internal override Vector2[] Outline() { return new Vector2[0]; }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                float r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
-                return new Bounds(transform.TransformPoint(offset), new Vector3(2 * r, 2 * r, 0));
-            }
-        }
-    }
-
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
@@ -105,11 +87,6 @@ namespace UnityEngine
 
     /// <summary>The 3D collider: only a type here (OnTriggerEnter's parameter); it never touches anything.</summary>
     public class Collider : Component { }
-
-    public class Collision2D
-    {
-        public Collider2D collider, otherCollider;
-    }
 
     public struct RaycastHit2D
     {
@@ -192,10 +169,9 @@ namespace UnityEngine
         static void Send((Collider2D, Collider2D) pair, string phase)
         {
             var (a, b) = pair;
-            bool trigger = a.isTrigger || b.isTrigger;
-            string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-            Deliver(a, message, trigger ? (object)b : new Collision2D { collider = b, otherCollider = a });
-            Deliver(b, message, trigger ? (object)a : new Collision2D { collider = a, otherCollider = b });
+            if (!a.isTrigger && !b.isTrigger) return;
+            Deliver(a, "OnTrigger" + phase + "2D", b);
+            Deliver(b, "OnTrigger" + phase + "2D", a);
         }
 
         /// <summary>To every behaviour on the collider's object and on its body's object, enabled or not, as Unity does.</summary>

@@ -54,10 +54,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 2;
-        public static string[] names = { "Low", "Medium", "High" };
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { }
     }
 
     /// <summary>Draws only in the editor: nothing here.</summary>

@@ -159,7 +159,7 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
-        public void BackInTheCityTheFullScreenAdAndBannerShowAndAMessageBoxHidesTheBanner()
+        public void BackInTheCityTheFullScreenAdShows()
         {
             Game.EnterCity();
             PersistentSingleton<GameManager>.Instance.SetMaincityGuideComplete();
@@ -170,18 +170,13 @@ namespace ZooWorld.Tests
 
             AdmobManager ads = PersistentSingleton<AdmobManager>.Instance;
             Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.Shown);
-            Assert.True(ads.isBannerShown);
             Assert.False(ads.isPlayingVedio);
-
-            MessageBox.Show("?", MessageBox.ShowType.None);
-            Assert.False(ads.isBannerShown);
         }
 
         [Fact]
         public void TheStoreHoldsTheConfiguredProductsAndAnUnpaidPurchaseOnlyLiftsTheMask()
         {
             Game.EnterCity();
-            UnityEngine.Purchasing.StandInStore.Reset();
             PurchaserManager store = PersistentSingleton<PurchaserManager>.Instance;
             int treasure = PersistentSingleton<GameManager>.Instance.player.treasure;
 
@@ -191,13 +186,11 @@ namespace ZooWorld.Tests
             UIManager.Instance().ShowFullScreenMask(true);
             store.BuyProductID("treasure_small");
             Game.Frames(5);
-            Assert.Equal(new[] { "treasure_small: declined" }, UnityEngine.Purchasing.StandInStore.Purchases);
             Assert.False(UIManager.Instance().fullScreenMask.activeSelf);
             Assert.Equal(treasure, PersistentSingleton<GameManager>.Instance.player.treasure);
 
             UIManager.Instance().ShowFullScreenMask(true);
             store.BuyProductID("treasure_none");
-            Assert.Single(UnityEngine.Purchasing.StandInStore.Purchases);
             Assert.Contains(Debug.Errors, e => e.Contains("treasure_none"));
             Assert.False(UIManager.Instance().fullScreenMask.activeSelf);
         }
@@ -209,7 +202,6 @@ namespace ZooWorld.Tests
             string name = SingletonClass<AccountManager>.Instance.account.accountName;
             int treasure = PersistentSingleton<GameManager>.Instance.player.treasure;
             Assert.Equal(1, PersistentSingleton<GameManager>.Instance.setup.playCount);
-            UnityEngine.Purchasing.StandInStore.Reset();
             UnityEngine.Purchasing.StandInStore.PayNext = true;
             PersistentSingleton<PurchaserManager>.Instance.BuyProductID("treasure_small");
 

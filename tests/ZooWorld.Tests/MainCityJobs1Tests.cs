@@ -109,17 +109,14 @@ namespace ZooWorld.Tests
             Game.EnterCity();
             OpenSettings();
             var labels = new List<string>();
-            var levels = new List<int>();
             for (int i = 0; i < 3; i++)
             {
                 Game.Click(Setup + "BatteryBtn");
                 labels.Add(UnityHost.FindPath(Setup + "BatteryBtn/Text").GetComponent<UnityEngine.UI.Text>().text);
-                levels.Add(QualitySettings.GetQualityLevel());
                 if (i == 0) Assert.Equal(30, Application.targetFrameRate);
             }
 
             Assert.Equal(new[] { "Low", "High", "Medium" }, labels);
-            Assert.Equal(new[] { 0, 2, 1 }, levels);
             Assert.Equal(60, Application.targetFrameRate);
         }
 

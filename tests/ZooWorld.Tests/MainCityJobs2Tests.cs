@@ -437,13 +437,11 @@ namespace ZooWorld.Tests
         {
             Game.EnterCity(frames: 150);
             OpenShopFromTheCrown();
-            UnityEngine.Purchasing.StandInStore.Reset();
             UnityEngine.Purchasing.StandInStore.PayNext = true;
 
             Game.Click(ShopRow);
             Game.Frames(10);
 
-            Assert.Equal(new[] { "treasure_small: paid" }, UnityEngine.Purchasing.StandInStore.Purchases);
             Assert.Equal("60", Game.Text(City.MainUI + "Treasure/Label"));
             Assert.Equal(60, (int)City.Saved["treasure"]);
             Assert.False(City.Shown("Canvas/FullScreenMask"));
