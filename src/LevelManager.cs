@@ -792,10 +792,6 @@ namespace NORDEREN
 				return;
 			}
 			CaptureManager capture = PersistentSingleton<CaptureManager>.Instance;
-			if (capture.shotCamera == null)
-			{
-				return;
-			}
 			_photoPending = true;
 			Vector3 pos = CurrentPlayableCharacter.transform.position;
 			pos.z = _camera != null ? _camera.transform.position.z : -10f;

@@ -15,6 +15,8 @@ namespace NORDEREN
 			_returnBtn.onClick.AddListener(OnReturnBtnClick);
 
 			_setupBtn.onClick.AddListener(OnSetupBtnClick);
+			_shopBtn.onClick.AddListener(() => { PersistentSingleton<CommonSound>.Instance.PlayUIClickSound (); PersistentSingleton<GameManager>.Instance.GotoRechargeTreasure(); });
+			_taskBtn.onClick.AddListener(() => { PersistentSingleton<CommonSound>.Instance.PlayUIClickSound (); UIManager.Instance().open("TaskUI"); });
 		}
 		/// <summary>
 		/// 点击游戏设置按钮

@@ -139,11 +139,15 @@ namespace NORDEREN
 								if(randomPosition.y <= transform.position.y+ClampAbsY)
 								{
 									trusePosition= true;
-									_lastSpawnTrans = Spawn(randomPosition, true).transform;
-								
-									if(_lastSpawnTrans.GetComponent<Missile>())
+									GameObject go = Spawn(randomPosition, true);
+									if(go != null)
 									{
-										_lastSpawnTrans.GetComponent<Missile>().SetOnEnable();
+										_lastSpawnTrans = go.transform;
+								
+										if(_lastSpawnTrans.GetComponent<Missile>())
+										{
+											_lastSpawnTrans.GetComponent<Missile>().SetOnEnable();
+										}
 									}
 								}	
 							}

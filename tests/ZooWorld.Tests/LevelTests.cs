@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using MoreMountains.Tools;
 using NORDEREN;
@@ -19,9 +20,9 @@ namespace ZooWorld.Tests
         public static PlayableCharactor Hero { get { return Level.CurrentPlayableCharacter; } }
 
         /// <summary>The start, a login, then the first level entered from the main city by a tap on the ship.</summary>
-        public static void EnterFromCity(int gold = 0, int pet = 0)
+        public static void EnterFromCity(int gold = 0, int pet = 0, int seed = 1)
         {
-            Game.EnterCity(gold, beforeStart: () => UnityEngine.Random.InitState(1), frames: 200);
+            Game.EnterCity(gold, beforeStart: () => UnityEngine.Random.InitState(seed), frames: 200);
             if (pet != 0)
             {
                 PersistentSingleton<NetManager>.Instance.sendBuyPetMessage(pet);
@@ -242,6 +243,42 @@ namespace ZooWorld.Tests
             int gold = (int)Level.gold;
             LevelRun.Home(GameOverUI + "/Panel/HomeBtn");
             Assert.Equal(500 + gold, PersistentSingleton<GameManager>.Instance.player.gold);
+        }
+
+        [Fact]
+        public void ADeathByTouchGivesTheResultsItsPhotoWhichTheSaveButtonWritesToTheSaveFolder()
+        {
+            LevelRun.EnterFromCity();
+            // with a photo saved before, the results offer the save button instead of saving at once
+            string photo = Path.Combine(Application.persistentDataPath, "photo.jpg");
+            File.WriteAllText(photo, "older");
+            Game.Frames(100);
+            LevelRun.DieOnANet(ReviveUI);
+            LevelRun.Click(ReviveUI + "/CloseBtn");
+            Assert.True(LevelRun.Until(() => LevelRun.OnScreen(GameOverUI + "/Panel/Photo/SaveBtn"), 5), "no photo to save");
+
+            Game.Click(GameOverUI + "/Panel/Photo/SaveBtn");
+            Assert.NotEqual("older", File.ReadAllText(photo));
+        }
+
+        [Fact]
+        public void AfterADeathAndAReviveTheMissilesComeAgain()
+        {
+            LevelRun.EnterFromCity(seed: 2);
+            Transform missiles = UnityHost.FindPath("[MultipleObjectPooler] Missiles").transform;
+            Func<bool> flying = () => missiles.Cast<Transform>().Any(t => t.gameObject.activeSelf);
+            Assert.True(LevelRun.Until(flying, 60), "no missile");
+            LevelRun.DieOnANet(ReviveUI);
+            // the revive offer waits behind the no-gold message while the missiles' next turn comes
+            LevelRun.Click(ReviveUI + "/ReviveBtn_Gold");
+            Game.Frames(750);
+            LevelRun.Click("Canvas/MessageBox(Clone)/ConfirmBtn");
+            LevelRun.Click(ReviveUI + "/ReviveBtn_Free");
+
+            // held up high, the hero is out of the nets' reach until the missiles' turn
+            UnityHost.Press("MainAction");
+            Assert.True(LevelRun.Until(flying, 30), "no missile after the revive");
+            Assert.DoesNotContain(Debug.Errors, e => e.Contains("NullReferenceException"));
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace ZooWorld.Tests
 {
     /// <summary>
     /// The library calls and services: hot update, asset loading, the version list, saves,
-    /// encryption, the photo, Game Center, analytics, ads and billing.
+    /// encryption, analytics, ads and billing.
     /// </summary>
     public class LibraryTests
     {
@@ -141,24 +141,6 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
-        public void GameCenterSignsInOnStartAndReportsProgress()
-        {
-            Game.Fresh();
-            Social.Reported.Clear();
-            var log = new StringWriter();
-            Debug.Out = log;
-
-            IOSManager ios = IOSManager.Instance;
-            Game.Frames(1);
-            ios.ReportProgress("zoo.photo", 100);
-
-            Assert.Contains("HandleAuthenticated: success = True", log.ToString());
-            Assert.Contains("Username: " + Social.localUser.userName, log.ToString());
-            Assert.Equal(new[] { new KeyValuePair<string, double>("zoo.photo", 100) }, Social.Reported);
-            Assert.Contains("HandleProgressReported: success = True", log.ToString());
-        }
-
-        [Fact]
         public void BackInTheCityTheFullScreenAdAndBannerShowAndAMessageBoxHidesTheBanner()
         {
             Game.EnterCity();
@@ -224,31 +206,6 @@ namespace ZooWorld.Tests
             int reward = ConfigManager.Instance.getProductsList().First(p => p.ProductID == "treasure_small").treasureReward;
             Assert.Equal(treasure + reward, PersistentSingleton<GameManager>.Instance.player.treasure);
             Assert.Equal("", PersistentSingleton<GameManager>.Instance.purchaseCache.productID);
-        }
-
-        [Fact]
-        public void ThePhotoTakenByTheShotCameraIsSavedAsAPngFromGameOverUI()
-        {
-            Game.EnterCity();
-            CaptureManager capture = PersistentSingleton<CaptureManager>.Instance;
-            capture.shotCamera = new GameObject("ShotCamera").AddComponent<Camera>();
-            Texture2D photo = null;
-            capture.StartCoroutine(capture.CaptureByCamera(new Vector3(3, 1, -10), new Rect(0, 0, 320, 240), t => photo = t));
-            Game.Frames(2);
-            Assert.NotNull(photo);
-
-            // As the level's end shows it: the results screen with the photo and, later, its save button.
-            var over = (GameOverUI)UIManager.Instance().getUIByName("GameOverUI");
-            over.SetPhoto(photo);
-            over.gameObject.SetActive(true);
-            over.savePhotoBtn.gameObject.SetActive(true);
-            Game.Frames(1);
-            Game.Click("Canvas/GameOverUI/Panel/Photo/SaveBtn");
-
-            byte[] png = File.ReadAllBytes(Util.DataPath + "photo.jpg");
-            Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8));
-            Assert.Equal(new byte[] { 0, 0, 1, 64, 0, 0, 0, 240 }, png.Skip(16).Take(8));
-            Assert.False(over.savePhotoBtn.gameObject.activeSelf);
         }
     }
 

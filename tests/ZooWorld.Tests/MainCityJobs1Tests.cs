@@ -197,6 +197,22 @@ namespace ZooWorld.Tests
             Assert.Contains("MainUI", Game.Screen);
             Assert.DoesNotContain("MeunUI", Game.Screen);
         }
+
+        [Fact]
+        public void TheMenusShopOpensTheTreasureShopAndItsTasksTheTaskBoard()
+        {
+            Game.EnterCity();
+            Game.Click("Canvas/MainUI/Panel/MenuBtn");
+            Game.Frames(2);
+            Game.Click("Canvas/MeunUI/Panel/ShopBtn");
+            Game.Frames(2);
+            Assert.Equal("60", Game.Text("Canvas/RechargeUI/Panel/Grid/ItemTemplate(Clone)/title"));
+
+            Game.Click("Canvas/RechargeUI/Panel/CloseBtn");
+            Game.Click("Canvas/MeunUI/Panel/TaskBtn");
+            Game.Frames(2);
+            Assert.NotNull(UnityHost.FindPath("Canvas/TaskUI/Panel/List/Item"));
+        }
     }
 
     /// <summary>Job 2: choosing a habitat in the city and starting its level.</summary>
@@ -288,7 +304,7 @@ namespace ZooWorld.Tests
             Assert.Equal("Cancel", Game.Text(Cards + "item00/RideBtn/RideText"));
             Assert.Equal(11, CityRun.Manager.player.rideSpeciesId);
 
-            Game.Click(Cards + "item00/DetailBtn");
+            Game.Click(Cards + "item00/DetailImg/DetailBtn");
             Assert.DoesNotContain("SpeciesPanel", Game.Screen);
             Assert.Equal("Animals: 01/02", Game.Text(UI + "DetailsPanel/SpeciesCount"));
             Assert.Equal("Level: 02/03", Game.Text(UI + "DetailsPanel/SpeciesLevel"));
@@ -372,12 +388,26 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
+        public void TheDetailsButtonIsHiddenOnSpeciesWithoutAnimalsAndOpensTheDetailsOfAnOwnedOne()
+        {
+            Game.EnterCity();
+            Open();
+            Assert.DoesNotContain("DetailBtn", Game.Screen);
+
+            CityRun.Saved(1101);
+            Open();
+            Assert.Null(UnityHost.FindPath(Cards + "item01/DetailImg/DetailBtn"));
+            Game.Click(Cards + "item00/DetailImg/DetailBtn");
+            Assert.Equal("Bison", Game.Text(UI + "DetailsPanel/Title"));
+        }
+
+        [Fact]
         public void TheDetailsArrowsStepThroughTheSpeciesAnimalsThePlayerHas()
         {
             Game.EnterCity();
             CityRun.Saved(1101, 1102);
             Open();
-            Game.Click(Cards + "item00/DetailBtn");
+            Game.Click(Cards + "item00/DetailImg/DetailBtn");
             Assert.Equal("Animals: 02/02", Game.Text(UI + "DetailsPanel/SpeciesCount"));
             Assert.Equal("Bison", Game.Text(UI + "DetailsPanel/Title"));
             Assert.Null(UnityHost.FindPath(UI + "DetailsPanel/LeftBtn"));

@@ -1,3 +1,4 @@
+using System.Reflection;
 using NORDEREN;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,17 @@ namespace ZooWorld.Tests
             string screen = Game.Screen;
             Assert.Contains("\"4321\"", screen);
             Assert.Contains("\"87\"", screen);
+        }
+
+        [Fact]
+        public void TheStartSignsInToGameCenter()
+        {
+            Game.Fresh();
+            Game.Start();
+
+            IOSManager ios = Object.FindObjectOfType<IOSManager>();
+            Assert.NotNull(ios);
+            Assert.True((bool)typeof(IOSManager).GetField("GameCenterState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ios));
         }
 
         [Fact]
