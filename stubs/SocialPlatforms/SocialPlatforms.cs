@@ -1,9 +1,7 @@
 // Stand-in for the platform social API (UnityEngine.Social, UnityEngine.SocialPlatforms and
 // UnityEngine.SocialPlatforms.GameCenter) as IOSManager uses it. Sign-in is not rebuilt:
-// Authenticate signs in at once as a local stand-in user; ReportProgress is recorded
-// (Social.Reported) and succeeds.
+// Authenticate signs in at once as a local stand-in user; ReportProgress succeeds.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -56,14 +54,11 @@ namespace UnityEngine
     public static class Social
     {
         static readonly StandInLocalUser user = new StandInLocalUser();
-        /// <summary>Stand-in API: every ReportProgress call, as (achievement id, percent).</summary>
-        public static readonly List<KeyValuePair<string, double>> Reported = new List<KeyValuePair<string, double>>();
 
         public static ILocalUser localUser { get { return user; } }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Reported.Add(new KeyValuePair<string, double>(achievementID, progress));
             callback?.Invoke(true);
         }
     }

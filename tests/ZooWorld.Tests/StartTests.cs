@@ -1,3 +1,4 @@
+using System.Reflection;
 using NORDEREN;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,17 @@ namespace ZooWorld.Tests
             Game.Frames(2);
 
             Assert.Equal(6, UnityHost.FindPath("Canvas/AchievementUI/Panel/Scroll/Viewport/Content").transform.childCount);
+        }
+
+        [Fact]
+        public void TheStartSignsInToGameCenter()
+        {
+            Game.Fresh();
+            Game.Start();
+
+            IOSManager ios = Object.FindObjectOfType<IOSManager>();
+            Assert.NotNull(ios);
+            Assert.True((bool)typeof(IOSManager).GetField("GameCenterState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ios));
         }
 
         [Fact]
