@@ -29,7 +29,7 @@ namespace GameServer
         const int INIT_MAP = 1, GUIDE_LEVEL = 3, TASK_REFRESH_TRE_COST = 5, TASK_FREE_GIVEUP_TIME = 6, PRIZE_BOX_CLEAN_TIME = 7, REVIVE_GOLD = 8, EXCHANGE_GOLD_RATE = 12;
         const int COLLECT_ANIMAL = 3, LEVELUP_ANIMAL = 4, COLLECT_PET = 6, LEVELUP_TECHNOLOGY = 8, ENTER_LEVEL = 9;
 
-        /// <summary>The server's clock in milliseconds; tests may replace it.</summary>
+        /// <summary>The server's clock in milliseconds; tests may replace it, the `clock` line moves it on.</summary>
         public Func<long> Now = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         /// <summary>Where each request is logged (null: nowhere).</summary>
         public TextWriter Log;
@@ -193,12 +193,8 @@ namespace GameServer
                         Check(i >= 0 && i < p.tasks.Length);
                         Slot s = p.tasks[i];
                         if (type == 1) Check(s.cid > 0 && Now() - s.acceptTime >= D(TASK_FREE_GIVEUP_TIME) * 60000L);
-                        else
-                        {
-                            Check(type == 0 ? s.cid > 0 : type == 2 && s.cid == 0);
-                            Pay(p, 0, D(TASK_REFRESH_TRE_COST));
-                        }
-                        NewTask(p, i);
+                        else Check(type == 0 ? s.cid > 0 : type == 2 && s.cid == 0);
+                        NewTask(p, i, type == 1 ? 0 : D(TASK_REFRESH_TRE_COST));
                         return Wrap(a);
                     }
                 case "submitTask":
@@ -455,12 +451,14 @@ namespace GameServer
         }
 
         /// <summary>The next task of the pool (taskData rows that are no technology's level task)
-        /// that no slot holds and whose species' level is open; none leaves the slot empty.</summary>
-        void NewTask(Player p, int i)
+        /// that no other slot holds and whose species' level is open; none leaves the slot empty. With a
+        /// price (a refresh), none is refused and the price is taken only when a task is given.</summary>
+        void NewTask(Player p, int i, int? price = null)
         {
             var levelTasks = Rows("technologyData").Select(t => I(t, "levelTask")).ToList();
-            var held = p.tasks.Where(t => t != null).Select(t => t.cid).ToList();
+            var held = p.tasks.Where((t, k) => t != null && k != i).Select(t => t.cid).ToList();
             var pool = Rows("taskData").Where(t => !levelTasks.Contains(I(t, "id")) && !held.Contains(I(t, "id")) && SpeciesOpen(p, I(t, "saveSpecies") + I(t, "rideSpecies"))).ToList();
+            if (price != null) { Check(pool.Count > 0); Pay(p, 0, price.Value); }
             p.tasks[i] = new Slot { acceptTime = Now() };
             if (pool.Count > 0) p.tasks[i].cid = I(pool[p.cursor++ % pool.Count], "id");
         }
@@ -578,6 +576,20 @@ namespace GameServer
             return q;
         }
 
+        // ---- operators (Program's `mail` line) ----
+
+        /// <summary>Gold and treasure that the next loadMail of the account with that id hands over;
+        /// false when there is no such account.</summary>
+        public bool AddMail(string accountId, int gold, int treasure)
+        {
+            lock (this)
+            {
+                Account a = accounts.Values.FirstOrDefault(x => x.id == accountId);
+                if (a != null) { a.p.mailGold += gold; a.p.mailTreasure += treasure; }
+                return a != null;
+            }
+        }
+
         // ---- test hooks (in-process only); null names the newest account ----
 
         /// <summary>Marks the tutorial done: the level guide set to the guide step that ends it.</summary>
@@ -589,12 +601,6 @@ namespace GameServer
         public void Give(string accountName, int gold, int treasure = 0)
         {
             lock (this) { Player p = Find(accountName).p; p.gold += gold; p.treasure += treasure; }
-        }
-
-        /// <summary>Gold and treasure that the next loadMail hands over.</summary>
-        public void AddMail(string accountName, int gold, int treasure)
-        {
-            lock (this) { Player p = Find(accountName).p; p.mailGold += gold; p.mailTreasure += treasure; }
         }
 
         Account Find(string name) { return name == null ? newest : accounts[name]; }

@@ -259,6 +259,20 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
+        public void ANewPlayersPaidRefreshGivesATaskAndTakesThePriceOnce()
+        {
+            // Only level 1011 open: the slot's own task is the one left to give.
+            Game.EnterCity(treasure: 15, frames: 150);
+            City.Tap("City/TaskBoard");
+
+            Game.Click(Task0 + "infoPanel/updateBtn");
+            Game.Frames(10);
+
+            Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("5", Game.Text(City.MainUI + "Treasure/Label"));
+        }
+
+        [Fact]
         public void APaidRefreshWithoutTreasureShowsTheServersRefusalAndKeepsTheTask()
         {
             Game.EnterCity(before: () => CityRun.Played(1011), frames: 150);

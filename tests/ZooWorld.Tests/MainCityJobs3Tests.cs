@@ -152,7 +152,7 @@ namespace ZooWorld.Tests
         [Fact]
         public void EnteringHandsOverTheMailAndEachVideoWatchedOnTheTVEarnsTreasure()
         {
-            City.Enter(frames: 5, before: () => Game.Server.AddMail(null, 500, 20));
+            City.Enter(frames: 5, before: () => Game.Server.AddMail("10001", 500, 20));
             Assert.Contains("Label \"500\"", Game.Screen);
             Assert.Contains("Label \"20\"", Game.Screen);
             City.TipShows("Got 20 treasure");
