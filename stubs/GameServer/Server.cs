@@ -39,7 +39,6 @@ namespace GameServer
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();   // by sign
         readonly Dictionary<string, Account> facebook = new Dictionary<string, Account>();   // by bound user id
         readonly HashSet<string> orders = new HashSet<string>();
-        Account newest;
         int nextId = 10001;
         HttpListener listener;
 
@@ -446,7 +445,6 @@ namespace GameServer
             p.achs = Rows("achievementData").Select(x => new Ach { cid = I(x, "id") }).ToList();
             for (int i = 0; i < p.tasks.Length; i++) NewTask(p, i);
             accounts[a.name] = a;
-            newest = a;
             return a;
         }
 
@@ -589,20 +587,5 @@ namespace GameServer
                 return a != null;
             }
         }
-
-        // ---- test hooks (in-process only); null names the newest account ----
-
-        /// <summary>Marks the tutorial done: the level guide set to the guide step that ends it.</summary>
-        public void CompleteTutorial(string accountName = null)
-        {
-            lock (this) Find(accountName).p.guide = I(Rows("guideData").First(r => S(r, "endGuide").ToLowerInvariant() == "true"), "id");
-        }
-
-        public void Give(string accountName, int gold, int treasure = 0)
-        {
-            lock (this) { Player p = Find(accountName).p; p.gold += gold; p.treasure += treasure; }
-        }
-
-        Account Find(string name) { return name == null ? newest : accounts[name]; }
     }
 }

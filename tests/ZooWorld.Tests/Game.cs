@@ -101,8 +101,8 @@ namespace ZooWorld.Tests
             Fresh();
             if (beforeStart != null) beforeStart();
             Start();
-            server.CompleteTutorial();
-            server.Give(null, gold, treasure);
+            Send("levelGuide", TutorialDone);
+            Give(gold, treasure);
             if (before != null) before();
             Login(frames);
         }
@@ -115,10 +115,21 @@ namespace ZooWorld.Tests
             Assert.Contains("MainUI", Screen);
         }
 
-        /// <summary>A message to the server as the logged-in player, in the game's own session; it must succeed.</summary>
-        public static string Send(string message, string body = "{}")
+        /// <summary>The tutorial's last step, as the game reports it (levelGuide) when the tutorial ends.</summary>
+        public const string TutorialDone = "{\"id\":\"4\"}";
+
+        /// <summary>Gold and treasure for the player, by the game's own addGold and addTreasure.</summary>
+        public static void Give(int gold, int treasure = 0, string cookie = null)
         {
-            string reply = server.Handle(message, body, "sid=" + SingletonClass<AccountManager>.Instance.account.sign);
+            if (gold > 0) Send("addGold", "{\"amount\":\"" + gold + "\"}", cookie);
+            if (treasure > 0) Send("addTreasure", "{\"amount\":\"" + treasure + "\"}", cookie);
+        }
+
+        /// <summary>A message to the server as the logged-in player, in the game's own session (or the
+        /// given cookie's); it must succeed.</summary>
+        public static string Send(string message, string body = "{}", string cookie = null)
+        {
+            string reply = server.Handle(message, body, cookie ?? "sid=" + SingletonClass<AccountManager>.Instance.account.sign);
             Assert.True(reply.Contains("\"code\":0"), message + " " + body + " -> " + reply);
             return reply;
         }

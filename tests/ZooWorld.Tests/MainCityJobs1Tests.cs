@@ -35,7 +35,7 @@ namespace ZooWorld.Tests
         /// </summary>
         public static void LastTechnologyLevel()
         {
-            Game.Server.Give(null, 200 + 500 + 400 + 1500 - 100);
+            Game.Give(200 + 500 + 400 + 1500 - 100);
             Game.Send("submitTask", "{\"datas\":[3,0,0]}");
             Game.Send("levelUpAnimal", "{\"id\":11}");
             Game.Send("levelUpTechnology");

@@ -59,12 +59,13 @@ namespace ZooWorld.Tests
             {
                 JsonNode login = JsonNode.Parse(Game.Server.Handle("/login", "{}"));
                 string cookie = "sid=" + login["sign"], account = (string)login["accountName"];
+                Send(cookie, "levelGuide", Game.TutorialDone);
                 Send(cookie, "changeName", "{\"name\":\"" + name + "\"}");
                 Send(cookie, "enterLevel", "{\"levelID\":\"1011\"}");
                 Send(cookie, "exitLevel", "{\"score\":\"" + score101 + "\"}");
                 if (score102 > 0)
                 {
-                    Game.Server.Give(account, 700);
+                    Game.Give(700, 0, cookie);
                     Send(cookie, "submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}");
                     Send(cookie, "levelUpAnimal", "{\"id\":\"11\"}");
                     Send(cookie, "levelUpTechnology", "{}");
@@ -377,7 +378,6 @@ namespace ZooWorld.Tests
             City.Rival("Eve", 700);
             string ann = City.Rival("Ann", 500);
             City.BindStandInUser(ann);
-            Game.Server.CompleteTutorial(ann);
             Game.Click("Canvas/LoginUI/Panel/FbBtn");
             Game.Frames(10);
             Game.Click(City.Box + "SureBtn");

@@ -218,7 +218,7 @@ namespace ZooWorld.Tests
         {
             Game.Fresh();
             Game.Start();
-            Game.Server.CompleteTutorial();
+            Game.Send("levelGuide", Game.TutorialDone);
 
             Game.Click(FbBtn);
             Game.Frames(5);
@@ -237,8 +237,7 @@ namespace ZooWorld.Tests
         {
             Game.Fresh();
             Game.Start();
-            string other = City.BoundElsewhere();
-            Game.Server.Give(other, 777);
+            string other = City.BoundElsewhere(777);
 
             Game.Click(FbBtn);
             Game.Frames(5);
@@ -275,7 +274,7 @@ namespace ZooWorld.Tests
         {
             Game.Fresh();
             Game.Start();
-            Game.Server.CompleteTutorial();
+            Game.Send("levelGuide", Game.TutorialDone);
             Game.Click(FbBtn);
             Game.Frames(5);
             Game.Click(Ok);
@@ -319,7 +318,7 @@ namespace ZooWorld.Tests
             Assert.Contains("All saves deleted. Please restart the game.", Game.Screen);
             Game.Restart();
             Game.Start();
-            Game.Server.CompleteTutorial();
+            Game.Send("levelGuide", Game.TutorialDone);
             Game.Login(300);
 
             Assert.NotEqual(old, AccountManager.Instance.account.accountName);
@@ -383,11 +382,13 @@ namespace ZooWorld.Tests
 
             /// <summary>Another player (a new account, its tutorial done) has bound the stand-in
             /// Facebook user; returns its name.</summary>
-            public static string BoundElsewhere()
+            public static string BoundElsewhere(int gold = 0)
             {
                 var login = SimpleJSON.JSON.Parse(Game.Server.Handle("/login", "{}"));
-                Game.Server.Handle("/bind", "{\"token\":\"" + Heater.Facebook.FBManager.StandInUser.AccessToken + "\"}", "sid=" + login["sign"].AsString);
-                Game.Server.CompleteTutorial(login["accountName"].AsString);
+                string cookie = "sid=" + login["sign"].AsString;
+                Game.Server.Handle("/bind", "{\"token\":\"" + Heater.Facebook.FBManager.StandInUser.AccessToken + "\"}", cookie);
+                Game.Send("levelGuide", Game.TutorialDone, cookie);
+                Game.Give(gold, 0, cookie);
                 return login["accountName"].AsString;
             }
 
