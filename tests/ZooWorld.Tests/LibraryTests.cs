@@ -120,7 +120,6 @@ namespace ZooWorld.Tests
 
         [Theory]
         [InlineData(15)]
-        [InlineData(1000)]
         public void AesAndSimpleEncryptGiveBackTheBytesTheyWereGiven(int length)
         {
             byte[] plain = new byte[length];

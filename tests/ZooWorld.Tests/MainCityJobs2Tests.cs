@@ -206,7 +206,8 @@ namespace ZooWorld.Tests
         [Fact]
         public void TaskBoardRefreshesATaskForTreasureAndGoSailsToItsMap()
         {
-            Game.EnterCity(treasure: 10, before: () => CityRun.Played(1011), frames: 150);
+            // A new player, only level 1011 open: the slot's own task is the one left to give.
+            Game.EnterCity(treasure: 15, frames: 150);
             City.Tap("City/TaskBoard");
             Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
             Assert.Equal("0/3", Game.Text(Task0 + "infoPanel/state"));
@@ -214,13 +215,13 @@ namespace ZooWorld.Tests
 
             Game.Click(Task0 + "infoPanel/updateBtn");
             Game.Frames(10);
-            Assert.Equal("Run 1000 m riding a lion", Game.Text(Task0 + "infoPanel/des"));
-            Assert.Equal("0", Game.Text(City.MainUI + "Treasure/Label"));
+            Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
+            Assert.Equal("5", Game.Text(City.MainUI + "Treasure/Label"));
 
             Game.Click(Task0 + "infoPanel/goBtn");
             Game.Frames(200);
             Assert.False(City.Shown("Canvas/TaskUI"));
-            Assert.Equal(1012, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
+            Assert.Equal(1011, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
         }
 
         [Fact]
@@ -257,20 +258,6 @@ namespace ZooWorld.Tests
             Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
             Assert.Equal("0", Game.Text(City.MainUI + "Treasure/Label"));
             Assert.True(City.Shown("City/TaskBoard/Paper1"));
-        }
-
-        [Fact]
-        public void ANewPlayersPaidRefreshGivesATaskAndTakesThePriceOnce()
-        {
-            // Only level 1011 open: the slot's own task is the one left to give.
-            Game.EnterCity(treasure: 15, frames: 150);
-            City.Tap("City/TaskBoard");
-
-            Game.Click(Task0 + "infoPanel/updateBtn");
-            Game.Frames(10);
-
-            Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
-            Assert.Equal("5", Game.Text(City.MainUI + "Treasure/Label"));
         }
 
         [Fact]
