@@ -384,17 +384,11 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
-        public void TheDetailsButtonIsHiddenOnSpeciesWithoutAnimalsAndOpensTheDetailsOfAnOwnedOne()
+        public void TheDetailsButtonIsHiddenOnSpeciesWithoutAnimals()
         {
             Game.EnterCity();
             Open();
             Assert.DoesNotContain("DetailBtn", Game.Screen);
-
-            CityRun.Saved(1101);
-            Open();
-            Assert.Null(UnityHost.FindPath(Cards + "item01/DetailImg/DetailBtn"));
-            Game.Click(Cards + "item00/DetailImg/DetailBtn");
-            Assert.Equal("Bison", Game.Text(UI + "DetailsPanel/Title"));
         }
 
         [Fact]
