@@ -48,29 +48,24 @@ namespace ZooWorld.Tests
                 Row(list, i).GetComponent<Button>().onClick.Invoke();
             }
 
-            static void Send(string cookie, string message, string body)
-            {
-                Game.Server.Handle(message, body, cookie);
-            }
-
             /// <summary>Another player, named, with a high score on map 101 and, when given, on map 102
             /// (the technology level-up that opens it first). Returns the account's name.</summary>
             public static string Rival(string name, int score101, int score102 = 0)
             {
                 JsonNode login = JsonNode.Parse(Game.Server.Handle("/login", "{}"));
                 string cookie = "sid=" + login["sign"], account = (string)login["accountName"];
-                Send(cookie, "levelGuide", Game.TutorialDone);
-                Send(cookie, "changeName", "{\"name\":\"" + name + "\"}");
-                Send(cookie, "enterLevel", "{\"levelID\":\"1011\"}");
-                Send(cookie, "exitLevel", "{\"score\":\"" + score101 + "\"}");
+                Game.Send("levelGuide", Game.TutorialDone, cookie);
+                Game.Send("changeName", "{\"name\":\"" + name + "\"}", cookie);
+                Game.Send("enterLevel", "{\"levelID\":\"1011\"}", cookie);
+                Game.Send("exitLevel", "{\"score\":\"" + score101 + "\"}", cookie);
                 if (score102 > 0)
                 {
                     Game.Give(700, 0, cookie);
-                    Send(cookie, "submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}");
-                    Send(cookie, "levelUpAnimal", "{\"id\":\"11\"}");
-                    Send(cookie, "levelUpTechnology", "{}");
-                    Send(cookie, "enterLevel", "{\"levelID\":\"1021\"}");
-                    Send(cookie, "exitLevel", "{\"score\":\"" + score102 + "\"}");
+                    Game.Send("submitTask", "{\"datas\":\"[3,0,0]\",\"levelData\":\"0\"}", cookie);
+                    Game.Send("levelUpAnimal", "{\"id\":\"11\"}", cookie);
+                    Game.Send("levelUpTechnology", "{}", cookie);
+                    Game.Send("enterLevel", "{\"levelID\":\"1021\"}", cookie);
+                    Game.Send("exitLevel", "{\"score\":\"" + score102 + "\"}", cookie);
                 }
                 return account;
             }
@@ -80,7 +75,7 @@ namespace ZooWorld.Tests
             {
                 string id = account.Substring("guest".Length);
                 JsonNode login = JsonNode.Parse(Game.Server.Handle("/login", "{\"accountName\":\"" + account + "\",\"accountId\":\"" + id + "\"}"));
-                Send("sid=" + login["sign"], "bind", "{\"token\":\"" + Heater.Facebook.FBManager.StandInUser.AccessToken + "\"}");
+                Game.Send("bind", "{\"token\":\"" + Heater.Facebook.FBManager.StandInUser.AccessToken + "\"}", "sid=" + login["sign"]);
             }
 
             /// <summary>The player as the server keeps it.</summary>
