@@ -15,8 +15,8 @@ namespace NORDEREN
 			_returnBtn.onClick.AddListener(OnReturnBtnClick);
 
 			_setupBtn.onClick.AddListener(OnSetupBtnClick);
-			_shopBtn.onClick.AddListener(() => { PersistentSingleton<CommonSound>.Instance.PlayUIClickSound (); PersistentSingleton<GameManager>.Instance.GotoRechargeTreasure(); });
-			_taskBtn.onClick.AddListener(() => { PersistentSingleton<CommonSound>.Instance.PlayUIClickSound (); UIManager.Instance().open("TaskUI"); });
+			_shopBtn.onClick.AddListener(OnShopBtnClick);
+			_taskBtn.onClick.AddListener(OnTaskBtnClick);
 		}
 		/// <summary>
 		/// 点击游戏设置按钮
@@ -25,6 +25,18 @@ namespace NORDEREN
 		{
 			PersistentSingleton<CommonSound>.Instance.PlayUIClickSound ();
 			UIManager.Instance().open("SetupUI");
+		}
+
+		void OnShopBtnClick()
+		{
+			PersistentSingleton<CommonSound>.Instance.PlayUIClickSound ();
+			PersistentSingleton<GameManager>.Instance.GotoRechargeTreasure();
+		}
+
+		void OnTaskBtnClick()
+		{
+			PersistentSingleton<CommonSound>.Instance.PlayUIClickSound ();
+			UIManager.Instance().open("TaskUI");
 		}
 
 		void OnReturnBtnClick()
