@@ -13,6 +13,7 @@ namespace NORDEREN
 	{
 		public string fullPlacement = "video";
 		public string videoPlacement = "rewardedVideo";
+		public string bannerPlacement = "banner";
 
 		bool _isPlayingVedio;
 
@@ -21,13 +22,14 @@ namespace NORDEREN
 			get { return _isPlayingVedio; }
 		}
 
-		// The ads service here has no banner placement: nothing is shown or removed.
 		public void ShowBanner()
 		{
+			Advertisement.Banner.Show(bannerPlacement);
 		}
 
 		public void RemoveBanner()
 		{
+			Advertisement.Banner.Hide();
 		}
 
 		/// <summary>

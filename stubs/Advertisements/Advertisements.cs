@@ -1,7 +1,7 @@
 // Stand-in for the video-ads SDK (namespace UnityEngine.Advertisements). src/ imports it and calls
 // nothing; the game's AdmobManager shows its ads through it. Ads are not rebuilt: an ad is always
 // ready, and Show plays it and finishes at once (ShowResult.Finished through the options'
-// callback). Advertisement.Shown records each ad shown.
+// callback). Advertisement.Shown records each ad shown, a banner too.
 using System;
 using System.Collections.Generic;
 
@@ -24,6 +24,12 @@ namespace UnityEngine.Advertisements
         {
             Shown.Add(placementId ?? "");
             if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
+        }
+
+        public static class Banner
+        {
+            public static void Show(string placementId) { Shown.Add(placementId); }
+            public static void Hide() { }
         }
     }
 }

@@ -150,7 +150,7 @@ namespace ZooWorld.Tests
             Game.Frames(200);
 
             AdmobManager ads = PersistentSingleton<AdmobManager>.Instance;
-            Assert.Equal(new[] { "video" }, UnityEngine.Advertisements.Advertisement.Shown);
+            Assert.Equal(new[] { "video", "banner" }, UnityEngine.Advertisements.Advertisement.Shown);
             Assert.False(ads.isPlayingVedio);
         }
 
