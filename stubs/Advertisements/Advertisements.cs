@@ -1,7 +1,7 @@
-// Stand-in for the video-ads SDK (namespace UnityEngine.Advertisements). src/ imports it and calls
-// nothing; the game's AdmobManager shows its ads through it. Ads are not rebuilt: an ad is always
+// Stand-in for the video-ads SDK (namespace UnityEngine.Advertisements); the game's AdmobManager
+// shows its ads and its banner through it. Ads are not rebuilt: an ad is always
 // ready, and Show plays it and finishes at once (ShowResult.Finished through the options'
-// callback). Advertisement.Shown records each ad shown, a banner too.
+// callback). Advertisement.Shown records each ad and banner shown.
 using System;
 using System.Collections.Generic;
 
