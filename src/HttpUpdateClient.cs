@@ -156,6 +156,7 @@ namespace NORDEREN
         {
             DownloadInfo down = (DownloadInfo)req.userData;
             down.errorCallback(down);
+            downloadFiles.Add(FileUtil.GetWritePath(down.filePath));
             Debug.Log("OnDownError");
     	}
     }

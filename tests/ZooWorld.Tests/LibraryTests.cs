@@ -35,9 +35,9 @@ namespace ZooWorld.Tests
             File.WriteAllText(dir + "old.txt", "old");
             string shipped = FileUtil.GetReadOnlyPath("shipped.txt");
             File.WriteAllText(shipped, "shipped");
-            var served = new Dictionary<string, string> { ["/sub/new.txt"] = "new", ["/old.txt"] = "changed", ["/same.txt"] = "kept", ["/shipped.txt"] = "shipped" };
-            // The last entry is missing on the server: its error callback fires.
-            served["/files.txt"] = "sub/new.txt|" + Md5("new") + "\nold.txt|" + Md5("changed") + "\nsame.txt|" + Md5("kept") + "\nshipped.txt|" + Md5("shipped") + "\ngone.txt|" + Md5("gone") + "\n";
+            var served = new Dictionary<string, string> { ["/sub/new.txt"] = "new", ["/old.txt"] = "changed", ["/same.txt"] = "kept", ["/shipped.txt"] = "shipped", ["/last.txt"] = "last" };
+            // An entry missing on the server: its error callback fires, and the entry after it still downloads.
+            served["/files.txt"] = "sub/new.txt|" + Md5("new") + "\nold.txt|" + Md5("changed") + "\nsame.txt|" + Md5("kept") + "\nshipped.txt|" + Md5("shipped") + "\ngone.txt|" + Md5("gone") + "\nlast.txt|" + Md5("last") + "\n";
             var done = new List<string>();
             var errors = new List<string>();
             var progress = new List<string>();
@@ -48,15 +48,16 @@ namespace ZooWorld.Tests
                     (info, down, current, total) => progress.Add(info.filePath + " " + current + "/" + total));
                 try { Game.Frames(20); } finally { File.Delete(shipped); }
 
-                Assert.Equal(new[] { "/files.txt", "/sub/new.txt", "/old.txt", "/gone.txt" }, http.Requests.Select(u => u.Split('?')[0]));
+                Assert.Equal(new[] { "/files.txt", "/sub/new.txt", "/old.txt", "/gone.txt", "/last.txt" }, http.Requests.Select(u => u.Split('?')[0]));
                 Assert.All(http.Requests, u => Assert.Matches(@"^/[a-z/.]+\?v=\d+$", u));
             }
-            Assert.Equal(new[] { "sub/new.txt", "old.txt" }, done);
+            Assert.Equal(new[] { "sub/new.txt", "old.txt", "last.txt" }, done);
             Assert.Equal(new[] { "gone.txt" }, errors);
-            Assert.Equal(new[] { "sub/new.txt 3/3", "old.txt 7/7" }, progress);
+            Assert.Equal(new[] { "sub/new.txt 3/3", "old.txt 7/7", "last.txt 4/4" }, progress);
             Assert.Equal("new", File.ReadAllText(dir + "sub/new.txt"));
             Assert.Equal("changed", File.ReadAllText(dir + "old.txt"));
             Assert.Equal("kept", File.ReadAllText(dir + "same.txt"));
+            Assert.Equal("last", File.ReadAllText(dir + "last.txt"));
             Assert.Equal(served["/files.txt"], File.ReadAllText(dir + "files.txt"));
         }
 
