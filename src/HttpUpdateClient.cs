@@ -45,7 +45,7 @@ namespace NORDEREN
             string[] files = filesText.Split('\n');
     
             for (int i = 0; i < files.Length; i ++) {
-                if (string.IsNullOrEmpty(files[i]))
+                if (string.IsNullOrEmpty(files[i]) || files[i].IndexOf('|') < 0)
                 {
                     continue;
                 }
