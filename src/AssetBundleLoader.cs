@@ -87,6 +87,7 @@ namespace NORDEREN
                 }
                 
                 req.m_callback(req.m_filepath, local_www, error_msg);
+                local_www.Dispose();
                 m_taskCount--;
                 m_taskCount = m_taskCount < 0 ? 0 : m_taskCount;
             }
