@@ -323,13 +323,13 @@ namespace NORDEREN
 			string sss = Application.streamingAssetsPath + "/" + request.path;
 			WWW www = new WWW(sss);
 			yield return www;
-			// Only a completed read is parsed and marked finished. Until finish is set, the
-			// request stays in the sent list and blocks new dequeues.
+			// Only a read without error is parsed; a failed one is still marked finished. Until
+			// finish is set, the request stays in the sent list and blocks new dequeues.
 			if(www.isDone)
 			{
-				if(request.map != null)
+				if(request.map != null && www.error == null)
 					loadConfigJSON (request.map, www.text);
-				if(request.list != null)
+				if(request.list != null && www.error == null)
 					loadConfigJSON (request.list, www.text);
 				request.finish = true;
 			}

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using NORDEREN;
 using UnityEngine;
@@ -26,6 +28,25 @@ namespace ZooWorld.Tests
             Assert.NotNull(config.getMapData(config.getDiscreteData(Discrete.INIT_MAP)[0]));
             Assert.Equal("Not enough gold", config.getError(1002));
             Assert.Equal("unknow error:99", config.getError(99));
+        }
+
+        [Fact]
+        public void AQueuedReadOfAMissingFileDoesNotHoldUpTheReadsAfterIt()
+        {
+            Game.Fresh();
+            Game.Start();
+            string shipped = Path.Combine(Application.streamingAssetsPath, "rows.json");
+            File.WriteAllText(shipped, "[{\"id\":7,\"name\":\"seven\"}]");
+            var rows = new Dictionary<int, BasicData>();
+            try
+            {
+                ConfigManager.Instance.Queue(new ConfigRequest { path = "none.json", map = new Dictionary<int, BasicData>() });
+                ConfigManager.Instance.Queue(new ConfigRequest { path = "rows.json", map = rows });
+                Game.Frames(10);
+            }
+            finally { File.Delete(shipped); }
+
+            Assert.Equal("seven", rows[7].name);
         }
 
         [Fact]
