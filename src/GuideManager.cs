@@ -57,14 +57,14 @@ namespace NORDEREN
 
 		/// <summary>
 		/// Steps whose completeGuide is 1 finish only when an animal is saved, not when the popup
-		/// closes.
+		/// closes, and only once.
 		/// </summary>
 		public void OnSaveAnimal ()
 		{
 			if (_currentGuideData == null) {
 				return;
 			}
-			if (_currentGuideData.completeGuide == 1) {
+			if (_currentGuideData.completeGuide == 1 && !_completeGuides.Contains (_currentGuideData.id)) {
 				AddCompleteGuide ();
 			}
 		}
