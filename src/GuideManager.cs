@@ -83,8 +83,9 @@ namespace NORDEREN
 				AddGuide (_currentGuideData.nextGuideID);
 			}
 			if (GetLevelGuideComplete ()) {
-				// The lambda reads _currentGuideData when the fade ends, so a next step opened
-				// meanwhile would change which id is saved.
+				// The id is taken now, so a step opened or a restart while the fade runs does not
+				// change which id is saved.
+				int guideID = _currentGuideData.id;
 				Singleton<LevelManager>.Instance.SetGuideFadeOut (() => {
 
 					GuideUI uiGuide = UIManager.Instance().getUIByName("GuideUI") as GuideUI;
@@ -93,7 +94,7 @@ namespace NORDEREN
 					int[] getRewards = Singleton<LevelManager>.Instance.GetNewAnimals ();
 					int getGold =(int)Singleton<LevelManager>.Instance.gold;
 
-					PersistentSingleton<GameManager> .Instance.SetLevelGuideComplete (_currentGuideData.id);
+					PersistentSingleton<GameManager> .Instance.SetLevelGuideComplete (guideID);
 					PersistentSingleton<UmManager>.Instance.FinishLevel(ChangeSceneManager.Instance.currentLevelID);
 					
 					PersistentSingleton<NetManager>.Instance.sendExitLevelMessage(getRewards, getGold, 0, 0, 0);
