@@ -597,7 +597,7 @@ namespace NORDEREN
 					getAnimalLvUpData (sd.animalLevelUpID [(sp.level - 1)]);
 				if (sd != null && _lvUpData != null) {
 					isMax&=_lvUpData.nextID==0;
-					if (player.gold >= _lvUpData.goldCost) {
+					if (_lvUpData.nextID != 0 && player.gold >= _lvUpData.goldCost) {
 						canLvUp = true;
 						break;
 					}
