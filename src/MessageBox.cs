@@ -57,6 +57,10 @@ namespace NORDEREN
 
         private static string content = string.Empty;
         /// <summary>
+        /// Tag of the message on screen, which RemoveByTag checks.
+        /// </summary>
+        private static string currentTag = string.Empty;
+        /// <summary>
         /// Set by RemoveByTag or SureBtnClick and consumed in Update, which then shows the next
         /// queued message or destroys the box.
         /// </summary>
@@ -106,10 +110,9 @@ namespace NORDEREN
         /// 删除带有某tag的msg
         /// </summary>
         public static void RemoveByTag(string tag){
-            // Removing from the end keeps indices valid. With an empty queue it still asks Update
-            // to advance, which then closes the box, so a tag with nothing queued closes whatever
-            // is shown.
-            bool tShowNext = false;
+            // Removing from the end keeps indices valid. Update is asked to advance (to the next
+            // queued message, or to close the box) only when the message shown carries the tag.
+            bool tShowNext = currentTag.Equals(tag);
             if(list.Count > 0)
             {
                 for(int i = list.Count - 1; i >= 0; i--)
@@ -118,32 +121,29 @@ namespace NORDEREN
                     // tag argument.
                     if(list[i].tag.Equals(tag)){
                         list.RemoveAt(i);
-                        tShowNext = true;
                     }
                 }
-            }
-            else{
-                tShowNext = true;
             }
             showNext = tShowNext;
         }
 
         private void SureBtnClick()
         {
-            // With messages queued, the next one is shown and its own sure callback runs at once;
-            // the callback of the message just confirmed does not run.
+            // With messages queued, the sure callback of the message just confirmed runs, then the
+            // next one is shown with its own callbacks, which wait for its answer.
             if(list.Count > 0){
-                ShowObject obj = list[0];
-                contentLabel.text = obj.content;
-                currentType = obj.showType;
-                ShowByType();
-                sureDoSomething = obj.sureCallback;
-                cancelDoSomething = obj.cancelCallback;
                 if (sureDoSomething != null)
                 {
                     sureDoSomething();
                     sureDoSomething = null;
                 }
+                ShowObject obj = list[0];
+                contentLabel.text = obj.content;
+                currentType = obj.showType;
+                currentTag = obj.tag;
+                ShowByType();
+                sureDoSomething = obj.sureCallback;
+                cancelDoSomething = obj.cancelCallback;
                 list.RemoveAt(0);
             }
             else{
@@ -168,20 +168,21 @@ namespace NORDEREN
         {
             if (list.Count > 0)
             {
-                ShowObject obj = list[0];
-                contentLabel.text = obj.content;
-                currentType = obj.showType;
-                ShowByType();
-                sureDoSomething = obj.sureCallback;
-                cancelDoSomething = obj.cancelCallback;
-                // Unlike the sure path, the entry is dequeued before its cancel callback runs, so
-                // a callback that queues a new message is not removed by it.
-                list.RemoveAt(0);
+                // As on the sure path, the cancel callback of the message just answered runs
+                // first; a message it queues goes behind the next one, which is then shown.
                 if (cancelDoSomething != null)
                 {
                     cancelDoSomething();
                     cancelDoSomething = null;
                 }
+                ShowObject obj = list[0];
+                contentLabel.text = obj.content;
+                currentType = obj.showType;
+                currentTag = obj.tag;
+                ShowByType();
+                sureDoSomething = obj.sureCallback;
+                cancelDoSomething = obj.cancelCallback;
+                list.RemoveAt(0);
             }
             else
             {
@@ -214,6 +215,7 @@ namespace NORDEREN
                 showNext = false;
                 content = contentLebel;
                 currentType = type;
+                currentTag = tag;
                 // The loaded box is stretched to fill the UIManager object with unit scale.
                 GameObject target = PersistentSingleton<ResManager>.Instance.Load("UI/MessageBox");
                 target.GetComponent<RectTransform>().SetParent(UIManager.Instance().transform);
@@ -252,6 +254,7 @@ namespace NORDEREN
                     ShowObject obj = list[0];
                     contentLabel.text = obj.content;
                     currentType = obj.showType;
+                    currentTag = obj.tag;
                     ShowByType();
                     sureDoSomething = obj.sureCallback;
                     cancelDoSomething = obj.cancelCallback;

@@ -48,6 +48,26 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
+        public void AnErrorArrivingWhileThePromptIsShownWaitsBehindIt_AndConfirmingThePromptStillOpensTheBox()
+        {
+            City.Enter(treasure: 200);
+            City.TapPrizeBox();
+
+            City.TapPrizeBox();
+            PersistentSingleton<NetManager>.Instance.sendExchangeGoldByTreausureMessage(1000000);
+            Game.Frames(5);
+            Assert.Contains("Open the prize box now for 118 treasure?", Game.Screen);
+            Game.Click(Sure);
+            Game.Frames(10);
+
+            Assert.Contains("Label \"82\"", Game.Screen);
+            Assert.Contains(ConfigManager.Instance.getError(1003), Game.Screen);
+            Game.Click(Ok);
+            Game.Frames(2);
+            Assert.DoesNotContain("MessageBox", Game.Screen);
+        }
+
+        [Fact]
         public void OpeningEarlyWithTooLittleTreasureOffersTheTreasureShop()
         {
             City.Enter(treasure: 117);
