@@ -174,7 +174,8 @@ namespace NORDEREN
 
                 // Example: 7 items at 3 per page give 2 full pages and remainder 1, so padding
                 // grows by 2 cell spaces to fill a third page and the page count becomes 3. With
-                // no more items than one page, count and step are not set here.
+                // no more items than one page, there is one page and the step is not set here.
+                _totalGridCellCount2 = 1;
                 if (_totalGridCellCount > pageItemCount && pageItemCount > 0)
                 {
                     _totalGridCellCount2 = _totalGridCellCount / pageItemCount;
@@ -227,14 +228,14 @@ namespace NORDEREN
                 index = Mathf.CeilToInt(indexTmp);
             }
 
-            if (ScrollDirection == ScrollType.Horizontal)
+            if (PageType == PageTurnType.OneByOne)
             {
                 if (index < 1 || index > _totalGridCellCount)
                 {
                     isLegal = false;
                 }
             }
-            else if (ScrollDirection == ScrollType.Vertical)
+            else if (PageType == PageTurnType.OnPage)
             {
                 if (index < 1 || index > _totalGridCellCount2)
                 {
@@ -366,9 +367,10 @@ namespace NORDEREN
             }
             else
             {
-                if (OnDragEnd != null && _gridRectTrans.childCount >= _curGridCellIndex2)
+                // Reports the first content child of the current page.
+                if (OnDragEnd != null && _gridRectTrans.childCount > (_curGridCellIndex2 - 1) * pageItemCount)
                 {
-                    OnDragEnd(_gridRectTrans.GetChild(_curGridCellIndex2 - 1));
+                    OnDragEnd(_gridRectTrans.GetChild((_curGridCellIndex2 - 1) * pageItemCount));
                 }
             }
         }
