@@ -32,10 +32,12 @@ namespace NORDEREN
         {
             var j = polyPoints.Length - 1;
             var inside = false;
+            // p is moved back by the object's position once, so every edge, the first one too, is
+            // tested against the outline as placed at that position.
+            p.x -= transform.position.x;
+            p.y -= transform.position.y;
             for (int i = 0; i < polyPoints.Length; j = i++)
             {
-                polyPoints[i].x += transform.position.x;
-                polyPoints[i].y += transform.position.y;
 			    // Even-odd test: an edge whose y-range holds p.y (half-open, so a shared vertex
 			    // counts once) and that crosses right of p flips inside.
 			    if (((polyPoints[i].y <= p.y && p.y < polyPoints[j].y) || (polyPoints[j].y <= p.y && p.y < polyPoints[i].y)) && (p.x < (polyPoints[j].x - polyPoints[i].x) * (p.y - polyPoints[i].y) / (polyPoints[j].y - polyPoints[i].y) + polyPoints[i].x))
