@@ -24,16 +24,16 @@ namespace NORDEREN{
         /// 设置数字
         /// </summary>
         public void SetNum(int vNum, bool vHideHighOrder = false){
-            Num = vNum;
             string tNum = vNum.ToString();
-            // A number with more digits than slots is rejected and nothing is redrawn, though Num
-            // already holds the new value. A negative number's minus sign counts as a digit here
-            // and would fail int.Parse.
+            // A number with more digits than slots is rejected and nothing is redrawn; Num keeps
+            // the number shown. A negative number's minus sign counts as a digit here and would
+            // fail int.Parse.
             if(tNum.Length > texts.Length)
             {
                 Debug.LogError("set num:" + vNum + " is ilegal");
                 return;
             }
+            Num = vNum;
             //当前显示的第几位数
             int tCurShowNumIndex = tNum.Length - 1;
             // Digits fill from the rightmost slot leftward, so 42 in four slots sets slot 3 to 2
@@ -43,11 +43,14 @@ namespace NORDEREN{
                 //数字已经显示完成
                 if(tCurShowNumIndex < 0)
                 {
-                    // Leading slots are hidden only on request; otherwise they keep whatever they
-                    // showed before and are not reset to zero.
+                    // Leading slots are hidden on request; otherwise they are reset to zero, so no
+                    // digit of a longer number shown before is left.
                     if(vHideHighOrder){
                         //隐藏高位
                         texts[i].gameObject.SetActive(false);
+                    }
+                    else{
+                        texts[i].SetCharacter(0, 0);
                     }
                 }
                 else
