@@ -254,8 +254,10 @@ namespace NORDEREN
             isHit = true;
             if (_rigidBodyInterface != null)
             {
-                // Assumes a MovingObject is present whenever a rigidbody interface is.
-                _MovingObj.enabled = false;
+                if (_MovingObj != null)
+                {
+                    _MovingObj.enabled = false;
+                }
                 _rigidBodyInterface.IsTriggerBoxCollider(false);
                 _rigidBodyInterface.IsKinematic(false);
                 // HitForce.x pushes right and HitForce.y pushes up; Update later waits for the
