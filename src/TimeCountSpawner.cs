@@ -80,7 +80,7 @@ namespace NORDEREN
 					{						
 						int Lv = Singleton<LevelManager>.Instance.GetCurLevelLv();
 						
-						if(LevelCount!=null&&Lv > 0)
+						if(LevelCount!=null&&LevelCount.Count > 0&&Lv > 0)
 						{
 							// Levels past the end reuse the last entry: level 5 with three entries
 							// uses LevelCount[2].
@@ -110,7 +110,8 @@ namespace NORDEREN
 				_spawnGroup = false;
 				return;
 			}
-			if(_intervalTime >= 0)
+			// An interval that ran out while no character was in play waits for one.
+			if(_intervalTime >= 0 || Singleton<LevelManager>.Instance.CurrentPlayableCharacter != null)
 			{
 				_intervalTime -= Time.deltaTime;
 				if(_intervalTime < 0&&Singleton<LevelManager>.Instance.CurrentPlayableCharacter != null)
