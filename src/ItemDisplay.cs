@@ -58,6 +58,8 @@ namespace NORDEREN
         }
         protected virtual void OnEnable()
         {
+            // SetDead turned the collider off; a pooled item comes back hittable.
+            GetComponent<BoxCollider2D>().enabled = true;
 			if (randomRotation.Length == 0)
 			{
 				return;
