@@ -20,6 +20,8 @@ namespace NORDEREN
         private void Awake()
         {
             _MovingObj = GetComponent<MovingObject>();
+            // Kept so OnEnable can restore the layer after death moves the object to DeadLayer.
+            originLayer = characterGameObj.layer;
         }
 
         private void OnEnable()
