@@ -87,8 +87,10 @@ namespace NORDEREN
 			_target= vTarget;
 			OnPickedEnd = vPickEnd;
 			// The type must be set before the object is activated, because OnEnable indexes
-			// displayObjs with it; the default of -1 would be out of range.
-			type = vType;
+			// displayObjs with it; the default of -1 keeps the current type.
+			if (vType > -1) {
+				type = vType;
+			}
 		}
 	}
 
