@@ -73,10 +73,11 @@ namespace NORDEREN
 		public virtual void SetParams(float dis)
         {
             // Skips an unchanged radius so repeated calls don't spawn another effect; SetParams2
-            // creates one on every positive value.
+            // replaces it on every positive value.
             if (dis > 0 && dis != _attractDistance)
             {
                 _attractDistance = dis;
+                if (_effect != null) Destroy(_effect);
                 _effect = CreateEffect(Effect, Vector3.zero);
                 _effect.transform.SetParent(this.transform);
                 _effect.transform.localPosition = Vector3.zero;
@@ -94,6 +95,7 @@ namespace NORDEREN
             if (dis > 0)
             {
                 _attractDistance = dis;
+                if (_effect != null) Destroy(_effect);
                 _effect = CreateEffect(Effect, Vector3.zero);
                 _effect.transform.SetParent(this.transform);
                 _effect.transform.localPosition = Vector3.zero;
