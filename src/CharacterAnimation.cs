@@ -109,6 +109,7 @@ namespace NORDEREN
 
         public virtual void Ride()
         {
+            if (_animation == null) return;
             // Ride holds frame 5 of jump1 as a still pose, whatever the current state.
             this._animation.GotoAndStopByFrame("jump1", 5);
             AnimState = AnimationState.Ride;

@@ -21,4 +21,10 @@ public class SpriteNoise : MonoBehaviour
         _material.SetFloat("_RandomValue", randomValue);
         _material.SetFloat("_Distortion", distortion);
     }
+
+    // The material is this object's own copy, made by reading .material in Start.
+    void OnDestroy()
+    {
+        Destroy(_material);
+    }
 }
