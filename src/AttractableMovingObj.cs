@@ -45,9 +45,10 @@ namespace NORDEREN
 			if (_target == null) {
 				return;
 			}
-			// Stops short of the target to avoid jitter; moves at most speed units a second.
+			// Stops short of the target to avoid jitter; each frame moves at most 0.5 units
+			// regardless of frame time, so the speed field has no effect here.
 			if((_target.position- transform.position).sqrMagnitude > 0.1f)
-				transform.position = Vector3.MoveTowards(transform.position, _target.position,speed*Time.deltaTime);
+				transform.position = Vector3.MoveTowards(transform.position, _target.position,0.5f);
 		}
 
 		protected override void TriggerEnter(GameObject collidingObject)
