@@ -181,6 +181,11 @@ namespace NORDEREN{
 		 */
 		private void LoadDisplayAnimal() {	
 			if(_speciesData != null) {
+				// A reused card drops the model of the species it showed before.
+				if(_displayAnimal != null) {
+					Destroy(_displayAnimal);
+					_displayAnimal = null;
+				}
 				// Unowned species get no display model, so _displayAnimal stays null and the
 				// show/hide code checks for that.
 				if(!SpeciesGet()) {
