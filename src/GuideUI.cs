@@ -97,17 +97,18 @@ namespace NORDEREN
         }
 
         /// <summary>
-        /// Common end-of-step handler. The level callback is cleared after one call so it fires
-        /// once; the main-city callback is kept and may fire on every step until MaincityClose or
-        /// close clears it.
+        /// Common end-of-step handler. The level callback is cleared before its call so it fires
+        /// once and a next step that it opens keeps its own; the main-city callback is kept and
+        /// may fire on every step until MaincityClose or close clears it.
         /// </summary>
         void OnUIHandler()
         {
             this.LevelTipItem.gameObject.SetActive(false);
             if (OnGuideComplete != null)
             {
-                this.OnGuideComplete();
+                NoArgDelegate callBack = this.OnGuideComplete;
                 this.OnGuideComplete = null;
+                callBack();
             }
 
             if (this.OnGuideCompleteMaincity != null)
@@ -197,7 +198,7 @@ namespace NORDEREN
             }
         }
         /// <summary>
-        /// Only sets the callback when none is pending; OnUIHandler nulls it after calling it.
+        /// Only sets the callback when none is pending; OnUIHandler nulls it before calling it.
         /// </summary>
         private void SetCallBack(NoArgDelegate vCallBack)
         {
