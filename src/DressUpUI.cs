@@ -157,8 +157,8 @@ namespace NORDEREN
                 if(lookCam != null)
                 {
                     lookCam.enabled = true;
+                    _playerShowImg.texture = lookCam.targetTexture;
                 }
-                _playerShowImg.texture = lookCam.targetTexture;
             }
         }
 
