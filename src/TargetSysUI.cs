@@ -73,8 +73,12 @@ namespace NORDEREN
                 }
                 else
                 {
-                    // After it is destroyed the reference is cleared, so the next SetTargetItem
-                    // looks the component up again.
+                    // The item is TargetItemObj itself, so a hidden copy of the same name takes
+                    // its place; after it is destroyed the reference is cleared, so the next
+                    // SetTargetItem looks the component up again on the copy.
+                    _targetItem.gameObject.SetActive(false);
+                    TargetItemObj = Object.Instantiate(TargetItemObj, TargetItemObj.transform.parent);
+                    TargetItemObj.name = _targetItem.gameObject.name;
                     Object.Destroy(_targetItem.gameObject);
                     _targetItem = null;
                 }
