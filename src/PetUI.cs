@@ -464,9 +464,6 @@ namespace NORDEREN
                 {
                     item.Value.SetItemType(vType);
                 }
-                // This also empties the map without destroying the item objects, so later
-                // refreshes and ClearGrid no longer reach them.
-                _gridItemMap.Clear();
             }
         }
         #endregion change item type
