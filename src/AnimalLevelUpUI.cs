@@ -691,12 +691,12 @@ namespace NORDEREN
 						// the lines "Lv1" and "Lv2" and leaves the rest with the locked sprite.
 						if (vCurLevel >= (i+1))
 						{
-							vItem.DesText.color = DetailItemCol_lock;
+							vItem.DesText.color = DetailItemCol_Unlock;
 							vItem.BottomImg.sprite = DetailItemSprite_Unlock;
 						}
 						else
 						{
-							vItem.DesText.color = DetailItemCol_Unlock;
+							vItem.DesText.color = DetailItemCol_lock;
 							vItem.BottomImg.sprite = DetailItemSprite_lock;
 						}
 						_detailsItem.Add(vItem);
