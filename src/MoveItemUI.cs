@@ -74,9 +74,10 @@ namespace NORDEREN
                 // Each frame covers 6*deltaTime of the remaining gap, so motion eases out; at 60
                 // fps that is 10% of the distance per frame.
                 info.rectTrans.position = Vector3.Lerp(info.rectTrans.position, info.endPos, 6 * Time.deltaTime);
-                // Size follows progress along y only; if start and end share the same y this
-                // divides by zero.
-                float rate = (info.rectTrans.position.y - info.initPos.y) / (info.endPos.y - info.initPos.y);
+                // Size follows progress along y, or along x when start and end share the same y
+                // (the path is straight, so both give the same fraction).
+                float rate = info.endPos.y != info.initPos.y ? (info.rectTrans.position.y - info.initPos.y) / (info.endPos.y - info.initPos.y)
+                    : (info.rectTrans.position.x - info.initPos.x) / (info.endPos.x - info.initPos.x);
                 info.rectTrans.sizeDelta = info.initSize + (rate * (info.endSize - info.initSize));
                 if (Vector3.Distance(info.rectTrans.position, info.endPos) <= 0.01f)
                 {
