@@ -201,8 +201,8 @@ namespace NORDEREN
         {
             PersistentSingleton<CommonSound>.Instance.PlayUIClickSound();
             //打开语言选择页面
-            _languagePanel.SetActive(true);
-            _setupPanel.SetActive(false);
+            languagePanelActive(true);
+            setPanelActive(false);
 
         }
 
