@@ -35,7 +35,7 @@ namespace NORDEREN
 
         public Slider processSlider;
 
-        int _leftTime;
+        double _leftTime;
 
         // Use this for initialization
         void Start()
@@ -154,10 +154,10 @@ namespace NORDEREN
         {
             if (_leftTime > 0)
             {
-                // For example, at 60 fps the delta is about 0.0167 s, so 16 ms are taken off per
-                // frame. The cast to int drops the fraction.
+                // For example, at 60 fps the delta is about 0.0167 s, so 16.7 ms are taken off per
+                // frame; the fraction is kept.
                 var diff = Time.deltaTime * 1000;
-                _leftTime -= (int)diff;
+                _leftTime -= diff;
                 if (_leftTime <= 0)
                 {
                     _leftTime = 0;
@@ -167,7 +167,7 @@ namespace NORDEREN
 
             // The milliseconds are divided by 1000 with integer division, so 5999 ms shows as 5
             // seconds.
-            string time = Utils.TimsSecondToStr(_leftTime / 1000);
+            string time = Utils.TimsSecondToStr((int)_leftTime / 1000);
             cd.text = time.ToString();
         }
 
