@@ -260,6 +260,7 @@ public class TechnologyUI : BaseUI {
     {
         base.close();
         MMEventManager.StopListening(Event.TechnologyLevelUp, OnLevelUp);
+        MMEventManager.StopListening(Event.GoldExchange, OnGoldExchange);
     }
 
     // Update is called once per frame
