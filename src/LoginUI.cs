@@ -108,11 +108,14 @@ namespace NORDEREN
             MMEventManager.StartListening(Event.BindAccount, OnBind);
             MMEventManager.StartListening(Event.UnBindAccount, OnUnBind);
 
-            // Only the bound case is refreshed on open; the unbound layout relies on OnStart or an
-            // UnBindAccount event.
+            // Both buttons are set from the current bind state on each open, as in OnStart.
             if (LoginManager.Instance.hasBindFB())
             {
                 OnBind();
+            }
+            else
+            {
+                OnUnBind();
             }
         }
 
