@@ -73,6 +73,11 @@ namespace NORDEREN
                     _taskItems[i].setData(task);
                 }
             }
+            // Rows past the update's tasks are hidden, so they show no task of an earlier update.
+            for (int i = player.tasks.Count; i < _taskItems.Length; i++)
+            {
+                _taskItems[i].gameObject.SetActive(false);
+            }
         }
 
         public override void open(object[] obj = null)
