@@ -40,6 +40,13 @@ namespace NORDEREN
 
 		}
 
+		protected virtual void OnEnable ()
+		{
+			// A display enabled again after OnDisable draws its animals anew; before Start has
+			// made the array this does nothing.
+			CreateAnimals ();
+		}
+
 		private void CreateAnimals ()
 		{
 			if (PosLayer == null) {
@@ -87,6 +94,7 @@ namespace NORDEREN
 					PoolableObject a=_animals[i].GetComponent<PoolableObject>();
 					if(a!=null){
 						a.Destroy();
+						_animals[i]=null;
 					}
 				}
 			}
