@@ -42,7 +42,9 @@ namespace NORDEREN
 				OnCheckerTrigger(()=>{
 				
 				   preyer.ReduceHealth(Damage);
-				   if (preyer.characterWounder != null)
+				   // Prey deactivates its character when its health runs out, so only the hit
+				   // that kills is counted.
+				   if (preyer.characterWounder != null && !preyer.characterGameObj.activeSelf)
 				   {
 					   if (preyer.characterWounder.WounderType == WounderType.Enemy)
 					   {
