@@ -43,9 +43,8 @@ namespace NORDEREN
 
 					if(this._rigidbodyInterface.Velocity.y < -MaxYSpeedGlide)
 					{
-						// Horizontal velocity is zeroed whenever the cap kicks in, not just the
-						// vertical part.
-						this._rigidbodyInterface.Velocity = new Vector3(0, -MaxYSpeedGlide, 0);
+						// Only the fall speed is capped; the horizontal velocity is kept.
+						this._rigidbodyInterface.Velocity = new Vector3(this._rigidbodyInterface.Velocity.x, -MaxYSpeedGlide, 0);
 					}
 				}
 			}
