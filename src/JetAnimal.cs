@@ -229,7 +229,7 @@ namespace NORDEREN
 			{
 				if (IsRided)
 				{
-					if (_boosting)
+					if (!_boosting)
 					{
 						RiseDownAnim();
 					}
