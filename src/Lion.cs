@@ -117,7 +117,7 @@ namespace NORDEREN
 					if (_checkerCallBack != null)
 					{
                         // Rewards are paid only when the attack entry exists, so a missing
-                        // animation grants nothing but still leaves the callback pending.
+                        // animation grants nothing.
                         AddRideTimeByEat();
 						AddGoldByEat();
 						_checkerCallBack();
@@ -125,6 +125,12 @@ namespace NORDEREN
 						_checkerCallBack = null;
 					}
 				}
+			}
+			if (_checkerCallBack != null)
+			{
+				// No attack animation played: the attack ends here, so later triggers start new ones.
+				_checkerCallBack = null;
+				_isAutoAttackAction = false;
 			}
 			yield return null;
 		}
