@@ -225,6 +225,11 @@ namespace NORDEREN
             {
                 _rigidbodyInterface.Velocity = Vector3.zero;
             }
+            // A slow-down left from an earlier release would cut this jump, so it stops here.
+            if (_jumpSlow != null)
+            {
+                StopCoroutine(_jumpSlow);
+            }
             _rigidbodyInterface.AddForce(Vector3.up * JumpForce);
             
             _lastJumpTime = Time.time;
@@ -234,8 +239,13 @@ namespace NORDEREN
         public override void MainActionEnd()
         {
             // Releasing the button starts a coroutine that bleeds off upward speed, giving a
-            // shorter hop.
-            StartCoroutine(JumpSlow());
+            // shorter hop; one from an earlier release stops first.
+            if (_jumpSlow != null)
+            {
+                StopCoroutine(_jumpSlow);
+            }
+            _jumpSlow = JumpSlow();
+            StartCoroutine(_jumpSlow);
         }
 
         public override void SkillActionStart()

@@ -29,6 +29,7 @@ namespace NORDEREN
 
         protected bool _jumping;
         protected float _lastJumpTime;
+        protected IEnumerator _jumpSlow;
 
         protected override void Start()
         {
@@ -125,6 +126,11 @@ namespace NORDEREN
             {
                 _rigidbodyInterface.Velocity = Vector3.zero;
             }
+            // A slow-down left from an earlier release would cut this jump, so it stops here.
+            if (_jumpSlow != null)
+            {
+                StopCoroutine(_jumpSlow);
+            }
             _rigidbodyInterface.AddForce(Vector3.up * JumpForce);
             _lastJumpTime = Time.time;
 
@@ -151,7 +157,13 @@ namespace NORDEREN
         //手指一离开屏幕 减速
         public override void MainActionEnd()
         {
-            StartCoroutine(JumpSlow());
+            // One slow-down at a time: an earlier release's stops before the new one starts.
+            if (_jumpSlow != null)
+            {
+                StopCoroutine(_jumpSlow);
+            }
+            _jumpSlow = JumpSlow();
+            StartCoroutine(_jumpSlow);
         }
         //长按 退出一段显示跳跃时间
         public virtual IEnumerator JumpSlow()
