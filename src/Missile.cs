@@ -53,7 +53,7 @@ namespace NORDEREN {
 
         private void OnEnable() {
             if(dodger != null) {
-                dodger.OnFindPlayer += (value) => {
+                dodger.OnFindPlayer = (value) => {
                     // Records which player species entered the dodge zone, so Update can credit a
                     // dodge once the missile leaves the screen.
                     _playerEnterDodge = true;
