@@ -18,11 +18,11 @@ namespace NORDEREN{
 		}
 
 		public float getTop(){
-			return transform.position.y - Area.y / 2;
+			return transform.position.y + Area.y / 2;
 		}
 
 		public float getBottom(){
-			return transform.position.y + Area.y / 2;
+			return transform.position.y - Area.y / 2;
 		}
 
 		protected virtual void OnDrawGizmosSelected()
