@@ -476,6 +476,17 @@ namespace NORDEREN
             {
                 //uniform mode
                 isDead = true;
+                // A ride ended by a death or a skill leaves neither stopwatch behind either.
+                if (_stopWatch != null)
+                {
+                    Destroy(_stopWatch);
+                    _stopWatch = null;
+                }
+                if (_uiStopWatch != null)
+                {
+                    _uiStopWatch.Dead();
+                    _uiStopWatch = null;
+                }
                 MoveAnim();
                 UniformExitLevel();
             }
