@@ -35,9 +35,8 @@ namespace NORDEREN
         {
             // ReadPixels must run after rendering finishes, so the frame end is awaited first.
             yield return new WaitForEndOfFrame();
-            // The texture is 2 pixels smaller than the rect in each direction, e.g. a 100x50 rect
-            // gives 98x48.
-            Texture2D mTexture = new Texture2D((int)mRect.width - 2, (int)mRect.height - 2, TextureFormat.RGB24, false);
+            // The texture has the rect's size, so ReadPixels fills it whole.
+            Texture2D mTexture = new Texture2D((int)mRect.width, (int)mRect.height, TextureFormat.RGB24, false);
             mTexture.ReadPixels(mRect, 0, 0);
             mTexture.Apply();
 
@@ -70,7 +69,7 @@ namespace NORDEREN
 
             yield return new WaitForEndOfFrame();
 
-            RenderTexture mRender = new RenderTexture((int)mRect.width, (int)mRect.height, 0);
+            RenderTexture mRender = new RenderTexture((int)(mRect.x + mRect.width), (int)(mRect.y + mRect.height), 0);
             mCamera.targetTexture = mRender;
             mCamera.Render();
             // ReadPixels reads from the active render texture, so it must be set before reading.
@@ -79,12 +78,12 @@ namespace NORDEREN
             this.PhotoTexture.ReadPixels(mRect, 0, 0);
             this.PhotoTexture.Apply();
 
-            // Target and active texture are released before the render texture and camera are
-            // destroyed.
+            // Target and active texture are released before the render texture and the camera's
+            // object are destroyed.
             mCamera.targetTexture = null;
             RenderTexture.active = null;
             UnityEngine.Object.Destroy(mRender);
-            UnityEngine.Object.Destroy(mCamera);
+            UnityEngine.Object.Destroy(mCamera.gameObject);
 
             if (OnCapture != null) { OnCapture(this.PhotoTexture); }
         }

@@ -256,6 +256,7 @@ namespace ZooWorld.Tests
             LevelRun.DieOnANet(ReviveUI);
             LevelRun.Click(ReviveUI + "/CloseBtn");
             Assert.True(LevelRun.Until(() => LevelRun.OnScreen(GameOverUI + "/Panel/Photo/SaveBtn"), 5), "no photo to save");
+            Assert.False(LevelRun.OnScreen("ShotCamera(Clone)"));
 
             Game.Click(GameOverUI + "/Panel/Photo/SaveBtn");
             Assert.NotEqual("older", File.ReadAllText(photo));
