@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Reflection;
+using System.Globalization;
 using System.Collections.Generic;
 
 namespace NORDEREN
@@ -29,6 +30,7 @@ namespace NORDEREN
             BasicData data = new BasicData();
             data.id = this.id;
             data.name = this.name;
+            data.des = this.des;
 
             return data;
         }
@@ -129,11 +131,11 @@ namespace NORDEREN
                 }
                 else if (ft == typeof(float) && value.Length > 0)
                 {
-                    fieldinfo.SetValue(this, float.Parse(value));
+                    fieldinfo.SetValue(this, float.Parse(value, CultureInfo.InvariantCulture));
                 }
                 else if (ft == typeof(double) && value.Length > 0)
                 {
-                    fieldinfo.SetValue(this, double.Parse(value));
+                    fieldinfo.SetValue(this, double.Parse(value, CultureInfo.InvariantCulture));
                 }
                 else if (ft == typeof(string) && value.Length > 0)
                 {
@@ -177,7 +179,7 @@ namespace NORDEREN
                         {
                             if (array[i].Length > 0)
                             {
-                                values[i] = float.Parse(array[i]);
+                                values[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
                                 count += 1;
                             }
                         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using NORDEREN;
 using UnityEngine;
@@ -26,6 +27,24 @@ namespace ZooWorld.Tests
             Assert.NotNull(config.getMapData(config.getDiscreteData(Discrete.INIT_MAP)[0]));
             Assert.Equal("Not enough gold", config.getError(1002));
             Assert.Equal("unknow error:99", config.getError(99));
+        }
+
+        [Fact]
+        public void OnADeviceWithACommaDecimalLocaleTheTablesDecimalsReadTheSame()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Game.Fresh();
+                Game.Start();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(1.5f, ConfigManager.Instance.getAnimalLvUpData(11001).chargeTime);
         }
 
         [Fact]
