@@ -9,7 +9,7 @@ namespace NORDEREN
         private string SaveFile = "saveData.txt";   //存储文件
 
         private static string SaveDir = UnityEngine.Application.persistentDataPath;  //存储目录
-        private static  JSONNode save_json;  //用于字典存储
+        private JSONNode save_json;  //用于字典存储
         private static Dictionary<string, QuickSave> cache_save = new Dictionary<string, QuickSave>();
 
 

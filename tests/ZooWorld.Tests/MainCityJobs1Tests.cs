@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Language;
 using NORDEREN;
@@ -172,6 +173,21 @@ namespace ZooWorld.Tests
 
             Assert.False(PersistentSingleton<SoundManager>.Instance.SfxOn);
             Assert.True(PersistentSingleton<SoundManager>.Instance.MusicOn);
+        }
+
+        [Fact]
+        public void TheSettingsAndTheAccountAreSavedEachToItsOwnFile()
+        {
+            Game.EnterCity();
+            CityRun.Reload();
+            OpenSettings();
+            Game.Click(Setup + "SoundBtn");
+            Game.Click("Canvas/SetupUI/Panel/CloseBtn");
+
+            string setting = File.ReadAllText(Path.Combine(Application.persistentDataPath, "setting.txt"));
+            Assert.Contains("soundOn", setting);
+            Assert.DoesNotContain("accountId", setting);
+            Assert.DoesNotContain("soundOn", File.ReadAllText(Path.Combine(Application.persistentDataPath, "account.txt")));
         }
 
         [Fact]
