@@ -482,10 +482,10 @@ namespace NORDEREN
 			
 			//装扮信息
 			if(jnode["fashion"] != null) {
-				// Outfits are kept unchanged when the owned list is empty; the head, body, leg and
-				// vehicle fields must be numeric or int.Parse throws.
+				// Outfits are kept unchanged when the owned list is missing or empty; the head, body,
+				// leg and vehicle fields must be numeric or int.Parse throws.
 				JSONArray owedArray = jnode["fashion"]["owers"] as JSONArray;
-				if (owedArray.Count > 0) {
+				if (owedArray != null && owedArray.Count > 0) {
 					dressId = new int[owedArray.Count];
 					for (int i = 0; i < owedArray.Count; i++) {
 						dressId[i] = owedArray[i].AsInt;
@@ -643,7 +643,7 @@ namespace NORDEREN
 			if(jnode["fashion"]!=null)
 			{
 				JSONArray owedArray = jnode["fashion"]["owers"] as JSONArray;
-				if(owedArray.Count > 0)
+				if(owedArray != null && owedArray.Count > 0)
 				{
 					this.dressId = new int[owedArray.Count];
 					for(int i=0; i<owedArray.Count; ++i)
