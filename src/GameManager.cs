@@ -30,7 +30,7 @@ namespace NORDEREN
 
 		/// <summary>
 		/// Server clock in milliseconds. initPlayer sets it from "serverTime", and Update advances
-		/// it each frame by Time.deltaTime so it keeps running between replies.
+		/// it each frame by the real (unscaled) frame time so it keeps running between replies.
 		/// </summary>
 		public static long ServerTime = 0;
 
@@ -1460,13 +1460,17 @@ namespace NORDEREN
             setup.Save();
         }
 
+        double _serverTimeRest;
+
         /// <summary>
-        /// ServerTime increases by the frame time in milliseconds, e.g. 16 ms at 60 fps.
-        /// Time.deltaTime is scaled, so this also follows Time.timeScale.
+        /// ServerTime increases by the real frame time in milliseconds, whatever Time.timeScale
+        /// is; the part of a millisecond left over is carried to the next frame.
         /// </summary>
         void Update()
         {
-            GameManager.ServerTime += (long)(Time.deltaTime * 1000);
+            _serverTimeRest += Time.unscaledDeltaTime * 1000;
+            GameManager.ServerTime += (long)_serverTimeRest;
+            _serverTimeRest -= (long)_serverTimeRest;
             if ( player != null )
             {
                 player.Update();

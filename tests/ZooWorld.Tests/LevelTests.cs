@@ -322,8 +322,10 @@ namespace ZooWorld.Tests
             LevelRun.Click("Canvas/LevelUI/Panel/PauseBtn");
             Assert.True(LevelRun.OnScreen("Canvas/PauseUI/ResumeBtn"));
             float score = Level.score;
+            long clock = GameManager.ServerTime;
             Game.Frames(100);
             Assert.Equal(score, Level.score);
+            Assert.Equal(clock + 2000, GameManager.ServerTime);
             Assert.Equal(LevelManager.GameStatus.Paused, Level.status);
 
             LevelRun.Click("Canvas/PauseUI/ResumeBtn");
