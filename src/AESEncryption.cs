@@ -6,7 +6,9 @@ using UnityEngine;
 
  public class AESEncryption:MonoBehaviour
     {
-        static byte[] _key1 = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+        // Each encryption takes a new random IV and writes it before the cipher blocks; decryption
+        // reads it back from there.
+        const int IVSize = 16;
 
         //加密
         public static byte[] AESEncrypt(String plainText, string strKey)
@@ -28,8 +30,9 @@ using UnityEngine;
             Buffer.BlockCopy(inputByteArray, 0, handleArray, 0, inputByteArray.Length);
             handleArray[handleArray.Length - 1] = Convert.ToByte(addSize);//自定义填充值即是被填充字节的个数。解密的时候如果接触到自定义的这个值就知道填充了多少个字节！
             mobjCryptoService.Key = Encoding.UTF8.GetBytes(strKey);
-            mobjCryptoService.IV = _key1;
+            mobjCryptoService.GenerateIV();
             MemoryStream encryptMemoryStream = new MemoryStream();
+            encryptMemoryStream.Write(mobjCryptoService.IV, 0, IVSize);
             CryptoStream encryptCryptoStream = new CryptoStream(encryptMemoryStream, mobjCryptoService.CreateEncryptor(), CryptoStreamMode.Write);
 
             encryptCryptoStream.Write(handleArray, 0, handleArray.Length);
@@ -64,8 +67,9 @@ using UnityEngine;
             Buffer.BlockCopy(inputByteArray, 0, handleArray, 0, inputByteArray.Length);
             handleArray[handleArray.Length - 1] = Convert.ToByte(addSize);//自定义填充值即是被填充字节的个数。解密的时候如果接触到自定义的这个值就知道填充了多少个字节！
             mobjCryptoService.Key = Encoding.UTF8.GetBytes(strKey);
-            mobjCryptoService.IV = _key1;
+            mobjCryptoService.GenerateIV();
             MemoryStream encryptMemoryStream = new MemoryStream();
+            encryptMemoryStream.Write(mobjCryptoService.IV, 0, IVSize);
             CryptoStream encryptCryptoStream = new CryptoStream(encryptMemoryStream, mobjCryptoService.CreateEncryptor(), CryptoStreamMode.Write);
 
             encryptCryptoStream.Write(handleArray, 0, handleArray.Length);
@@ -87,12 +91,14 @@ using UnityEngine;
         {
             SymmetricAlgorithm mobjCryptoService = Rijndael.Create();
             mobjCryptoService.Key = Encoding.UTF8.GetBytes(strKey);
-            mobjCryptoService.IV = _key1;
+            byte[] iv = new byte[IVSize];
+            Buffer.BlockCopy(cipherText, 0, iv, 0, IVSize);
+            mobjCryptoService.IV = iv;
             mobjCryptoService.Padding = PaddingMode.None;
 
 
-            byte[] mValue = new byte[cipherText.Length];
-            MemoryStream decryptMemoryStream = new MemoryStream(cipherText);
+            byte[] mValue = new byte[cipherText.Length - IVSize];
+            MemoryStream decryptMemoryStream = new MemoryStream(cipherText, IVSize, cipherText.Length - IVSize);
 
             CryptoStream decryptCryptoStream = new CryptoStream(decryptMemoryStream, mobjCryptoService.CreateDecryptor(), CryptoStreamMode.Read);
 

@@ -130,6 +130,7 @@ namespace ZooWorld.Tests
             Assert.Equal(0, cipher.Length % 16);
             Assert.NotEqual(plain, cipher.Take(length));
             Assert.Equal(plain, AESEncryption.AESDecrypt(cipher, key));
+            Assert.NotEqual(cipher, AESEncryption.AESEncrypt(plain, key));
 
             string text = new string('z', length);
             Assert.Equal(text, Encoding.UTF8.GetString(AESEncryption.AESDecrypt(AESEncryption.AESEncrypt(text, key), key)));
