@@ -14,6 +14,7 @@ namespace NORDEREN
         public int currentMapID;
 
         protected UnityEngine.Events.UnityAction _enterSceneCallBack;
+        protected bool _levelLoading;
 
         public void ReEnterLevel()
         {
@@ -40,18 +41,18 @@ namespace NORDEREN
             LevelData levelData = ConfigManager.Instance.getLevelData(id);
             if (levelData != null)
             {
-                // Level, map and scene name are updated even when the load below is refused.
-                currentLevelID = id;
-                currentMapID = ConfigManager.Instance.getMapByLevel(currentLevelID);
-                currentSceneName = levelData.levelName;
-
-                // Only one numbered-level load may be pending; a second request is logged and
-                // dropped.
-                if (_enterSceneCallBack != null)
+                // Only one numbered-level load may be pending, with or without a callback; a second
+                // request is logged and dropped, and level, map and scene name stay as they are.
+                if (_levelLoading)
                 {
                     Debug.LogError("there is a scene be loading");
                     return;
                 }
+                currentLevelID = id;
+                currentMapID = ConfigManager.Instance.getMapByLevel(currentLevelID);
+                currentSceneName = levelData.levelName;
+
+                _levelLoading = true;
                 _enterSceneCallBack = OnComplete;
                 LoadingSceneManager.LoadScene(currentSceneName, EnterSceneCallBack);
             }
@@ -67,14 +68,17 @@ namespace NORDEREN
         }
 
         /// <summary>
-        /// The stored callback is cleared after running, which allows the next load.
+        /// The pending load and the stored callback are cleared before it runs, so the callback may
+        /// enter the next level.
         /// </summary>
         private void EnterSceneCallBack()
         {
-            if (_enterSceneCallBack != null)
+            UnityAction callBack = _enterSceneCallBack;
+            _enterSceneCallBack = null;
+            _levelLoading = false;
+            if (callBack != null)
             {
-                _enterSceneCallBack();
-                _enterSceneCallBack = null;
+                callBack();
             }
             if (PreLevelManager.Instance != null)
             {
@@ -83,7 +87,8 @@ namespace NORDEREN
         }
 
         /// <summary>
-        /// Loads by name and does not change currentLevelID or the pending-load guard.
+        /// Loads by name and does not change currentLevelID; it takes the place of a pending
+        /// numbered-level load, whose callback then never runs, so the guard is cleared.
         /// </summary>
         public void EnterScene(string name, UnityAction OnComplete = null)
         {
@@ -95,6 +100,7 @@ namespace NORDEREN
             }
 
             currentSceneName = name;
+            _levelLoading = false;
             LoadingSceneManager.LoadScene(name, OnComplete);
         }
 

@@ -311,6 +311,32 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
+        public void ALevelAskedForWhileTheShipsLevelLoadsIsRefused_AndTheShipsLevelIsPlayed()
+        {
+            Game.EnterCity(frames: 200);
+            Game.TapOn("City/Ship");
+            Assert.True(LevelRun.Until(() => UnityEngine.Object.FindObjectOfType<LoadingSceneManager>() != null, 20), "no loading scene");
+
+            SingletonClass<ChangeSceneManager>.Instance.EnterScene(1012);
+            LevelRun.WaitForLevel();
+
+            Assert.Contains("there is a scene be loading", Debug.Errors);
+            Assert.Equal(1011, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
+        }
+
+        [Fact]
+        public void ALevelLoadsCallbackMayEnterTheNextLevel()
+        {
+            Game.EnterCity(frames: 200);
+            ChangeSceneManager scenes = SingletonClass<ChangeSceneManager>.Instance;
+            scenes.EnterScene(1011, () => scenes.EnterScene(1012));
+            LevelRun.WaitForLevel();
+
+            Assert.DoesNotContain("there is a scene be loading", Debug.Errors);
+            Assert.Equal(1012, scenes.currentLevelID);
+        }
+
+        [Fact]
         public void PauseStopsTheRun_ResumeCountsDownFirst_AndThePetFollowsTheHero()
         {
             LevelRun.EnterFromCity(pet: 70101);
