@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using NORDEREN;
 using UnityEngine;
@@ -47,6 +48,24 @@ namespace ZooWorld.Tests
             finally { File.Delete(shipped); }
 
             Assert.Equal("seven", rows[7].name);
+        }
+
+        [Fact]
+        public void OnADeviceWithACommaDecimalLocaleTheTablesDecimalsReadTheSame()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Game.Fresh();
+                Game.Start();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(1.5f, ConfigManager.Instance.getAnimalLvUpData(11001).chargeTime);
         }
 
         [Fact]

@@ -256,6 +256,7 @@ namespace ZooWorld.Tests
             LevelRun.DieOnANet(ReviveUI);
             LevelRun.Click(ReviveUI + "/CloseBtn");
             Assert.True(LevelRun.Until(() => LevelRun.OnScreen(GameOverUI + "/Panel/Photo/SaveBtn"), 5), "no photo to save");
+            Assert.False(LevelRun.OnScreen("ShotCamera(Clone)"));
 
             Game.Click(GameOverUI + "/Panel/Photo/SaveBtn");
             Assert.NotEqual("older", File.ReadAllText(photo));
@@ -310,6 +311,32 @@ namespace ZooWorld.Tests
         }
 
         [Fact]
+        public void ALevelAskedForWhileTheShipsLevelLoadsIsRefused_AndTheShipsLevelIsPlayed()
+        {
+            Game.EnterCity(frames: 200);
+            Game.TapOn("City/Ship");
+            Assert.True(LevelRun.Until(() => UnityEngine.Object.FindObjectOfType<LoadingSceneManager>() != null, 20), "no loading scene");
+
+            SingletonClass<ChangeSceneManager>.Instance.EnterScene(1012);
+            LevelRun.WaitForLevel();
+
+            Assert.Contains("there is a scene be loading", Debug.Errors);
+            Assert.Equal(1011, SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
+        }
+
+        [Fact]
+        public void ALevelLoadsCallbackMayEnterTheNextLevel()
+        {
+            Game.EnterCity(frames: 200);
+            ChangeSceneManager scenes = SingletonClass<ChangeSceneManager>.Instance;
+            scenes.EnterScene(1011, () => scenes.EnterScene(1012));
+            LevelRun.WaitForLevel();
+
+            Assert.DoesNotContain("there is a scene be loading", Debug.Errors);
+            Assert.Equal(1012, scenes.currentLevelID);
+        }
+
+        [Fact]
         public void PauseStopsTheRun_ResumeCountsDownFirst_AndThePetFollowsTheHero()
         {
             LevelRun.EnterFromCity(pet: 70101);
@@ -321,8 +348,10 @@ namespace ZooWorld.Tests
             LevelRun.Click("Canvas/LevelUI/Panel/PauseBtn");
             Assert.True(LevelRun.OnScreen("Canvas/PauseUI/ResumeBtn"));
             float score = Level.score;
+            long clock = GameManager.ServerTime;
             Game.Frames(100);
             Assert.Equal(score, Level.score);
+            Assert.Equal(clock + 2000, GameManager.ServerTime);
             Assert.Equal(LevelManager.GameStatus.Paused, Level.status);
 
             LevelRun.Click("Canvas/PauseUI/ResumeBtn");
