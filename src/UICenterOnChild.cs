@@ -224,8 +224,7 @@ namespace NORDEREN
                 // For OnPage the index is a zero-based item index turned into a 1-based page: item
                 // 5 at 3 per page gives ceil(6/3) = 2. OneByOne uses it directly as the 1-based
                 // cell.
-                float indexTmp = (float)(index + 1) / (float)pageItemCount;
-                index = Mathf.CeilToInt(indexTmp);
+                index = Mathf.CeilToInt((float)(index + 1) / pageItemCount);
             }
 
             if (PageType == PageTurnType.OneByOne)
