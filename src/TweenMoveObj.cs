@@ -22,8 +22,7 @@ namespace NORDEREN
         /// </summary>
         public static TweenMoveObj GetRefrence(GameObject obj, UnityAction<GameObject> OnEndFun = null)
         {
-            TweenMoveObj item = null;
-            item = obj.GetComponent<TweenMoveObj>();
+            TweenMoveObj item = obj.GetComponent<TweenMoveObj>();
             if (item == null)
             {
                 item = obj.AddComponent<TweenMoveObj>();
@@ -83,8 +82,7 @@ namespace NORDEREN
 
             if (_scalePath != null)
             {
-                Vector3 scale = Vector3.Lerp(_scalePath[_process], _scalePath[_process + 1], PT);
-                transform.localScale = scale;
+                transform.localScale = Vector3.Lerp(_scalePath[_process], _scalePath[_process + 1], PT);
             }
 
             // A leg ends only after its full time has passed (PT > 1) and the object sits on the
