@@ -12,8 +12,7 @@ namespace NORDEREN
         /// </summary>
         static public void ScaleTo(GameObject Target, Vector3 []Sks, float Duraction = 0.5f)
         {
-            TweenItem item = null;
-            item = Target.GetComponent<TweenItem>();
+            TweenItem item = Target.GetComponent<TweenItem>();
             if (item == null)
             {
                 item = Target.AddComponent<TweenItem>();
