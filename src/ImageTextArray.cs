@@ -37,7 +37,7 @@ namespace NORDEREN{
             //当前显示的第几位数
             int tCurShowNumIndex = tNum.Length - 1;
             // Digits fill from the rightmost slot leftward, so 42 in four slots sets slot 3 to 2
-            // and slot 2 to 1-less-one, i.e. 4, leaving slots 0 and 1 as leading positions.
+            // and slot 2 to 4, leaving slots 0 and 1 as leading positions.
             for(int i = texts.Length - 1; i >= 0; i--)
             {
                 //数字已经显示完成
