@@ -55,8 +55,7 @@ namespace NORDEREN{
                 }
                 else
                 {
-                    int tIndex = int.Parse(tNum[tCurShowNumIndex].ToString());
-                    texts[i].SetCharacter(tIndex, 0);
+                    texts[i].SetCharacter(int.Parse(tNum[tCurShowNumIndex].ToString()), 0);
                     // A slot hidden by an earlier call with vHideHighOrder is shown again once a
                     // longer number reaches it.
                     if(!texts[i].gameObject.activeSelf)
