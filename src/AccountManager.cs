@@ -1,5 +1,4 @@
 using System.Text;
-using MoreMountains.ValeyardDevTools;
 using UnityEngine;
 
 namespace NORDEREN
