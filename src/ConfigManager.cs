@@ -320,8 +320,7 @@ namespace NORDEREN
 		
 		private IEnumerator ReadTxt(ConfigRequest request)
 		{
-			string sss = Application.streamingAssetsPath + "/" + request.path;
-			WWW www = new WWW(sss);
+			WWW www = new WWW(Application.streamingAssetsPath + "/" + request.path);
 			yield return www;
 			// Only a read without error is parsed; a failed one is still marked finished. Until
 			// finish is set, the request stays in the sent list and blocks new dequeues.
@@ -356,8 +355,7 @@ namespace NORDEREN
 		
 		public ConfigRequest DeQueue()
 		{
-			ConfigRequest req = m_req_queue.Dequeue();
-			return req;
+			return m_req_queue.Dequeue();
 		}
 		
 		public void HandleFinishRequest(ConfigRequest rs)
