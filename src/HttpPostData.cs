@@ -51,9 +51,7 @@ namespace NORDEREN
 
 		public static HttpPostData CreateHttpPostData()
 		{
-			HttpPostData data = new HttpPostData ();
-
-			return data;
+			return new HttpPostData ();
 		}
 
 		public static void SetCacheSessionID(string session)
