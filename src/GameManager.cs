@@ -820,14 +820,14 @@ namespace NORDEREN
         /// </summary>
         public void OnLoadVedioPrize(JSONNode jnode)
         {
-            int oldTries = this.player.treasure;
+            int oldTreasure = this.player.treasure;
 
             player.LoadVedioPrize(jnode);
             this.RefreshCurrency();
 
-            int newTries = this.player.treasure;
+            int newTreasure = this.player.treasure;
 
-            int diff = newTries - oldTries;
+            int diff = newTreasure - oldTreasure;
 
             if ( diff > 0)
             {
@@ -885,14 +885,14 @@ namespace NORDEREN
         /// </summary>
         public void OnLoadTreasure(JSONNode jnode)
 		{
-            int oldTries = this.player.treasure;
+            int oldTreasure = this.player.treasure;
 
             player.LoadTreasure(jnode);
             this.RefreshCurrency();
 
-            int newTries = this.player.treasure;
+            int newTreasure = this.player.treasure;
 
-            int diff = newTries - oldTries;
+            int diff = newTreasure - oldTreasure;
 
             if ( diff > 0)
             {
