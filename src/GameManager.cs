@@ -629,7 +629,7 @@ namespace NORDEREN
 		/// </summary>
 		public int getCurrentLevelInMapUnGuide(int mapID)
 		{
-			if (!(player == null))
+			if (player != null)
 			{
                 
                 MapData mapData = PersistentSingleton<ConfigManager>.Instance.getMapData(mapID);
