@@ -660,22 +660,22 @@ namespace NORDEREN
 		/// </summary>
 		/// <param name="player">Player.</param>
 		void RefreshAchievements(PlayerObj player){
-			bool achievementData=false;
-			bool isBool = true;
+			bool canGetReward=false;
+			bool allComplete = true;
 			for(int i=0;i<player.achievements.Count;i++){
 				AchievementObj achievement = player.achievements[i];
 				AchievementData data =  PersistentSingleton<ConfigManager>.Instance.getAchievementData(achievement.achievementID);
-				isBool &= achievement.isComplete;
+				allComplete &= achievement.isComplete;
 				if(data != null&&!achievement.isComplete&&achievement.data>=data.data){
-					achievementData = true;
+					canGetReward = true;
 					break;
 				}
 			}
-			if(isBool){
-				achievementData = false;
+			if(allComplete){
+				canGetReward = false;
 			}
 
-			if(achievementData){
+			if(canGetReward){
 				if (_tipArrow_Achievements != null)
                     return;
                 _tipArrow_Achievements = GetMainCityMark(Singleton<ShipManager>.Instance.achivementButton.GetClickTipPos ());
