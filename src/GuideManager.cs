@@ -755,7 +755,7 @@ namespace NORDEREN
 			GameObject go = null;
 			
 			if (_tipMarkPrefab != null) {
-				go = GameObject.Instantiate (_tipMarkPrefab) as GameObject;
+				go = GameObject.Instantiate (_tipMarkPrefab);
 			}
 			return go;
 		}
@@ -769,7 +769,7 @@ namespace NORDEREN
 			GameObject go = null;
 			
 			if (_tipArrowPrefab != null) {
-				go = GameObject.Instantiate (_tipArrowPrefab) as GameObject;
+				go = GameObject.Instantiate (_tipArrowPrefab);
 			}
 			return go;
 		}
