@@ -382,8 +382,8 @@ namespace NORDEREN
 				if (animalLevelUpCount>0) {
 					string tipStr = PersistentSingleton<LanguageManager>.Instance.getLanguage ("RequrieAnimalLevelUpCount", null)+
 						"<color=#FFE65DFF>"+animalLevelUpCount+"</color>";
-					string _spirteName = "tip_yanjiu";
-					Sprite tipSprite = Resources.Load ("UI/Sprites/" + _spirteName, typeof(Sprite)) as Sprite;
+					string spriteName = "tip_yanjiu";
+					Sprite tipSprite = Resources.Load ("UI/Sprites/" + spriteName, typeof(Sprite)) as Sprite;
 					taskTarget.SetTargetItem (tipStr,tipSprite, 
 					                          () => {
 						if (OnClick != null) {
@@ -405,8 +405,8 @@ namespace NORDEREN
 						new string[] {PersistentSingleton<LanguageManager>.Instance.getLanguage (PersistentSingleton<ConfigManager>.Instance.getMapData (technologyData.mapIDRequire).mapAnimal,null)})+
 						"<color=#FFE65DFF>"+needMapSpeciesLvUp+"</color>";
 					
-					string _spirteName = "tip_yanjiu";
-					Sprite tipSprite = Resources.Load ("UI/Sprites/" + _spirteName, typeof(Sprite)) as Sprite;
+					string spriteName = "tip_yanjiu";
+					Sprite tipSprite = Resources.Load ("UI/Sprites/" + spriteName, typeof(Sprite)) as Sprite;
 					
 					taskTarget.SetTargetItem (
 						tipStr, 
@@ -431,8 +431,8 @@ namespace NORDEREN
 					string tipStr = PersistentSingleton<LanguageManager>.Instance.getLanguage ("RequrieSpeciesLevel", 
 					new string[] {PersistentSingleton<LanguageManager>.Instance.getLanguage (spData.name,null)})+
 					"<color=#FFE65DFF>"+needSpeciesLvUp+"</color>";
-					string _spirteName = "tip_yanjiu";
-					Sprite tipSprite = Resources.Load ("UI/Sprites/" + _spirteName, typeof(Sprite)) as Sprite;
+					string spriteName = "tip_yanjiu";
+					Sprite tipSprite = Resources.Load ("UI/Sprites/" + spriteName, typeof(Sprite)) as Sprite;
 					taskTarget.SetTargetItem (tipStr,tipSprite, 
 					                          () => {
 						if (OnClick != null) {
@@ -469,8 +469,8 @@ namespace NORDEREN
                         PersistentSingleton<LanguageManager>.Instance.getLanguage (taskData.des,
 						                                                           new string[]{taskData.targetData.ToString()})+
 							"<color=#FFE65DFF>"+needTaskLevelUp+"</color>";
-					string _spirteName = "tip_zhaozi";
-					Sprite tipSprite = Resources.Load ("UI/Sprites/" + _spirteName, typeof(Sprite)) as Sprite;
+					string spriteName = "tip_zhaozi";
+					Sprite tipSprite = Resources.Load ("UI/Sprites/" + spriteName, typeof(Sprite)) as Sprite;
 					taskTarget.SetTargetItem (tipStr, tipSprite, 
 					                          () => {
 						if (OnClick != null) {
@@ -489,8 +489,8 @@ namespace NORDEREN
 					string tipStr = 						
 						PersistentSingleton<LanguageManager>.Instance.getLanguage ("RequrieTaskCount", null)+
 						"<color=#FFE65DFF>"+taskCount+"</color>";//科技研发需要成功执行的探索任务数量:
-					string _spirteName = "tip_renwu";
-					Sprite tipSprite = Resources.Load ("UI/Sprites/" + _spirteName, typeof(Sprite)) as Sprite;
+					string spriteName = "tip_renwu";
+					Sprite tipSprite = Resources.Load ("UI/Sprites/" + spriteName, typeof(Sprite)) as Sprite;
 					taskTarget.SetTargetItem (tipStr, tipSprite, 
 					                          () => {
 						if (OnClick != null) {
