@@ -66,17 +66,17 @@ namespace NORDEREN
 
 		public bool CanGetReward()
 		{
-			bool flag = false;
+			bool canGet = false;
 			if(achv != null && !achv.isComplete)
 			{
 				// Claimable once progress reaches the target and the reward has not been claimed
 				// yet.
 				if(achv.data >= achvData.data)
 				{
-					flag = true;
+					canGet = true;
 				}
 			}
-			return flag;
+			return canGet;
 		}
 				
 		//0 领取按钮 1 进度条 2.完成图章
