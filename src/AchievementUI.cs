@@ -47,13 +47,13 @@ namespace NORDEREN
 			{
 				// Items are built only once. The template itself serves as item 0 and clones share
 				// its parent, giving one row per configured achievement.
-				int num = PersistentSingleton<ConfigManager>.Instance.getAchievements().Count;
-				_Items = new AchievementItem[num];
+				int count = PersistentSingleton<ConfigManager>.Instance.getAchievements().Count;
+				_Items = new AchievementItem[count];
 				_Items[0] = _itemPre.GetComponent<AchievementItem>();
 				_Items[0].OnGetBtnClickHandler = SetGetRewardState;
-				for(int i=1;i<num;i++)
+				for(int i=1;i<count;i++)
 				{
-					GameObject go = (GameObject)UnityEngine.Object.Instantiate(_itemPre,_itemPre.transform.parent);
+					GameObject go = UnityEngine.Object.Instantiate(_itemPre,_itemPre.transform.parent);
 					_Items[i]  = go.GetComponent<AchievementItem>();
 					_Items[i].OnGetBtnClickHandler = SetGetRewardState;
 				}
