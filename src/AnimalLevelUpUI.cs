@@ -315,7 +315,7 @@ namespace NORDEREN
 				if (UnlockSpecies(kvp.Value))
 				{
 					vType = GV.ItemType.UnLock;
-					AnimalLvUpItem gridItem = AddItem(kvp.Value, vType);
+					AddItem(kvp.Value, vType);
 				}
 				// SpeciesData_Ecotope is sized by the number of maps and keeps the first species
 				// met for each ecotope 0, 1 and 2; the ecotope buttons and the map choice in
@@ -360,7 +360,7 @@ namespace NORDEREN
 					continue;
 				}else
 				{
-					AnimalLvUpItem gridItem = AddItem(kvp.Value, vType);
+					AddItem(kvp.Value, vType);
 				}
 			}
 
@@ -633,13 +633,13 @@ namespace NORDEREN
 				}
 			}
 
-			Dictionary<int,AnimalData> _animalMap = PersistentSingleton<GameManager>.Instance.player.animalMap;
+			Dictionary<int,AnimalData> animalMap = PersistentSingleton<GameManager>.Instance.player.animalMap;
 			
 			HoldAnimalIDs_SameSpecies = new List<int>();
 			
 			for (var i = 0; i < sd.animalID.Length; i++)
 			{
-				if (_animalMap.ContainsKey(sd.animalID[i]))
+				if (animalMap.ContainsKey(sd.animalID[i]))
 				{
 					ObtainAnimalCount++;
 					HoldAnimalIDs_SameSpecies.Add(sd.animalID[i]);
@@ -666,7 +666,7 @@ namespace NORDEREN
 				
 				for (var i = 0; i < sd.animalLevelUpID.Length; i++)
 				{
-					GameObject desItemGO = Instantiate(DesTextPrefab, DesPanel) as GameObject;
+					GameObject desItemGO = Instantiate(DesTextPrefab, DesPanel);
 					if (desItemGO != null)
 					{
 						desItemGO.transform.localPosition = new Vector3(Constant.ZERO,0.5f*vDesPan - vHigh * (i+0.5f) , Constant.ZERO);
@@ -679,8 +679,7 @@ namespace NORDEREN
 						// in the vertical stacking.
 						if (!String.IsNullOrEmpty(vDesV1))
 						{
-							String vLvStrV1 = "Lv";
-							vItem.DesText.text = vLvStrV1+ (i+1) + "." + vDesV1;
+							vItem.DesText.text = "Lv"+ (i+1) + "." + vDesV1;
 						}
 						else
 						{
@@ -992,8 +991,7 @@ namespace NORDEREN
 			if(obj != null && obj.Length > Constant.ZERO)
 			{
 				// obj[0] must be a bool, otherwise the cast throws.
-				bool f = (bool)obj[0];
-				if(f)
+				if((bool)obj[0])
 				{
 					PlayerObj player = PersistentSingleton<GameManager>.Instance.player;
 					if(player.rideSpeciesId != Constant.ZERO)
