@@ -282,7 +282,7 @@ namespace NORDEREN
             GameObject item = null;
             if (DressItemPrefab != null && Grid != null)
             {
-                item = Instantiate(DressItemPrefab, Grid) as GameObject;
+                item = Instantiate(DressItemPrefab, Grid);
             }
 
             return item != null ? item.GetComponent<DressItem>() : null;
@@ -311,11 +311,11 @@ namespace NORDEREN
         {
             // A non-empty cache means this tab was built earlier during this opening. In that case
             // entries are refreshed in place rather than appended.
-            bool vIsFirst = false;
+            bool vIsCached = false;
             List<DressObj> vDressCaches = GetCacheByDress(vWantDress);
             if (vDressCaches.Count > 0)
             {
-                vIsFirst = true;
+                vIsCached = true;
             }
             // i counts only items that pass the filter. In-place refreshing therefore relies on
             // the config list giving the same items in the same order as when the cache was built.
@@ -343,7 +343,7 @@ namespace NORDEREN
                     vItemType = GV.ItemType.UnObtain;
                 }
 
-                if (vIsFirst)
+                if (vIsCached)
                 {
                     vDressCaches[i++].RefreshObj(vItemType);
                 }
