@@ -68,7 +68,7 @@ namespace NORDEREN
             PhotoFrames[0].transform.position = frameStartPos.transform.position;
             iTween.MoveTo(PhotoFrames[0], frameTargetPos.transform.position, 1);
             //发送截图成就
-            PersistentSingleton<GameManager>.Instance.ChangeAchievementState(11, 1);
+            PersistentSingleton<GameManager>.Instance.ChangeAchievementState(AchievementTargetType.PHOTP, 1);
         }
 
         /// <summary>
