@@ -107,16 +107,16 @@ namespace NORDEREN
             // The time scale is set back to normal speed, because gameplay may have left it paused
             // or slowed.
             Time.timeScale = 1f;
-            int[] animalsDid = LevelManager.Instance.GetNewAnimals();
+            int[] newAnimals = LevelManager.Instance.GetNewAnimals();
             int goldCount = (int)LevelManager.Instance.gold;
             int prizeCage = LevelManager.Instance.PrizeCage;
-            print("saved animals: " + animalsDid);
+            print("saved animals: " + newAnimals);
             PersistentSingleton<UmManager>.Instance.FinishLevel(SingletonClass<ChangeSceneManager>.Instance.currentLevelID);
             PersistentSingleton<NetManager>.Instance.sendSubmitTaskMessage(PersistentSingleton<GameManager>.Instance.player.
                                                                            getTaskDatas(),
                                                                            PersistentSingleton<GameManager>.Instance.player.getLevelOfTaskData());
             PersistentSingleton<NetManager>.Instance.sendSubmitAchievementMessage(PersistentSingleton<GameManager>.Instance.player.getAchievementDatas());
-            PersistentSingleton<NetManager>.Instance.sendExitLevelMessage(animalsDid,
+            PersistentSingleton<NetManager>.Instance.sendExitLevelMessage(newAnimals,
                                                                           goldCount,
                                                                           prizeCage,
                                                                           (int)LevelManager.Instance.score,
@@ -222,8 +222,7 @@ namespace NORDEREN
                         SpeciesData speciesData = PersistentSingleton<ConfigManager>.Instance.getSpeciesData(species.id);
                         if (species != null)
                         {
-                            bool have = PersistentSingleton<GameManager>.Instance.player.GetHaveSpecies(speciesData.id);
-                            if (have)
+                            if (PersistentSingleton<GameManager>.Instance.player.GetHaveSpecies(speciesData.id))
                             {
                                 levelList.Add(species);
                                 levelSum += species.level;
@@ -318,7 +317,7 @@ namespace NORDEREN
                 // grows, so the number widens leftwards.
                 for (int i = 1; i < digitCount; i++)
                 {
-                    GameObject go = GameObject.Instantiate(DistanceNum.gameObject, DistanceNum.transform.parent) as GameObject;
+                    GameObject go = GameObject.Instantiate(DistanceNum.gameObject, DistanceNum.transform.parent);
                     ImageText im = go.GetComponent<ImageText>();
                     go.transform.localPosition = _distanceNumMap[i - 1].transform.localPosition + Vector3.right * offsetx;
                     _distanceNumMap.Add(im);
@@ -354,7 +353,7 @@ namespace NORDEREN
                 _goldNumMap.Add(GoldCountNum);
                 for (int i = 1; i < digitCount; i++)
                 {
-                    GameObject go = GameObject.Instantiate(GoldCountNum.gameObject, GoldCountNum.transform.parent) as GameObject;
+                    GameObject go = GameObject.Instantiate(GoldCountNum.gameObject, GoldCountNum.transform.parent);
                     ImageText im = go.GetComponent<ImageText>();
                     go.transform.localPosition = _goldNumMap[i - 1].transform.localPosition + Vector3.right * offsetx;
                     _goldNumMap.Add(im);
@@ -381,7 +380,7 @@ namespace NORDEREN
                 _cageNumMap.Add(CageGountNum);
                 for (int i = 1; i < digitCount; i++)
                 {
-                    GameObject go = GameObject.Instantiate(CageGountNum.gameObject, CageGountNum.transform.parent) as GameObject;
+                    GameObject go = GameObject.Instantiate(CageGountNum.gameObject, CageGountNum.transform.parent);
                     ImageText im = go.GetComponent<ImageText>();
                     go.transform.localPosition = _cageNumMap[i - 1].transform.localPosition + Vector3.right * offsetx;
                     _cageNumMap.Add(im);
@@ -408,7 +407,7 @@ namespace NORDEREN
                 _animalNumMap.Add(AnimalCountNum);
                 for (int i = 1; i < digitCount; i++)
                 {
-                    GameObject go = GameObject.Instantiate(AnimalCountNum.gameObject, AnimalCountNum.transform.parent) as GameObject;
+                    GameObject go = GameObject.Instantiate(AnimalCountNum.gameObject, AnimalCountNum.transform.parent);
                     ImageText im = go.GetComponent<ImageText>();
                     go.transform.localPosition = _animalNumMap[i - 1].transform.localPosition + Vector3.right * offsetx;
                     _animalNumMap.Add(im);
@@ -444,8 +443,7 @@ namespace NORDEREN
                 {
                     value = maxValue;
                 }
-                int intValue = (int)value;
-                setText(texts, intValue);
+                setText(texts, (int)value);
             }
 
             // Only the distance count passes sound = true. It stops the score sound that setGold
