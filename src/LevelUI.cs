@@ -246,9 +246,7 @@ namespace NORDEREN
                 {
                     currentAddTime += Time.deltaTime;
                     float relTime = currentAddTime / totalTime;
-                    float tmp = Mathf.Lerp(lastGold, targetGold, relTime);
-                    int int_tmp = (int)tmp;
-                    this.goldTextArray.SetNum(int_tmp);
+                    this.goldTextArray.SetNum((int)Mathf.Lerp(lastGold, targetGold, relTime));
                 }
                 else
                 {
@@ -316,7 +314,7 @@ namespace NORDEREN
             StopWatch sw = null;
             if (this.StopWatch != null && this.TimeNode != null)
             {
-                GameObject obj = GameObject.Instantiate(this.StopWatch, this.TimeNode) as GameObject;
+                GameObject obj = GameObject.Instantiate(this.StopWatch, this.TimeNode);
 
                 if (this.StopWatchList == null)
                 {
