@@ -561,19 +561,19 @@ namespace NORDEREN
     
         private GameObject GetObjByName(string name)
         {
-            GameObject gameObject = null;
+            GameObject obj = null;
             if (guideObjs != null && guideObjs.Length > 0)
             {
                 for (int i = 0; i < guideObjs.Length; i++)
                 {
                     if (guideObjs[i].name == name)
                     {
-                        gameObject = guideObjs[i].obj;
+                        obj = guideObjs[i].obj;
                         break;
                     }
                 }
             }
-            return gameObject;
+            return obj;
         }
 
     
