@@ -3,7 +3,6 @@ using Lean.Touch;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using MoreMountains.Tools;
-using MoreMountains.ValeyardDevTools;
 
 namespace NORDEREN
 {
