@@ -133,17 +133,14 @@ namespace NORDEREN
             if (_leftTime > 0)
             {
                 // Frame time is truncated to whole milliseconds before subtracting.
-                int increaseTime = (int)(Time.deltaTime * 1000);
-                _leftTime -= increaseTime;
+                _leftTime -= (int)(Time.deltaTime * 1000);
                 // Clamped so the label never shows a negative time.
                 if (_leftTime < 0)
                 {
                     _leftTime = 0;
                 }
 
-                string timeStr = Utils.TimsSecondToStr(_leftTime / 1000);
-
-                timeLable.text = timeStr.ToString();
+                timeLable.text = Utils.TimsSecondToStr(_leftTime / 1000);
 
                 // The hint object shows only while the box is ready, i.e. countdown done and not
                 // yet opened.
