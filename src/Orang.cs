@@ -16,7 +16,7 @@ namespace NORDEREN
         protected bool _landing;
 		public string LandEffect = "land_yan";
 		protected float _originGravity;
-		protected bool flag;
+		protected bool _releasedInAir;
 		protected override void RestVariables()
 		{
 			base.RestVariables();
@@ -24,7 +24,7 @@ namespace NORDEREN
 			FallDaddy = false;
             _boost = false;
             _landing = false;
-			flag = false;
+			_releasedInAir = false;
 		}
 
 		protected override void Start()
@@ -45,7 +45,7 @@ namespace NORDEREN
                 {
                     Land();
                 }
-                flag = false;
+                _releasedInAir = false;
                 _boost = false;
 				if (FallDaddy)
 				{
@@ -115,9 +115,9 @@ namespace NORDEREN
             base.MainActionStart();
             if (QuickLand)
             {
-				// flag is set only when the action was released in the air, so the slam needs a
+				// _releasedInAir is set only by a release in the air, so the slam needs a
 				// second press mid-jump.
-				if (flag)
+				if (_releasedInAir)
 				{
 					_boost = true;
 					if (FallDaddy)
@@ -140,7 +140,7 @@ namespace NORDEREN
 			{
 				if (!_grounded)
 				{
-					flag = true;
+					_releasedInAir = true;
 				}
 			}
         }
