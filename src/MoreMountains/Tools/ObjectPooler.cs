@@ -59,7 +59,7 @@ namespace MoreMountains.Tools
 		protected virtual GameObject CreatePooledCopy(GameObject original, int index)
 		{
 			CreateWaitingPool();
-			GameObject copy = (GameObject)Instantiate(original);
+			GameObject copy = Instantiate(original);
 			copy.SetActive(false);
 			copy.transform.SetParent(_waitingPool.transform);
 			copy.name = original.name + "-" + index;
