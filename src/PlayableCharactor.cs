@@ -113,7 +113,7 @@ namespace NORDEREN
 				return;
 			}
 			GameObject prefab = Resources.Load(ShadowRes) as GameObject;
-			GameObject shadow = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
+			GameObject shadow = prefab != null ? Instantiate(prefab) : new GameObject();
 			shadow.name = "Shadow(Clone)";
 			if (shadow.GetComponent<Shadow>() == null)
 			{
