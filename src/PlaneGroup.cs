@@ -74,7 +74,7 @@ namespace NORDEREN
                     // together.
                     for (int i = 0; i < Planes.Count; i++)
                     {
-                        var obj = Instantiate(PlanePrefab,transform) as GameObject;
+                        var obj = Instantiate(PlanePrefab,transform);
                         if(obj != null)
                         {
                             obj.transform.position = Planes[i].InitPos;
