@@ -271,7 +271,7 @@ namespace NORDEREN
             // Skipped once an item display has begun so a dying item spawns no more effects.
             if (woundEffect != null && !itemDisplay)
             {
-                GameObject item = Instantiate(woundEffect, transform.position, transform.rotation) as GameObject;
+                GameObject item = Instantiate(woundEffect, transform.position, transform.rotation);
                 if (item.GetComponent<MovingObject>() && GetComponent<MovingObject>())
                 {
                     item.GetComponent<MovingObject>().Speed = GetComponent<MovingObject>().Speed;
