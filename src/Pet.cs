@@ -163,8 +163,7 @@ namespace NORDEREN
 			// Speed grows without limit while moving and is never reset by this class.
 			_xSpeed += XAccelerate * Time.deltaTime;
 			
-			var _pos = Vector3.right * _xSpeed;
-			return _pos;
+			return Vector3.right * _xSpeed;
 		}
 		#endregion
 
