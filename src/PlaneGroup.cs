@@ -132,7 +132,6 @@ namespace NORDEREN
                         // Counts down finished attacks; the next wave starts only after the last
                         // plane in this wave reports back.
                         _attackIndex = atk.Length - 1;
-                        int count = atk.Length;
                         for (int i = 0; i < atk.Length; i++)
                         {
                             // plane is declared inside the loop, so each callback acts on its own
