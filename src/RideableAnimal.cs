@@ -702,7 +702,7 @@ namespace NORDEREN
 
         public override bool AlwaysAttack()
         {
-            return true && _isRided;
+            return _isRided;
         }
         
         public override void OnSetGetAllGold(int count, UnityEngine.Events.UnityAction<int> callBack)
