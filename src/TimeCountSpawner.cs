@@ -105,8 +105,7 @@ namespace NORDEREN
 		{
 			if(_curSpawnCount < 1)
 			{
-				float dis = UnityEngine.Random.Range(MinSpawnTime, MaxSpawnTime);
-				_nextTime = dis;
+				_nextTime = UnityEngine.Random.Range(MinSpawnTime, MaxSpawnTime);
 				_spawnGroup = false;
 				return;
 			}
