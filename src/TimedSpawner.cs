@@ -50,8 +50,7 @@ namespace NORDEREN
 
 					Spawn(position, true);
 
-					float dis = Random.Range (MinSpawnTime, MaxSpawnTime);
-					_NextTime = dis;
+					_NextTime = Random.Range (MinSpawnTime, MaxSpawnTime);
 				}
 			}
 		}
