@@ -17,9 +17,9 @@ namespace NORDEREN
         protected float _time;
         protected bool _dead;
 
-        public void SetParam(RideableAnimal vTrans, float vTime)
+        public void SetParam(RideableAnimal vAnimal, float vTime)
         {
-            _followAnimal = vTrans;
+            _followAnimal = vAnimal;
             _time = vTime;
             _dead = false;
             // Shifts the anchor 0.7 world units to the right of the ride position before
