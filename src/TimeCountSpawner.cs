@@ -118,7 +118,7 @@ namespace NORDEREN
 					// Spawns at the spawner's x and z but at the player's height.
 					Vector3 randomPosition = new Vector3(transform.position.x,Singleton<LevelManager>.Instance.CurrentPlayableCharacter.transform.position.y,transform.position.z);
 					
-					bool trusePosition = false;
+					bool spacedPositionUsed = false;
 					if(_lastSpawnTrans!=null)
 					{
 						// Keeps consecutive spawns at least MinSpaceAxis.y apart vertically. Last
@@ -138,7 +138,7 @@ namespace NORDEREN
 							{
 								if(randomPosition.y <= transform.position.y+ClampAbsY)
 								{
-									trusePosition= true;
+									spacedPositionUsed= true;
 									GameObject go = Spawn(randomPosition, true);
 									if(go != null)
 									{
@@ -155,7 +155,7 @@ namespace NORDEREN
 					}
 					// Fallback when the spaced position leaves the band of ±ClampAbsY: the
 					// player's height, clamped into that band.
-					if(!trusePosition)
+					if(!spacedPositionUsed)
 					{
 						if(randomPosition.y > transform.position.y+ClampAbsY)
 						{
