@@ -32,7 +32,7 @@ namespace NORDEREN
         public event Wounder.WounderDelegate OnWounderEnd;
         public WounderType WounderType;
         ItemDisplay _itemDisplay;
-        bool itemDisplay;
+        bool isItemDisplaying;
         PathMovement _pathMovement;
         public GameObject[] HideEffectsWhenDead;
 
@@ -54,7 +54,7 @@ namespace NORDEREN
             }
             _itemDisplay = GetComponent<ItemDisplay>();
             _pathMovement = GetComponent<PathMovement>();
-            itemDisplay = false;
+            isItemDisplaying = false;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace NORDEREN
                 _pathMovement.enabled = true;
             }
             isHit = false;
-            itemDisplay = false;
+            isItemDisplaying = false;
         }
 
         void OnDisable()
@@ -104,7 +104,7 @@ namespace NORDEREN
             if (_currentDeadTime > 0)
             {
                 _currentDeadTime -= Time.deltaTime;
-                if (_currentDeadTime <= 0 && !itemDisplay)
+                if (_currentDeadTime <= 0 && !isItemDisplaying)
                 {
                     Dead();
                 }
@@ -175,7 +175,7 @@ namespace NORDEREN
 
             if (_itemDisplay != null)
             {
-                itemDisplay = true;
+                isItemDisplaying = true;
 
                 // Needs a parent with a MovingObject, which supplies the speed passed to SetDead.
                 _itemDisplay.SetDead(transform.parent.GetComponent<MovingObject>().Speed);
@@ -236,7 +236,7 @@ namespace NORDEREN
                 }
                 // A deadTime of zero removes the object at once; otherwise Update removes it after
                 // deadTime seconds.
-                if (deadTime == 0 && !itemDisplay)
+                if (deadTime == 0 && !isItemDisplaying)
                 {
                     Dead();
                 }
@@ -269,7 +269,7 @@ namespace NORDEREN
         void PlayWoundEffect()
         {
             // Skipped once an item display has begun so a dying item spawns no more effects.
-            if (woundEffect != null && !itemDisplay)
+            if (woundEffect != null && !isItemDisplaying)
             {
                 GameObject item = Instantiate(woundEffect, transform.position, transform.rotation);
                 if (item.GetComponent<MovingObject>() && GetComponent<MovingObject>())
