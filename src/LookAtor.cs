@@ -57,8 +57,7 @@ namespace NORDEREN
                 // LookAtTime must be above zero; e.g. with 2s, after 1s the camera is halfway in
                 // both position and size.
                 float per = this._lookAtTime / this._currentLookAt.LookAtTime;
-                Vector3 v = Vector3.Lerp(this.cameraPos, this._currentLookAt.transform.position, per);
-                Camera.main.transform.position = v;
+                Camera.main.transform.position = Vector3.Lerp(this.cameraPos, this._currentLookAt.transform.position, per);
                 Camera.main.orthographicSize = Mathf.Lerp(this.cameraSize, this._currentLookAt.orthographicSize, per);
                 // Lerp clamps at 1, so the final frame lands exactly on the target before the
                 // callback fires.
