@@ -103,8 +103,7 @@ namespace NORDEREN {
         }
 
         private static GameObject CreateObj(GameObject go) {
-            GameObject res = null;
-            res = GameObject.Instantiate(go);
+            GameObject res = GameObject.Instantiate(go);
             objList.Add(new SaveObj(go.GetInstanceID(), res));
             return res;
         }
