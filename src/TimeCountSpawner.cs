@@ -193,7 +193,6 @@ namespace NORDEREN
 
 		private void OnDrawGizmos()
 		{			
-			Color color;
 		}
 	}
 }
