@@ -54,10 +54,10 @@ namespace NORDEREN
             GameObject.Destroy(gameObject);
         }
 
-        public void SetActive(bool flag)
+        public void SetActive(bool value)
         {
-            if (gameObject.activeInHierarchy == flag) return;
-            gameObject.SetActive(flag);
+            if (gameObject.activeInHierarchy == value) return;
+            gameObject.SetActive(value);
         }
 
         private void Update()
