@@ -17,9 +17,9 @@ namespace NORDEREN
         protected float _time;
         protected bool _dead;
 
-        public void SetParam(RideableAnimal vTrans, float vTime)
+        public void SetParam(RideableAnimal vAnimal, float vTime)
         {
-            _followAnimal = vTrans;
+            _followAnimal = vAnimal;
             _time = vTime;
             _dead = false;
             // Shifts the anchor 0.7 world units to the right of the ride position before
@@ -54,10 +54,10 @@ namespace NORDEREN
             GameObject.Destroy(gameObject);
         }
 
-        public void SetActive(bool flag)
+        public void SetActive(bool value)
         {
-            if (gameObject.activeInHierarchy == flag) return;
-            gameObject.SetActive(flag);
+            if (gameObject.activeInHierarchy == value) return;
+            gameObject.SetActive(value);
         }
 
         private void Update()

@@ -105,8 +105,7 @@ namespace NORDEREN
 		{
 			if(_curSpawnCount < 1)
 			{
-				float dis = UnityEngine.Random.Range(MinSpawnTime, MaxSpawnTime);
-				_nextTime = dis;
+				_nextTime = UnityEngine.Random.Range(MinSpawnTime, MaxSpawnTime);
 				_spawnGroup = false;
 				return;
 			}
@@ -119,7 +118,7 @@ namespace NORDEREN
 					// Spawns at the spawner's x and z but at the player's height.
 					Vector3 randomPosition = new Vector3(transform.position.x,Singleton<LevelManager>.Instance.CurrentPlayableCharacter.transform.position.y,transform.position.z);
 					
-					bool trusePosition = false;
+					bool spacedPositionUsed = false;
 					if(_lastSpawnTrans!=null)
 					{
 						// Keeps consecutive spawns at least MinSpaceAxis.y apart vertically. Last
@@ -139,7 +138,7 @@ namespace NORDEREN
 							{
 								if(randomPosition.y <= transform.position.y+ClampAbsY)
 								{
-									trusePosition= true;
+									spacedPositionUsed= true;
 									GameObject go = Spawn(randomPosition, true);
 									if(go != null)
 									{
@@ -156,7 +155,7 @@ namespace NORDEREN
 					}
 					// Fallback when the spaced position leaves the band of ±ClampAbsY: the
 					// player's height, clamped into that band.
-					if(!trusePosition)
+					if(!spacedPositionUsed)
 					{
 						if(randomPosition.y > transform.position.y+ClampAbsY)
 						{
@@ -194,7 +193,6 @@ namespace NORDEREN
 
 		private void OnDrawGizmos()
 		{			
-			Color color;
 		}
 	}
 }
