@@ -104,11 +104,11 @@ namespace NORDEREN
                 {
                     continue;
                 }
-                if (UnlockPet(item.Value))
+                if (IsPetLocked(item.Value))
                 {
                     type = GV.ItemType.Lock;
                 }
-                PetGridItem pgi = AddItem(item.Value, type);
+                AddItem(item.Value, type);
             }
             // Refresh runs after all items are instantiated so the scroll control sees the full
             // child list.
@@ -167,12 +167,11 @@ namespace NORDEREN
         /// </summary>
         /// <param name="vPD"></param>
         /// <returns></returns>
-        private bool UnlockPet( PetData vPD)
+        private bool IsPetLocked( PetData vPD)
         {
             if (vPD.levelRequire != 0)
             {
-                bool island = PersistentSingleton<GameManager>.Instance.player.hasLevel(vPD.levelRequire);
-                return !island;
+                return !PersistentSingleton<GameManager>.Instance.player.hasLevel(vPD.levelRequire);
             }
             else if (vPD.animalsRequire != null && vPD.animalsRequire.Length > 0 )
             {
