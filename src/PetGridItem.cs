@@ -301,7 +301,7 @@ namespace NORDEREN
         /// <summary>
         /// The argument is ignored; subscribers always get this item.
         /// </summary>
-        private void PurchaseHandler(PetGridItem vPD)
+        private void PurchaseHandler(PetGridItem vItem)
         {
             CommonSound.Instance.PlayUIClickSound();
             if (OnPurchase != null)
@@ -310,7 +310,7 @@ namespace NORDEREN
             }
         }
 
-        private void EquipHandler(PetGridItem vPD)
+        private void EquipHandler(PetGridItem vItem)
         {
             CommonSound.Instance.PlayUIClickSound();
             if (OnEquip != null)
@@ -319,7 +319,7 @@ namespace NORDEREN
             }
         }
 
-        private void CancleEquipHandler(PetGridItem vPD)
+        private void CancleEquipHandler(PetGridItem vItem)
         {
             CommonSound.Instance.PlayUIClickSound();
             if (OnCanlcleEquip != null)
