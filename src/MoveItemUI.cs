@@ -108,7 +108,7 @@ namespace NORDEREN
             // used as a UI position directly.
             tTrans.position = Singleton<CameraManager>.Instance.SwitchWorldPos_WorldToUI(initPos);
             tTrans.localScale = Vector3.one;
-            Image tImage = tMoveObj.gameObject.AddComponent<Image>() as Image;
+            Image tImage = tMoveObj.gameObject.AddComponent<Image>();
             tImage.sprite = img;
 
             // The converted position is stored as initPos so the size ratio in ObjMove uses the
