@@ -141,7 +141,7 @@ public class RollTipItem : MonoBehaviour {
 		// Items are built once per Show and the scroll view is refreshed to include them.
 		if (ItemPrefab != null && contents.Length > 0) {
 			for (int i = 0; i < contents.Length; i++) {
-				GameObject go = Object.Instantiate (ItemPrefab, ItemPrefab.transform.parent) as GameObject;
+				GameObject go = Object.Instantiate (ItemPrefab, ItemPrefab.transform.parent);
 				go.GetComponentInChildren<Text> ().text = contents [i];
 				go.SetActive (true);
 			}
