@@ -29,7 +29,7 @@ namespace NORDEREN
             _taskItems[0] = _itemPre.GetComponent<TaskItem>();
             for (int i = 1; i < _taskItems.Length; i++)
             {
-                var obj = (GameObject)Instantiate(_itemPre, _itemPre.transform.parent);
+                var obj = Instantiate(_itemPre, _itemPre.transform.parent);
                 _taskItems[i] = obj.GetComponent<TaskItem>();
                 _taskItems[i].gameObject.SetActive(false);
             }
