@@ -27,7 +27,7 @@ public class TechnologyUI : BaseUI {
             _requireItems[0] = _itemPre.GetComponent<TechnologyRequireItem>();
             for (int i = 1; i < _requireItems.Length; i++)
             {
-                GameObject insGo = Instantiate(_itemPre, _itemPre.transform.parent) as GameObject;
+                GameObject insGo = Instantiate(_itemPre, _itemPre.transform.parent);
                 _requireItems[i] = insGo.GetComponent<TechnologyRequireItem>();
             }
         }
