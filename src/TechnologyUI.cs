@@ -53,7 +53,6 @@ public class TechnologyUI : BaseUI {
         }
         if (updateTechnologyData.levelTask > 0)
         {
-            TechnologyRequireData itemData = new TechnologyRequireData();
             TaskData taskData = PersistentSingleton<ConfigManager>.Instance.getTaskData(updateTechnologyData.levelTask);
             int needLevel = taskData.targetData - (int)playerObj.levelOfTask.data;
             if (needLevel > 0)
@@ -94,7 +93,6 @@ public class TechnologyUI : BaseUI {
         }
         if (updateTechnologyData.mapIDRequire > 0 && updateTechnologyData.mapSpeciesLevelUpCountRequire > 0)
         {
-            TechnologyRequireData itemData = new TechnologyRequireData();
             int speciesLevelSum = playerObj.getSpeciesLevelByMap(updateTechnologyData.mapIDRequire);
             int needValue = updateTechnologyData.mapSpeciesLevelUpCountRequire - speciesLevelSum;
             if (needValue > 0)
