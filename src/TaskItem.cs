@@ -134,9 +134,9 @@ namespace NORDEREN
             {
                 // Checked every frame so that the free and paid refresh buttons switch as soon as
                 // a free refresh becomes available.
-                var flag = _task.getCanFreeUpdate();
-                freeUpdateBtn.gameObject.SetActive(flag);
-                updateBtn.gameObject.SetActive(!flag);
+                var canFreeUpdate = _task.getCanFreeUpdate();
+                freeUpdateBtn.gameObject.SetActive(canFreeUpdate);
+                updateBtn.gameObject.SetActive(!canFreeUpdate);
             }
             else if (cdPanel.active)
             {
@@ -156,8 +156,7 @@ namespace NORDEREN
             {
                 // For example, at 60 fps the delta is about 0.0167 s, so 16.7 ms are taken off per
                 // frame; the fraction is kept.
-                var diff = Time.deltaTime * 1000;
-                _leftTime -= diff;
+                _leftTime -= Time.deltaTime * 1000;
                 if (_leftTime <= 0)
                 {
                     _leftTime = 0;
@@ -167,8 +166,7 @@ namespace NORDEREN
 
             // The milliseconds are divided by 1000 with integer division, so 5999 ms shows as 5
             // seconds.
-            string time = Utils.TimsSecondToStr((int)_leftTime / 1000);
-            cd.text = time.ToString();
+            cd.text = Utils.TimsSecondToStr((int)_leftTime / 1000);
         }
 
         public int index
