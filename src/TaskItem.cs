@@ -220,20 +220,20 @@ namespace NORDEREN
                         // needs at least one star child under StarNode.
                         var star_width = StarNode.GetChild(0).GetComponent<RectTransform>().sizeDelta.x;
 
-                        var temp = star_num;
+                        var starsLeft = star_num;
 
                         for (int i = 0; i < StarNode.childCount; i++)
                         {
                             var trans = StarNode.GetChild(i);
 
-                            if (temp > 0)
+                            if (starsLeft > 0)
                             {
                                 trans.gameObject.SetActive(true);
                                 // Lays out the first star_num stars from left to right. For
                                 // example, with 3 stars of width 40 the x positions are 0, 40 and
                                 // 80. Any extra children are hidden.
-                                trans.GetComponent<RectTransform>().anchoredPosition = new Vector3((star_num - temp) * star_width, 0, 0);
-                                temp--;
+                                trans.GetComponent<RectTransform>().anchoredPosition = new Vector3((star_num - starsLeft) * star_width, 0, 0);
+                                starsLeft--;
                             }
                             else
                             {
