@@ -62,17 +62,17 @@ namespace NORDEREN
                         StarNode.gameObject.SetActive(true);
                         var star_width = StarNode.GetChild(0).GetComponent<RectTransform>().sizeDelta.x;
 
-                        var temp = star_num;
+                        var starsLeft = star_num;
 
                         for (int i = 0; i < StarNode.childCount; i++)
                         {
                             var trans = StarNode.GetChild(i);
 
-                            if (temp > 0)
+                            if (starsLeft > 0)
                             {
                                 trans.gameObject.SetActive(true);
-                                trans.GetComponent<RectTransform>().anchoredPosition = new Vector3((star_num - temp) * star_width, 0, 0);
-                                temp--;
+                                trans.GetComponent<RectTransform>().anchoredPosition = new Vector3((star_num - starsLeft) * star_width, 0, 0);
+                                starsLeft--;
                             }
                             else
                             {
