@@ -46,16 +46,16 @@ namespace NORDEREN
                 // offset of 40, so the x positions are 40, 0 and -40. This is placed right to
                 // left.
                 var star_offset = star_num * 0.5f * star_width - 0.5f * star_width;
-                var temp = star_num;
+                var starsLeft = star_num;
                 for (int i = 0; i < StarNode.childCount; i++)
                 {
                     var trans = StarNode.GetChild(i);
 
-                    if (temp > 0)
+                    if (starsLeft > 0)
                     {
                         trans.gameObject.SetActive(true);
-                        trans.transform.localPosition = new Vector3(star_offset - (star_num - temp) * star_width, 0, 0);
-                        temp--;
+                        trans.transform.localPosition = new Vector3(star_offset - (star_num - starsLeft) * star_width, 0, 0);
+                        starsLeft--;
                     }
                     else
                     {
