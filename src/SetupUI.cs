@@ -232,10 +232,10 @@ namespace NORDEREN
             PersistentSingleton<CommonSound>.Instance.PlayUIClickSound();
             // The next state is taken from the button's own isOn and not from setup. The button
             // therefore has to stay in sync with setup, as OnStart does.
-            bool flag = !soundCBtn.isOn;
-            PersistentSingleton<GameManager>.Instance.setup.soundOn = flag;
-            PersistentSingleton<SoundManager>.Instance.SetSoundOn(flag);
-            soundCBtn.SetBtnState(flag);
+            bool soundOn = !soundCBtn.isOn;
+            PersistentSingleton<GameManager>.Instance.setup.soundOn = soundOn;
+            PersistentSingleton<SoundManager>.Instance.SetSoundOn(soundOn);
+            soundCBtn.SetBtnState(soundOn);
         }
 
         /// <summary>
@@ -255,10 +255,10 @@ namespace NORDEREN
         private void OnMusicBtnClick()
         {
             PersistentSingleton<CommonSound>.Instance.PlayUIClickSound();
-            bool flag = !musicCBtn.isOn;
-            PersistentSingleton<GameManager>.Instance.setup.musicOn = flag;
-            PersistentSingleton<SoundManager>.Instance.SetMusicOn(flag);
-            musicCBtn.SetBtnState(flag);
+            bool musicOn = !musicCBtn.isOn;
+            PersistentSingleton<GameManager>.Instance.setup.musicOn = musicOn;
+            PersistentSingleton<SoundManager>.Instance.SetMusicOn(musicOn);
+            musicCBtn.SetBtnState(musicOn);
         }
 
         /// <summary>
