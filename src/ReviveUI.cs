@@ -68,18 +68,18 @@ public class ReviveUI : BaseUI {
 		if (countDownWait)
 			return;
 		if (resumeCutdown >= 0f) {
-			float _tempCD = resumeTime - resumeCutdown;
+			float remainTime = resumeTime - resumeCutdown;
 			// Shows whole seconds left, e.g. 6 - 2.4 = 3.6 shows 3; revive fails once 1 second or
 			// less is left, so 1 never plays a tick.
-			int DT = (int)_tempCD;
-			CountDownNum.SetCharacter (DT, 0.26f);
-			if (_tempCD <= 1f) {
+			int remainTimeInt = (int)remainTime;
+			CountDownNum.SetCharacter (remainTimeInt, 0.26f);
+			if (remainTime <= 1f) {
 				ReviveFail ();
 			} else {
 				// The tick sound plays once each time the shown second changes, not every frame.
-				if (lastDT != DT) {
+				if (lastDT != remainTimeInt) {
 					PersistentSingleton<CommonSound>.Instance.PlayUIReciprocalSound ();
-					lastDT = DT;
+					lastDT = remainTimeInt;
 				}
 			}
 			// Time is added after the check, so the first frame after open still shows the full 6.
