@@ -175,22 +175,20 @@ namespace NORDEREN
 
                 for (int i = 0; i < rankDatas.Count; i++)
                 {
-                    RankItem pri = null;
+                    RankItem rankItem = null;
                     // Rows are created only when the reply is longer than any earlier one; extra
                     // rows left from before stay hidden by UnSelectTags.
                     if (i >= rankList.Count)
                     {
-                        pri = CreateItem();
+                        rankItem = CreateItem();
                     }
                     else
                     {
-                        pri = rankList[i];
+                        rankItem = rankList[i];
                     }
-                    if (pri != null)
+                    if (rankItem != null)
                     {
-                        int tRank = i + 1;
-
-                        pri.gameObject.SetActive(true);
+                        rankItem.gameObject.SetActive(true);
                         RankData tRData = rankDatas[i];
                         bool tIsSelf = false;
                         // A rank of 0 in playerData means the player is unranked, so no listed row
@@ -199,7 +197,7 @@ namespace NORDEREN
                         {
                             tIsSelf = true;
                         }
-                        pri.SetData(tRData, tIsSelf);
+                        rankItem.SetData(tRData, tIsSelf);
                     }
                 }
                 if (_scrollCtrl != null)
