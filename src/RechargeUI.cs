@@ -179,9 +179,9 @@ public class RechargeUI : BaseUI {
 	{
 		// The open state is read before base.open changes it: a panel already open is rebuilt from
 		// scratch, a closed one only gets its one-time setup.
-		bool _flag = base.isOpen;
+		bool wasOpen = base.isOpen;
 		base.open (obj);
-		if (_flag) {
+		if (wasOpen) {
 			DeleteItems ();
 			ClearCacheData ();
 			rechargeTag = RechargeTag.None;
