@@ -27,7 +27,7 @@ public class TechnologyUI : BaseUI {
             _requireItems[0] = _itemPre.GetComponent<TechnologyRequireItem>();
             for (int i = 1; i < _requireItems.Length; i++)
             {
-                GameObject insGo = Instantiate(_itemPre, _itemPre.transform.parent) as GameObject;
+                GameObject insGo = Instantiate(_itemPre, _itemPre.transform.parent);
                 _requireItems[i] = insGo.GetComponent<TechnologyRequireItem>();
             }
         }
@@ -53,7 +53,6 @@ public class TechnologyUI : BaseUI {
         }
         if (updateTechnologyData.levelTask > 0)
         {
-            TechnologyRequireData itemData = new TechnologyRequireData();
             TaskData taskData = PersistentSingleton<ConfigManager>.Instance.getTaskData(updateTechnologyData.levelTask);
             int needLevel = taskData.targetData - (int)playerObj.levelOfTask.data;
             if (needLevel > 0)
@@ -94,7 +93,6 @@ public class TechnologyUI : BaseUI {
         }
         if (updateTechnologyData.mapIDRequire > 0 && updateTechnologyData.mapSpeciesLevelUpCountRequire > 0)
         {
-            TechnologyRequireData itemData = new TechnologyRequireData();
             int speciesLevelSum = playerObj.getSpeciesLevelByMap(updateTechnologyData.mapIDRequire);
             int needValue = updateTechnologyData.mapSpeciesLevelUpCountRequire - speciesLevelSum;
             if (needValue > 0)
