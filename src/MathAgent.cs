@@ -29,7 +29,7 @@ namespace NORDEREN
 		/// Squared distance between two points, cheaper than Vector3.Distance; compare it with a
 		/// squared threshold (0.01 for 0.1 units).
 		/// </summary>
-		public static float getSqrtDistance(Vector3 a, Vector3 b)
+		public static float getSqrDistance(Vector3 a, Vector3 b)
 		{
 			return (a - b).sqrMagnitude;
 		}

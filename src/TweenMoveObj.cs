@@ -89,7 +89,7 @@ namespace NORDEREN
 
             // A leg ends only after its full time has passed (PT > 1) and the object sits on the
             // next point; it then snaps exactly there so error does not build up over legs.
-            if (MathAgent.getSqrtDistance(v3Pos, _posPath[_process + 1]) <= 0.010000001f && PT > 1)
+            if (MathAgent.getSqrDistance(v3Pos, _posPath[_process + 1]) <= 0.010000001f && PT > 1)
             {
                 transform.position = _posPath[_process + 1];
 
