@@ -648,7 +648,7 @@ namespace NORDEREN
 					this.dressId = new int[owedArray.Count];
 					for(int i=0; i<owedArray.Count; ++i)
 					{
-						this.dressId[i] = (int)owedArray[i].AsInt;
+						this.dressId[i] = owedArray[i].AsInt;
 					}
 				}
 				
