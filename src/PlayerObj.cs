@@ -484,11 +484,11 @@ namespace NORDEREN
 			if(jnode["fashion"] != null) {
 				// Outfits are kept unchanged when the owned list is missing or empty; the head, body,
 				// leg and vehicle fields must be numeric or int.Parse throws.
-				JSONArray owedArray = jnode["fashion"]["owers"] as JSONArray;
-				if (owedArray != null && owedArray.Count > 0) {
-					dressId = new int[owedArray.Count];
-					for (int i = 0; i < owedArray.Count; i++) {
-						dressId[i] = owedArray[i].AsInt;
+				JSONArray ownedArray = jnode["fashion"]["owers"] as JSONArray;
+				if (ownedArray != null && ownedArray.Count > 0) {
+					dressId = new int[ownedArray.Count];
+					for (int i = 0; i < ownedArray.Count; i++) {
+						dressId[i] = ownedArray[i].AsInt;
 					}
 				}
 				
@@ -642,13 +642,13 @@ namespace NORDEREN
 			//装扮信息
 			if(jnode["fashion"]!=null)
 			{
-				JSONArray owedArray = jnode["fashion"]["owers"] as JSONArray;
-				if(owedArray != null && owedArray.Count > 0)
+				JSONArray ownedArray = jnode["fashion"]["owers"] as JSONArray;
+				if(ownedArray != null && ownedArray.Count > 0)
 				{
-					this.dressId = new int[owedArray.Count];
-					for(int i=0; i<owedArray.Count; ++i)
+					this.dressId = new int[ownedArray.Count];
+					for(int i=0; i<ownedArray.Count; ++i)
 					{
-						this.dressId[i] = owedArray[i].AsInt;
+						this.dressId[i] = ownedArray[i].AsInt;
 					}
 				}
 				
