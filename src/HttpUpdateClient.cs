@@ -130,15 +130,12 @@ namespace NORDEREN
         {
             DownloadInfo down = (DownloadInfo)req.userData;
 
-            bool result = false;
-            long size = 0;
             MemoryStream m = new MemoryStream();
             m.Write(req.bytes.ToArray(), 0, req.bytes.Count);
             m.Position = 0;
             req.bytes.Clear();
             m.Position = 0;
-            size = m.Length;
-            result = FileUtil.Save(m, down.filePath);
+            FileUtil.Save(m, down.filePath);
             m.Close();
             down.successCallback(down);		//回调
             downloadFiles.Add(FileUtil.GetWritePath(down.filePath));
