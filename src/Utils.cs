@@ -17,12 +17,12 @@ namespace NORDEREN
         /// 从某个大小变化到某个大小
         /// </summary>
         /// <param name="ui"></param>
-        /// <param name="form"></param>
+        /// <param name="from"></param>
         /// <param name="target"></param>
         /// <param name="time"></param>
-        public static void ScaleTo(GameObject ui, Vector3 form, Vector3 target, float time = 0.5f)
+        public static void ScaleTo(GameObject ui, Vector3 from, Vector3 target, float time = 0.5f)
         {
-            ui.transform.localScale = form;
+            ui.transform.localScale = from;
             iTween.ScaleTo(ui, target, time);
         }
 
