@@ -18,18 +18,18 @@ namespace NORDEREN
 		/// </summary>
 		public override int Read(ref string value)
 		{
-			byte[] avlen = new byte[2];
-			int ret = Read (avlen);
+			byte[] lengthBytes = new byte[2];
+			int ret = Read (lengthBytes);
 
-			short len = System.BitConverter.ToInt16(avlen, 0);
+			short len = System.BitConverter.ToInt16(lengthBytes, 0);
 
 			if (ret <= 0) {
 				return 0;
 			}
 
-			byte[] vvalue = new byte[len];
-			ret += Read (vvalue);
-			value = System.Text.Encoding.Default.GetString (vvalue);
+			byte[] valueBytes = new byte[len];
+			ret += Read (valueBytes);
+			value = System.Text.Encoding.Default.GetString (valueBytes);
 
 			return ret;
 		}
