@@ -120,14 +120,13 @@ namespace NORDEREN
         /// them.
         /// </summary>
         void CreateObj(int id,string display){
-            GameObject ani = null;
-            ani = PersistentSingleton<ResManager>.Instance.Load(display);
+            GameObject obj = PersistentSingleton<ResManager>.Instance.Load(display);
 
-            if (ani != null)
+            if (obj != null)
             {
-                ani.gameObject.SetActive(false);
-                ani.transform.parent = this.transform;
-                ObjList.Add(new PreLoadObj(id,ani));
+                obj.gameObject.SetActive(false);
+                obj.transform.parent = this.transform;
+                ObjList.Add(new PreLoadObj(id,obj));
             }
         }
 
