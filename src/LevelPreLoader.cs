@@ -148,7 +148,7 @@ namespace NORDEREN
         /// nothing, since no entry with ID 0 is ever added.
         /// </summary>
         GameObject GetObjByID(int id){
-            GameObject rlt = null;
+            GameObject result = null;
 
 			if (ObjList != null && ObjList.Count > 0)
             { 
@@ -156,13 +156,13 @@ namespace NORDEREN
                 {
                     if (ObjList[i].id == id)
                     {
-                        rlt = ObjList[i].obj;
+                        result = ObjList[i].obj;
                         break;
                     }
                 }
             }
 
-            return rlt;
+            return result;
         }
     }
 }
