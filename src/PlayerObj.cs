@@ -50,11 +50,11 @@ namespace NORDEREN
 		/// <returns>The animal exist.</returns>
 		/// <param name="id">Identifier.</param>
 		public AnimalData getAnimalExist(int id){
-			AnimalData ads = null;
+			AnimalData animal = null;
 			if (_animalMap.ContainsKey (id)) {
-				ads = _animalMap [id];
+				animal = _animalMap [id];
 			}
-			return ads;
+			return animal;
 		}
 
 		/// <summary>
