@@ -826,14 +826,14 @@ namespace NORDEREN
 		/// step.
 		/// </summary>
 		public bool GetLevelGuideComplete() {
-			bool b = false;
+			bool complete = false;
 			if (this.levelGuide != 0) {
 				GuideData guide = PersistentSingleton<ConfigManager>.Instance.getGuideData (this.levelGuide);
 				if (guide != null && guide.endGuide) {
-					b = true;
+					complete = true;
 				}
 			}
-			return b;
+			return complete;
 		}
 
 		/// <summary>
@@ -841,17 +841,17 @@ namespace NORDEREN
 		/// </summary>
 		public bool GetHaveSpecies(int id)
 		{
-			bool b = false;
+			bool has = false;
 			if (this.animalMap != null && this.animalMap.Count > 0) {
 				foreach (KeyValuePair<int, AnimalData> e in this.animalMap) {
 					AnimalData s = PersistentSingleton<ConfigManager>.Instance.getAnimalData (e.Key);				
 					if (s != null && s.speciesID == id) {
-						b = true;
+						has = true;
 						break;
 					}
 				}
 			}
-			return b;
+			return has;
 		}
 		
 		public List<AnimalData> GetAnimalDatasBySpecies(int id)
