@@ -30,12 +30,12 @@ namespace NORDEREN
         public void setOnClick()
         {
         }
-        public void SetActive(bool flag)
+        public void SetActive(bool active)
         {
             if (item != null)
             {
-                item.gameObject.SetActive(flag);
-                if (!flag)
+                item.gameObject.SetActive(active);
+                if (!active)
                 {
                     // Hiding also clears the data, so a hidden entry keeps no product.
                     setData(null);
