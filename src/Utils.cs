@@ -30,13 +30,13 @@ namespace NORDEREN
         /// <summary>
         /// 通过秒数得到格式化的字符串
         /// </summary>
-        /// <param name="num">秒数</param>
+        /// <param name="seconds">秒数</param>
         /// <returns></returns>
-        public static string TimsSecondToStr(float num)
+        public static string TimsSecondToStr(float seconds)
         {
-            var Hour = Mathf.Floor(num / 3600);
-            var Minute = Mathf.Floor((num - Hour * 3600) / 60);
-            var Second = Mathf.Floor(num % 60);
+            var Hour = Mathf.Floor(seconds / 3600);
+            var Minute = Mathf.Floor((seconds - Hour * 3600) / 60);
+            var Second = Mathf.Floor(seconds % 60);
 
             string str = string.Empty;
             if (Hour >= 10)
