@@ -120,14 +120,13 @@ namespace NORDEREN
         /// them.
         /// </summary>
         void CreateObj(int id,string display){
-            GameObject ani = null;
-            ani = PersistentSingleton<ResManager>.Instance.Load(display);
+            GameObject obj = PersistentSingleton<ResManager>.Instance.Load(display);
 
-            if (ani != null)
+            if (obj != null)
             {
-                ani.gameObject.SetActive(false);
-                ani.transform.parent = this.transform;
-                ObjList.Add(new PreLoadObj(id,ani));
+                obj.gameObject.SetActive(false);
+                obj.transform.parent = this.transform;
+                ObjList.Add(new PreLoadObj(id,obj));
             }
         }
 
@@ -149,7 +148,7 @@ namespace NORDEREN
         /// nothing, since no entry with ID 0 is ever added.
         /// </summary>
         GameObject GetObjByID(int id){
-            GameObject rlt = null;
+            GameObject result = null;
 
 			if (ObjList != null && ObjList.Count > 0)
             { 
@@ -157,13 +156,13 @@ namespace NORDEREN
                 {
                     if (ObjList[i].id == id)
                     {
-                        rlt = ObjList[i].obj;
+                        result = ObjList[i].obj;
                         break;
                     }
                 }
             }
 
-            return rlt;
+            return result;
         }
     }
 }

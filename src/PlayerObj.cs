@@ -50,11 +50,11 @@ namespace NORDEREN
 		/// <returns>The animal exist.</returns>
 		/// <param name="id">Identifier.</param>
 		public AnimalData getAnimalExist(int id){
-			AnimalData ads = null;
+			AnimalData animal = null;
 			if (_animalMap.ContainsKey (id)) {
-				ads = _animalMap [id];
+				animal = _animalMap [id];
 			}
-			return ads;
+			return animal;
 		}
 
 		/// <summary>
@@ -484,11 +484,11 @@ namespace NORDEREN
 			if(jnode["fashion"] != null) {
 				// Outfits are kept unchanged when the owned list is missing or empty; the head, body,
 				// leg and vehicle fields must be numeric or int.Parse throws.
-				JSONArray owedArray = jnode["fashion"]["owers"] as JSONArray;
-				if (owedArray != null && owedArray.Count > 0) {
-					dressId = new int[owedArray.Count];
-					for (int i = 0; i < owedArray.Count; i++) {
-						dressId[i] = owedArray[i].AsInt;
+				JSONArray ownedArray = jnode["fashion"]["owers"] as JSONArray;
+				if (ownedArray != null && ownedArray.Count > 0) {
+					dressId = new int[ownedArray.Count];
+					for (int i = 0; i < ownedArray.Count; i++) {
+						dressId[i] = ownedArray[i].AsInt;
 					}
 				}
 				
@@ -642,13 +642,13 @@ namespace NORDEREN
 			//装扮信息
 			if(jnode["fashion"]!=null)
 			{
-				JSONArray owedArray = jnode["fashion"]["owers"] as JSONArray;
-				if(owedArray != null && owedArray.Count > 0)
+				JSONArray ownedArray = jnode["fashion"]["owers"] as JSONArray;
+				if(ownedArray != null && ownedArray.Count > 0)
 				{
-					this.dressId = new int[owedArray.Count];
-					for(int i=0; i<owedArray.Count; ++i)
+					this.dressId = new int[ownedArray.Count];
+					for(int i=0; i<ownedArray.Count; ++i)
 					{
-						this.dressId[i] = (int)owedArray[i].AsInt;
+						this.dressId[i] = ownedArray[i].AsInt;
 					}
 				}
 				
@@ -826,14 +826,14 @@ namespace NORDEREN
 		/// step.
 		/// </summary>
 		public bool GetLevelGuideComplete() {
-			bool b = false;
+			bool complete = false;
 			if (this.levelGuide != 0) {
 				GuideData guide = PersistentSingleton<ConfigManager>.Instance.getGuideData (this.levelGuide);
 				if (guide != null && guide.endGuide) {
-					b = true;
+					complete = true;
 				}
 			}
-			return b;
+			return complete;
 		}
 
 		/// <summary>
@@ -841,17 +841,17 @@ namespace NORDEREN
 		/// </summary>
 		public bool GetHaveSpecies(int id)
 		{
-			bool b = false;
+			bool has = false;
 			if (this.animalMap != null && this.animalMap.Count > 0) {
 				foreach (KeyValuePair<int, AnimalData> e in this.animalMap) {
 					AnimalData s = PersistentSingleton<ConfigManager>.Instance.getAnimalData (e.Key);				
 					if (s != null && s.speciesID == id) {
-						b = true;
+						has = true;
 						break;
 					}
 				}
 			}
-			return b;
+			return has;
 		}
 		
 		public List<AnimalData> GetAnimalDatasBySpecies(int id)

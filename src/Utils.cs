@@ -17,12 +17,12 @@ namespace NORDEREN
         /// 从某个大小变化到某个大小
         /// </summary>
         /// <param name="ui"></param>
-        /// <param name="form"></param>
+        /// <param name="from"></param>
         /// <param name="target"></param>
         /// <param name="time"></param>
-        public static void ScaleTo(GameObject ui, Vector3 form, Vector3 target, float time = 0.5f)
+        public static void ScaleTo(GameObject ui, Vector3 from, Vector3 target, float time = 0.5f)
         {
-            ui.transform.localScale = form;
+            ui.transform.localScale = from;
             iTween.ScaleTo(ui, target, time);
         }
 
@@ -30,13 +30,13 @@ namespace NORDEREN
         /// <summary>
         /// 通过秒数得到格式化的字符串
         /// </summary>
-        /// <param name="num">秒数</param>
+        /// <param name="seconds">秒数</param>
         /// <returns></returns>
-        public static string TimsSecondToStr(float num)
+        public static string TimsSecondToStr(float seconds)
         {
-            var Hour = Mathf.Floor(num / 3600);
-            var Minute = Mathf.Floor((num - Hour * 3600) / 60);
-            var Second = Mathf.Floor(num % 60);
+            var Hour = Mathf.Floor(seconds / 3600);
+            var Minute = Mathf.Floor((seconds - Hour * 3600) / 60);
+            var Second = Mathf.Floor(seconds % 60);
 
             string str = string.Empty;
             if (Hour >= 10)
