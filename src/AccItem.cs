@@ -26,7 +26,7 @@ namespace NORDEREN
 		void Start ()
 		{
 			if (displayObj == null) {
-				displayObj = Instantiate (prefab) as GameObject;
+				displayObj = Instantiate (prefab);
 				displayObj.transform.parent = this.transform;
 				displayObj.transform.localPosition = Vector3.zero;
 			    // Uses the display prefab's AudioSource clip as the pickup sound when there is
@@ -70,7 +70,7 @@ namespace NORDEREN
 				return;
 			}
 			if (PickEffect != null) {
-				GameObject cloudEffect=  Instantiate (PickEffect) as GameObject;
+				GameObject cloudEffect=  Instantiate (PickEffect);
 				if(cloudEffect!=null){
 					cloudEffect.transform.position=this.transform.position+_effectOffset;
 				}
