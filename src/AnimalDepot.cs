@@ -163,8 +163,7 @@ namespace NORDEREN
             }
             // Picks at random among all areas whose names start with the given text, so animals
             // spread across matching areas.
-            int idx = Random.Range(0, list.Count);
-            return list[idx];
+            return list[Random.Range(0, list.Count)];
         }
 
 
@@ -273,8 +272,7 @@ namespace NORDEREN
         /// </summary>
         public bool isLock()
         {
-            int levelID = currentLevelID;
-            return levelID <= 0;
+            return currentLevelID <= 0;
         }
 
         //耍寶秀
