@@ -91,9 +91,9 @@ namespace NORDEREN
 					if(_animals[i]==null){
 						continue;
 					}
-					PoolableObject a=_animals[i].GetComponent<PoolableObject>();
-					if(a!=null){
-						a.Destroy();
+					PoolableObject poolable=_animals[i].GetComponent<PoolableObject>();
+					if(poolable!=null){
+						poolable.Destroy();
 						_animals[i]=null;
 					}
 				}
