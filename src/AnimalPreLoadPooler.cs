@@ -62,7 +62,7 @@ namespace NORDEREN
                 {
                     for (int j = 0; j < PoolSize; j++)
                     {
-                        GameObject newGameObject = AddOneObjectToThePool(ids[i]);
+                        AddOneObjectToThePool(ids[i]);
                     }
                 }
             }
