@@ -272,7 +272,7 @@ namespace NORDEREN
         }
 
         GameObject CreateEffect(GameObject effectPrefabe, Vector3 pos){
-            var obj = Instantiate(effectPrefabe) as GameObject;
+            var obj = Instantiate(effectPrefabe);
             obj.transform.position = pos;
             return obj;
         }
@@ -424,8 +424,7 @@ namespace NORDEREN
                 _curAnimationSpeed = MaxAnimationSpeed;
             }
 
-            var run = this.PlayAnim(runAnim, 0, _curAnimationSpeed, true);
-            return run;
+            return this.PlayAnim(runAnim, 0, _curAnimationSpeed, true);
         }
 
         public virtual void PlayWalk()
@@ -481,8 +480,7 @@ namespace NORDEREN
             if (allow > 1)
                 return;
 
-            string anim = this.jumpFallAnim;
-            this.PlayAnim(anim, false, 0);
+            this.PlayAnim(this.jumpFallAnim, false, 0);
         }
 
         public virtual Spine.TrackEntry PlayJumpFallLoop()
@@ -563,8 +561,8 @@ namespace NORDEREN
             }
             // Names missing from the skeleton data return null here instead of reaching
             // SetAnimation.
-            var aimaAnim = _animation.skeletonDataAsset.GetAnimationStateData().skeletonData.FindAnimation(name);
-            if (aimaAnim== null)
+            var anim = _animation.skeletonDataAsset.GetAnimationStateData().skeletonData.FindAnimation(name);
+            if (anim== null)
                 return null;
 
             Spine.TrackEntry tr = null;
