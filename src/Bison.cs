@@ -94,7 +94,7 @@ namespace NORDEREN
         {
             base.Update();
 
-            thisUpdate();
+            RefillRisesOnGround();
 
             // After dismount the exit speed is reapplied every grounded frame, which overrides any
             // leftover charge or jump motion.
@@ -112,7 +112,7 @@ namespace NORDEREN
             Charge();
         }
 
-        private void thisUpdate()
+        private void RefillRisesOnGround()
         {
             if (_grounded)
             {
