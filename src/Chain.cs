@@ -147,10 +147,10 @@ public class Chain : MonoBehaviour
 
                 // A long frame can skip several indices, so every link passed over is hidden as
                 // well.
-                int xCha = currentIndex - lastIndex;
-                if (xCha > 1)
+                int step = currentIndex - lastIndex;
+                if (step > 1)
                 {
-                    for (int i = 0; i < xCha; i++)
+                    for (int i = 0; i < step; i++)
                     {
                         int ii = chainCount - 1 - (lastIndex + i);
                         if (ii >= 0 && ii < chainCount)
@@ -208,10 +208,10 @@ public class Chain : MonoBehaviour
                 chains[realIndex].SetActive(true);
                 currentIndex = index;
                 PlaySound(0.2f);
-                int xCha = currentIndex - lastIndex;
-                if(xCha > 1)
+                int step = currentIndex - lastIndex;
+                if(step > 1)
                 {
-                    for (int i = 0; i < xCha; i++)
+                    for (int i = 0; i < step; i++)
                     {
                         int ii = (lastIndex + i);
                         if(ii >= 0 && ii< chainCount)
