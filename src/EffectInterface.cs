@@ -6,7 +6,7 @@ namespace NORDEREN
 	/// <summary>
 	/// The costume effects a character shows in a level (Jetpack): InitialEffects sets the config
 	/// effectData ids it carries, and each effect kind is shown or hidden by type (-1 always on, 0
-	/// thrust, 1 glide, 2 landing dust). State only, as the engine stand-in draws nothing: which
+	/// thrust, 1 glide, 2 landing dust). It keeps state only: which
 	/// types show.
 	/// </summary>
 	public class EffectInterface : MonoBehaviour
