@@ -110,15 +110,15 @@ namespace NORDEREN
 			if (this._trapAnimal != null)
 			{
 				AnimalData animalExist = PersistentSingleton<GameManager>.Instance.player.getAnimalExist(this._trapAnimal.ID);
-				bool flag = Singleton<LevelManager>.Instance.NewAnimalExist(this._trapAnimal.ID);
-				bool flag2 = animalExist != null || flag;
+				bool savedInLevel = Singleton<LevelManager>.Instance.NewAnimalExist(this._trapAnimal.ID);
+				bool known = animalExist != null || savedInLevel;
 				if (this.newChar)
 				{
-					this.newChar.SetActive(!flag2);
+					this.newChar.SetActive(!known);
 				}
 				if (this.helpChar)
 				{
-					this.helpChar.SetActive(flag2);
+					this.helpChar.SetActive(known);
 				}
 			}
 		}
@@ -187,9 +187,9 @@ namespace NORDEREN
 				{
 					playableCharactor = Singleton<LevelManager>.Instance.CurrentPlayableCharacter;
 				}
-				// num is this enemy's x in the player's local space, so a positive value means it
+				// aheadX is this enemy's x in the player's local space, so a positive value means it
 				// is ahead of the player.
-				float num = playableCharactor.transform.InverseTransformPoint(base.transform.position).x;
+				float aheadX = playableCharactor.transform.InverseTransformPoint(base.transform.position).x;
 				if (this.MoveState == MovementState.SlowDown)
 				{
 				}
@@ -203,7 +203,7 @@ namespace NORDEREN
 					}
 					// The slow-down distance is re-rolled every frame, so the switch happens
 					// somewhere between MinDisToSlowDown and MaxDisToSlowDown.
-					if (num >= UnityEngine.Random.Range(this.MinDisToSlowDown, this.MaxDisToSlowDown))
+					if (aheadX >= UnityEngine.Random.Range(this.MinDisToSlowDown, this.MaxDisToSlowDown))
 					{
 						this.SetUniform();
 					}
@@ -382,17 +382,17 @@ namespace NORDEREN
 					animalByID.transform.position = base.transform.position;
 					animalByID.SetActive(true);
 					animalByID.GetComponent<AnimalAdapter>().SetAsAnimal(animalData.SwithToVector3(animalData.animalSize));
-					Animals component = animalByID.GetComponent<Animals>();
-					if (component != null)
+					Animals animal = animalByID.GetComponent<Animals>();
+					if (animal != null)
 					{
 						// Unity's overloaded null check catches a destroyed owner here, before the
 						// animal is bound to it.
-						if (component.transform == null || this == null)
+						if (animal.transform == null || this == null)
 						{
 							return;
 						}
-						component.ID = animalID;
-						this.TrapAnimal = component;
+						animal.ID = animalID;
+						this.TrapAnimal = animal;
 					}
 				}
 			}
@@ -439,28 +439,28 @@ namespace NORDEREN
 
 		protected virtual void UpdateChildPos()
 		{
-			Vector3 a = base.transform.position;
+			Vector3 anchor = base.transform.position;
 			if (this._cageBone != null)
 			{
 				// The cage follows the Spine bone when one exists; otherwise it falls back to the
 				// enemy's root position.
-				a = this._cageBone.GetWorldPosition(this._animation.AnimationTrans());
+				anchor = this._cageBone.GetWorldPosition(this._animation.AnimationTrans());
 			}
 			if (this.TrapAnimal != null)
 			{
 				//动物
 				if (this._cageTrans != null)
 				{
-					this._cageTrans.position = a + this.CagePosOffset;
+					this._cageTrans.position = anchor + this.CagePosOffset;
 				}
-				this.TrapAnimal.transform.position = a + this.AnimalPosOffset;
+				this.TrapAnimal.transform.position = anchor + this.AnimalPosOffset;
 			}
 			//笼子
 			else if (this._prizeTrans != null && this._prizeTrans.gameObject.activeInHierarchy)
 			{
 				// The 0.2 lift is applied only to the prize cage, and only while the cage has no
 				// animal.
-				this._prizeTrans.position = a + this.CagePosOffset + UnityEngine.Vector3.up*0.2f;
+				this._prizeTrans.position = anchor + this.CagePosOffset + UnityEngine.Vector3.up*0.2f;
 			}
 		}
 	}
