@@ -146,7 +146,7 @@ namespace NORDEREN
 			{
 				return;
 			}
-			GameObject bullet = (GameObject)Instantiate(Bullet, transform.position + BulletOffset, Quaternion.identity);
+			GameObject bullet = Instantiate(Bullet, transform.position + BulletOffset, Quaternion.identity);
 			bullet.SetActive(true);
 			if (BulletLifeTime > 0f)
 			{
