@@ -131,7 +131,7 @@ namespace NORDEREN
                     if (_currentSkillWaitMove <= 0)
                     {
                         if (_rigidbodyInterface)
-                            _rigidbodyInterface.AddForce((Vector3)this.skillForce);
+                            _rigidbodyInterface.AddForce(this.skillForce);
                     }
                 }
 				if (_skillingTime > 0) {
