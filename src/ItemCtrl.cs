@@ -34,7 +34,7 @@ namespace NORDEREN
         {
             if (Effect1 != null)
             {
-                GameObject inst = (GameObject)Instantiate(Effect1, transform.position, transform.rotation);
+                GameObject inst = Instantiate(Effect1, transform.position, transform.rotation);
                 if (inst.GetComponent<MovingObject>() != null)
                 {
                     inst.GetComponent<MovingObject>().SetSpeed(itemSpeed);
