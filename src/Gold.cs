@@ -29,7 +29,7 @@ namespace NORDEREN
 		/// Silver chance per level out of 10000; level 1 gives 10000 (always silver) and level 3
 		/// gives 2500 (about a quarter).
 		/// </summary>
-		private int[] yibi_rate = new int[]{ 10000, 5000, 2500, 0, 0, 0, 0, 0, 0, 0, 0 };
+		private int[] silverRates = new int[]{ 10000, 5000, 2500, 0, 0, 0, 0, 0, 0, 0, 0 };
 
 		void Start()
 		{
@@ -42,12 +42,12 @@ namespace NORDEREN
 		{
 			// The level number is 1-based, and any level beyond the table length would throw.
 			int listLv = LevelManager.Instance.GetCurLevelLv()-1;
-            int yibiRate = yibi_rate[listLv];
+            int silverRate = silverRates[listLv];
 
             int result = UnityEngine.Random.Range(0, 10000);
             // Because the comparison is <=, a rate of 0 still yields silver when the roll is 0, a
             // 1-in-10000 chance.
-            if (result <= yibiRate)
+            if (result <= silverRate)
             {
                 return 0;
             }
@@ -62,7 +62,7 @@ namespace NORDEREN
             if(LevelManager.Instance.silver_coin_rate!=null && LevelManager.Instance.silver_coin_rate.Length>0)
             {
                 // Level-specific rates override the default table when they are present.
-                yibi_rate = LevelManager.Instance.silver_coin_rate;
+                silverRates = LevelManager.Instance.silver_coin_rate;
             }
             int curType= GetCurrentType();
 
