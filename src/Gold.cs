@@ -97,8 +97,7 @@ namespace NORDEREN
 		}
 		protected override void ObjectPicked()
 		{
-            var tag = effectName[type];
-            GameObject effect = LevelManager.Instance.PlayLevelEffect(tag);
+            GameObject effect = LevelManager.Instance.PlayLevelEffect(effectName[type]);
             effect.SetActive(true);
             effect.transform.position = this.transform.position;
 			// Silver is worth half: a GoldToAdd of 1 adds 0.5.
