@@ -238,7 +238,7 @@ namespace NORDEREN
         {
             if (landEffect1 != null)
             {
-                GameObject effect = Instantiate(landEffect1) as GameObject;
+                GameObject effect = Instantiate(landEffect1);
                 if (effect != null)
                 {
                     effect.SetActive(true);
@@ -252,7 +252,7 @@ namespace NORDEREN
         {
             if (landEffect2 != null)
             {
-                GameObject effect = Instantiate(landEffect2) as GameObject;
+                GameObject effect = Instantiate(landEffect2);
                 if (effect != null)
                 {
                     effect.SetActive(true);
@@ -567,8 +567,7 @@ namespace NORDEREN
         {
             // GetComponent here relies on the MovingObject that FlyOut guarantees once
             // _isGuideFinish is set.
-            Vector3 offSet = _isGuideFinish ? GetComponent<MovingObject>().GetCurMovement() : Vector3.zero;
-            return offSet;
+            return _isGuideFinish ? GetComponent<MovingObject>().GetCurMovement() : Vector3.zero;
         }
     }
 }
