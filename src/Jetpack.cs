@@ -42,7 +42,7 @@ namespace NORDEREN
         public SpriteRenderer SkateBoard;
         protected bool _isGuideFinish;
         protected MotionInterface _boardMotion;
-        private bool fly;
+        private bool landed;
 
         public override void InitialDynamicEffect()
         {
@@ -193,16 +193,16 @@ namespace NORDEREN
                 {
                     if (_rigidbodyInterface.Velocity.y < 0)
                     {
-                        fly = true;
+                        landed = true;
                     }
                 }
                 if (!_grounded)
                 {
-                    if (fly)
+                    if (landed)
                     {
                         if (_rigidbodyInterface.Velocity.y > 0)
                         {
-                            fly = false;
+                            landed = false;
                             _effectInterface.ShowEffectsByType(2, transform.position - Vector3.up * DistanceToTheGround, false);
                         }
                     }
