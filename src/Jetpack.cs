@@ -284,16 +284,16 @@ namespace NORDEREN
 
         protected virtual void Victory()
         {
-            TrackEntry close = _animation.PlayVictory();
+            TrackEntry victory = _animation.PlayVictory();
 
             // With no victory clip, the flag is dropped at once so the run animation takes over.
-            if (close == null)
+            if (victory == null)
             {
                 _victory = false;
             }
             else
             {
-                close.Complete += (TrackEntry obj) =>
+                victory.Complete += (TrackEntry obj) =>
                 {
                     if (!isSkillingAction() && !isDead)
                         _animation.PlayRun();
@@ -301,7 +301,7 @@ namespace NORDEREN
                 };
                 // An interrupted clip also clears the flag, so an interrupted victory does not
                 // stay stuck.
-                close.Interrupt += (TrackEntry obj) =>
+                victory.Interrupt += (TrackEntry obj) =>
                 {
                     _victory = false;
                 };
