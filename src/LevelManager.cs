@@ -1110,7 +1110,7 @@ namespace NORDEREN
 			if (effect == null)
 			{
 				GameObject prefab = Resources.Load(LevelEffectPath + name) as GameObject;
-				effect = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(name);
+				effect = prefab != null ? Instantiate(prefab) : new GameObject(name);
 				effect.SetActive(false);
 				list.Add(effect);
 			}
