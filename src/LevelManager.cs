@@ -786,7 +786,7 @@ namespace NORDEREN
 		}
 
 		/// <summary>Whether a pet may jump now: in a running game, one time in two.</summary>
-		public bool GetTrue()
+		public bool CanPetJump()
 		{
 			return status == GameStatus.GameInProgress && Random.value < 0.5f;
 		}

@@ -143,9 +143,9 @@ namespace NORDEREN
 					
 				if (_currentJumpTime >= _jumpInterval)
 				{
-					// Each due frame jumps only when GetTrue returns true; the timer is held until
+					// Each due frame jumps only when CanPetJump returns true; the timer is held until
 					// then.
-					if(LevelManager.Instance.GetTrue())
+					if(LevelManager.Instance.CanPetJump())
 					{
 					    Animal.OnRiseUP();
 					    _currentJumpTime = 0;
