@@ -42,7 +42,7 @@ namespace NORDEREN
         public SpriteRenderer SkateBoard;
         protected bool _isGuideFinish;
         protected MotionInterface _boardMotion;
-        private bool fly;
+        private bool landed;
 
         public override void InitialDynamicEffect()
         {
@@ -193,16 +193,16 @@ namespace NORDEREN
                 {
                     if (_rigidbodyInterface.Velocity.y < 0)
                     {
-                        fly = true;
+                        landed = true;
                     }
                 }
                 if (!_grounded)
                 {
-                    if (fly)
+                    if (landed)
                     {
                         if (_rigidbodyInterface.Velocity.y > 0)
                         {
-                            fly = false;
+                            landed = false;
                             _effectInterface.ShowEffectsByType(2, transform.position - Vector3.up * DistanceToTheGround, false);
                         }
                     }
@@ -238,7 +238,7 @@ namespace NORDEREN
         {
             if (landEffect1 != null)
             {
-                GameObject effect = Instantiate(landEffect1) as GameObject;
+                GameObject effect = Instantiate(landEffect1);
                 if (effect != null)
                 {
                     effect.SetActive(true);
@@ -252,7 +252,7 @@ namespace NORDEREN
         {
             if (landEffect2 != null)
             {
-                GameObject effect = Instantiate(landEffect2) as GameObject;
+                GameObject effect = Instantiate(landEffect2);
                 if (effect != null)
                 {
                     effect.SetActive(true);
@@ -284,16 +284,16 @@ namespace NORDEREN
 
         protected virtual void Victory()
         {
-            TrackEntry close = _animation.PlayVictory();
+            TrackEntry victory = _animation.PlayVictory();
 
             // With no victory clip, the flag is dropped at once so the run animation takes over.
-            if (close == null)
+            if (victory == null)
             {
                 _victory = false;
             }
             else
             {
-                close.Complete += (TrackEntry obj) =>
+                victory.Complete += (TrackEntry obj) =>
                 {
                     if (!isSkillingAction() && !isDead)
                         _animation.PlayRun();
@@ -301,7 +301,7 @@ namespace NORDEREN
                 };
                 // An interrupted clip also clears the flag, so an interrupted victory does not
                 // stay stuck.
-                close.Interrupt += (TrackEntry obj) =>
+                victory.Interrupt += (TrackEntry obj) =>
                 {
                     _victory = false;
                 };
@@ -567,8 +567,7 @@ namespace NORDEREN
         {
             // GetComponent here relies on the MovingObject that FlyOut guarantees once
             // _isGuideFinish is set.
-            Vector3 offSet = _isGuideFinish ? GetComponent<MovingObject>().GetCurMovement() : Vector3.zero;
-            return offSet;
+            return _isGuideFinish ? GetComponent<MovingObject>().GetCurMovement() : Vector3.zero;
         }
     }
 }

@@ -786,7 +786,7 @@ namespace NORDEREN
 		}
 
 		/// <summary>Whether a pet may jump now: in a running game, one time in two.</summary>
-		public bool GetTrue()
+		public bool CanPetJump()
 		{
 			return status == GameStatus.GameInProgress && Random.value < 0.5f;
 		}
@@ -1110,7 +1110,7 @@ namespace NORDEREN
 			if (effect == null)
 			{
 				GameObject prefab = Resources.Load(LevelEffectPath + name) as GameObject;
-				effect = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(name);
+				effect = prefab != null ? Instantiate(prefab) : new GameObject(name);
 				effect.SetActive(false);
 				list.Add(effect);
 			}
