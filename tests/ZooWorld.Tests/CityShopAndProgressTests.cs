@@ -9,8 +9,8 @@ using Xunit;
 
 namespace ZooWorld.Tests
 {
-    /// <summary>Issue 7, jobs 6 to 10: dress-up, tasks, achievements, ranks and the shop.</summary>
-    public class MainCityJobs2Tests
+    /// <summary>Dress-up, tasks, achievements, ranks and the shop.</summary>
+    public class CityShopAndProgressTests
     {
         /// <summary>What the tests read in the main city, and the other players on the server.</summary>
         static class City
@@ -97,7 +97,7 @@ namespace ZooWorld.Tests
             Game.Frames(5);
         }
 
-        // ---- job 6: dress-up ----
+        // ---- dress-up ----
 
         [Fact]
         public void DressUpPreviewsBuysWearsAndTakesOffAnOutfit()
@@ -194,7 +194,7 @@ namespace ZooWorld.Tests
             Assert.Empty((JsonArray)City.Saved["fashion"]["owers"]);
         }
 
-        // ---- job 7: tasks ----
+        // ---- tasks ----
 
         const string Task0 = "Canvas/TaskUI/Panel/List/Item/";
 
@@ -268,7 +268,7 @@ namespace ZooWorld.Tests
             Assert.Equal("Save 3 bisons", Game.Text(Task0 + "infoPanel/des"));
         }
 
-        // ---- job 8: achievements ----
+        // ---- achievements ----
 
         const string Achievements = "Canvas/AchievementUI/Panel/Scroll/Viewport/Content";
 
@@ -309,7 +309,7 @@ namespace ZooWorld.Tests
             Assert.True(City.Shown(Achievements, 4, "getBtn"));
         }
 
-        // ---- job 9: ranks ----
+        // ---- ranks ----
 
         const string Ranks = "Canvas/RankUI/Panel/";
         const string RankRows = Ranks + "Scroll/Viewport/Content";
@@ -375,7 +375,7 @@ namespace ZooWorld.Tests
             Assert.False(City.Shown(Ranks + "MyRank/TipDes"));
         }
 
-        // ---- job 10: the shop ----
+        // ---- the shop ----
 
         const string Shop = "Canvas/RechargeUI/Panel/";
         const string ShopRow = Shop + "Grid/ItemTemplate(Clone)";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ZooWorld.Tests
 {
-    /// <summary>What the main-city jobs' tests do in the city and, as the player, on the server.</summary>
+    /// <summary>What the main-city tests do in the city and, as the player, on the server.</summary>
     static class CityRun
     {
         /// <summary>
@@ -62,7 +62,7 @@ namespace ZooWorld.Tests
         public static GameManager Manager { get { return PersistentSingleton<GameManager>.Instance; } }
     }
 
-    /// <summary>Job 1: the settings, from the menu to SetupUI, kept across a restart.</summary>
+    /// <summary>The settings, from the menu to SetupUI, kept across a restart.</summary>
     public class SettingsTests
     {
         const string Setup = "Canvas/SetupUI/Panel/SetupPanel/";
@@ -227,7 +227,7 @@ namespace ZooWorld.Tests
         }
     }
 
-    /// <summary>Job 2: choosing a habitat in the city and starting its level.</summary>
+    /// <summary>Choosing a habitat in the city and starting its level.</summary>
     public class HabitatTests
     {
         [Fact]
@@ -279,7 +279,7 @@ namespace ZooWorld.Tests
         }
     }
 
-    /// <summary>Job 3: the animal level-up screen: study, ride, details and the habitat tabs.</summary>
+    /// <summary>The animal level-up screen: study, ride, details and the habitat tabs.</summary>
     public class AnimalLevelUpTests
     {
         const string UI = "Canvas/AnimalLevelUpUI/Panel/";
@@ -442,7 +442,7 @@ namespace ZooWorld.Tests
         }
     }
 
-    /// <summary>Job 4: the technology level-up, with its requirement rows.</summary>
+    /// <summary>The technology level-up, with its requirement rows.</summary>
     public class TechnologyTests
     {
         const string UI = "Canvas/TechnologyUI/Panel/";
@@ -560,7 +560,7 @@ namespace ZooWorld.Tests
         }
     }
 
-    /// <summary>Job 5: pets, bought with gold or treasure, equipped and unequipped.</summary>
+    /// <summary>Pets, bought with gold or treasure, equipped and unequipped.</summary>
     public class PetTests
     {
         const string Items = "Canvas/PetUI/Panel/Scroll/Viewport/Content/";

@@ -9,15 +9,15 @@ using Xunit;
 
 namespace ZooWorld.Tests
 {
-    /// <summary>Issue 7, jobs 11 to 14: the prize box, the main-city guide and the next-goal hint,
+    /// <summary>The prize box, the main-city guide and the next-goal hint,
     /// what entering the city brings (mail, videos, an unfinished purchase), and LoginUI's account
     /// binding and save deletion.</summary>
-    public class MainCityJobs3Tests
+    public class CityEntryAndAccountTests
     {
         const string Sure = "Canvas/MessageBox(Clone)/SureBtn";
         const string Cancel = "Canvas/MessageBox(Clone)/CancelBtn";
 
-        // ---- 11. the prize box ----
+        // ---- the prize box ----
 
         [Fact]
         public void TappingTheReadyPrizeBoxOpensItFreeAndItsGoldShows()
@@ -104,7 +104,7 @@ namespace ZooWorld.Tests
             Assert.Contains("Label \"600\"", Game.Screen);
         }
 
-        // ---- 12. the main-city guide and the next-goal hint ----
+        // ---- the main-city guide and the next-goal hint ----
 
         const string Hint = "Canvas/TargetSysUI/TargetItem";
 
@@ -167,7 +167,7 @@ namespace ZooWorld.Tests
             else Assert.Equal(hint, Game.Text("Canvas/TargetSysUI/TargetItem/Text"));
         }
 
-        // ---- 13. on entering: mail, videos, an unfinished purchase ----
+        // ---- on entering: mail, videos, an unfinished purchase ----
 
         [Fact]
         public void EnteringHandsOverTheMailAndEachVideoWatchedOnTheTVEarnsTreasure()
@@ -229,7 +229,7 @@ namespace ZooWorld.Tests
             Assert.Equal("gp.treasure_small", saved.productID);
         }
 
-        // ---- 14. LoginUI: Facebook binding, the nickname, deleting the save ----
+        // ---- LoginUI: Facebook binding, the nickname, deleting the save ----
 
         const string FbBtn = "Canvas/LoginUI/Panel/FbBtn", UfbBtn = "Canvas/LoginUI/Panel/UfbBtn", Ok = "Canvas/MessageBox(Clone)/ConfirmBtn";
 
